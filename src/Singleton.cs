@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// Lazy global instance: it uses an existing scene object, or creates a new GameObject holding T if
+/// none exists.
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    private static T _instance;
+    private static object _lock = new Object();
+    private static bool applicationIsQuitting = false;
+
+    public static T Instance
+
+    {
+        get
+        {
+            // After any instance is destroyed, Instance returns null for every later caller, so
+            // nothing is recreated during shutdown.
+            if (applicationIsQuitting) {
+                Debug.LogWarning("[Singleton] Instance '"
+                    + typeof(T) + 
+                    "' already destroyed on application quit."
+                    + " Won't create again - returning null.");
+                return null;
+            }
+            
+            lock(_lock)
+            {
+                if (_instance == null)
+                {
+                    _instance = (T)FindObjectOfType(typeof(T));
+                    
+                    if (_instance == null)
+                    {
+                        GameObject singleton = new GameObject();
+                        singleton.name = typeof(T).ToString();
+                        _instance = singleton.AddComponent<T>();
+                    }
+                }
+                
+                return _instance;
+            }
+        }
+    }
+
+    public void OnDestroy()
+    {
+        // Set on every destroy, not only on quit, so destroying the object during play also
+        // disables Instance for the rest of the session.
+        applicationIsQuitting = true;
+    }
+}
