@@ -1,0 +1,45 @@
+// Runs the game in this process through the host's own session, as the host's standard input does,
+// with a fresh data folder for the device and the stand-in servers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	public sealed class Game : IDisposable
+	{
+		public readonly List<string> Lines = new List<string>();
+		public readonly string DataDir;
+		readonly Session session;
+
+		public Game(string dataDir = null)
+		{
+			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(DataDir);
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+			if (Environment.GetEnvironmentVariable("STUBS_DATA_DIR") == null)
+				Environment.SetEnvironmentVariable("STUBS_DATA_DIR", Path.Combine(DataDir, "stubs"));
+			Debug.onLog += Lines.Add;
+			session = new Session(Lines.Add);
+			session.Start();
+		}
+
+		/// <summary>Runs the commands and answers the lines they printed.</summary>
+		public List<string> Run(params string[] commands)
+		{
+			int from = Lines.Count;
+			foreach (var c in commands) session.Execute(c);
+			return Lines.Skip(from).ToList();
+		}
+
+		public bool Printed(string text) { return Lines.Any(l => l.Contains(text)); }
+
+		public void Dispose() { Debug.onLog -= Lines.Add; }
+	}
+}
