@@ -30,10 +30,12 @@ namespace Host
 
 		public static void Swipe(Vector2 from, Vector2 to)
 		{
+			FingerGestures.Swipe(from, to);
 		}
 
 		public static void Pinch(float delta)
 		{
+			FingerGestures.Pinch(delta);
 		}
 
 		public static void Type(GameObject go, string text)

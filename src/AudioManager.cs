@@ -148,7 +148,7 @@ public class AudioManager : MonoBehaviour {
 			return;
 		} 
 		_lastCamerMode = mode;
-		if(mode == CameraMover.ECameraMode.Surface) {
+		if(mode == CameraMover.ECameraMode.Eating) {
 			FadeToSurfaceTheme();
 		}
 		else if(mode == CameraMover.ECameraMode.Soil) {

@@ -49,7 +49,7 @@ public class BribelixHeadSFX : MonoBehaviour {
         _SFXDict[((EHeadSFX)i).ToString()] = transform.FindChild(((EHeadSFX)i).ToString()).gameObject;
     }
   }
-  public void SetSFX(EHeadSFX sfxType, Hashtable param) {
+  public void SetSFX(EHeadSFX sfxType, Hashtable param = null) {
     
     switch (sfxType) {
     case EHeadSFX.ICE:
@@ -69,7 +69,7 @@ public class BribelixHeadSFX : MonoBehaviour {
   /// <summary>
   /// Only ICE has a finish step; the other effects are one-shot warnings.
   /// </summary>
-  public void FinishSFX(EHeadSFX sfxType, Hashtable param) {
+  public void FinishSFX(EHeadSFX sfxType, Hashtable param = null) {
     
     switch (sfxType) {
     case EHeadSFX.ICE:

@@ -3,6 +3,7 @@ using System.Collections;
 using Prime31;
 using System.Collections.Generic;
 using Holoville.HOTween;
+using Socializations;
 
 public class FacebookLeaderBoardAndroid : MonoBehaviour {
 

@@ -252,7 +252,7 @@ public class FeedSpawnController : MonoBehaviour {
     }
 
     private void ClearAllSpawn() {
-        transform.DeleteAllChildren();
+        BribelixUtil.DeleteAllChildren(transform);
     }
 
     public float MIN_SPAWN_INTERVAL = 0.1f;

@@ -787,7 +787,7 @@ public class GroundController : MonoBehaviour
             // Friends are shown at once, then again after the server link succeeds.
             ResetFacebookFriend();
 
-            loginManager.Connect(facebookHelper.Id, GalnoVik.Login.Ids.LoginSource.FACEBOOK, (statusCode, playerId) =>
+            loginManager.Connect(facebookHelper.Id, GalnoVik.Login.Ids.LoginSource.Facebook, (statusCode, playerId) =>
             {
                 // 페이스북 연결이 성공했으면
 

@@ -156,7 +156,7 @@ public class HeadController : MonoBehaviour {
 	/// <param name="result">If the bought result returns featChanges</param>
 	public void OnItemBought(ShopItemData itemData, ShopController.EBuyResult result) {
 		Debug.Log("On item bought: " + itemData.ID + "; " + result);
-		if (result >= ShopController.EBuyResult.FEAT_CHANGES) {
+		if (result >= ShopController.EBuyResult.FAILED_UNKNOWN) {
 			return;
 		}
 
@@ -811,7 +811,7 @@ public class HeadController : MonoBehaviour {
 		if (_isEatGaugeFull) {
 			return false;
 		}
-		if (CameraMover.Instance.cameraMode != CameraMover.ECameraMode.NORMAL) {
+		if (CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Eating) {
 			return false;
 		}
 		if (tutorialLockInput) {
@@ -825,7 +825,7 @@ public class HeadController : MonoBehaviour {
 	/// </summary>
 	/// <returns><c>true</c>, if can eat feed, <c>false</c> otherwise.</returns>
 	public bool CanEatFeed() {
-		if (_isPlayingBombEffect || _isStomachFull || _isInRestingCD || _isEatGaugeFull || CameraMover.Instance.cameraMode != CameraMover.ECameraMode.NORMAL
+		if (_isPlayingBombEffect || _isStomachFull || _isInRestingCD || _isEatGaugeFull || CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Eating
 		    || Mathf.Approximately(0f, GetCurrentRatio())	// No eat if mouth is closed
 		    || _isPlayingTailEffects) {                    // No eat if the bribelix is playing some growing effect
 			return false;

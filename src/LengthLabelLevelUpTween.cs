@@ -74,7 +74,7 @@ public class LengthLabelLevelUpTween : MonoBehaviour
 	{
 		// Plays only after returning to head mode with a changed body count; any other mode change
 		// releases the tutorial input lock.
-		if (mode == CameraMover.ECameraMode.HEAD && _oldCount != BodyController.Instance.bodyCount)
+		if (mode == CameraMover.ECameraMode.Eating && _oldCount != BodyController.Instance.bodyCount)
 		{
 			if (isEnabled)
 			{

@@ -307,7 +307,7 @@ public class NewShopController : MonoBehaviour {
 	{
 		Debug.Log("OnIAP completed " + purchase.productId);
 		
-		if (IAPManager.EProductType.TEST != IAPManager.Instance.GetProductType(purchase.productId))
+		if (IAPManager.EIAPType.GEM != IAPManager.Instance.GetProductType(purchase.productId))
 		{
 			return;
 		}

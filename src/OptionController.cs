@@ -97,7 +97,7 @@ public class OptionController : MonoBehaviour
 				onSuccess: delegate (int statusCode, PlayerId playerId) {
 				GroundController.Instance.ResetFacebookFriend ();
 			},
-				onError: delegate (int statusCode, int errorCode, string errorMessage) {
+				onFailed: delegate (int statusCode, int errorCode, string errorMessage) {
 					
 				}
 			);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Socializations;
 
 public class ResultScreenController : MonoBehaviour {
 	

@@ -262,7 +262,7 @@ public class TutorialController : MonoBehaviour
 			switch(dataCenterTutorialList[tutorialProgress].gift.type)
 			{
 			   //Assume we only have goods guy
-			   case TutorialGift.EGiftType.Goods:
+			   case TutorialGift.EGiftType.Gem:
 					Debug.Log("Get gem from gift: " + dataCenterTutorialList[tutorialProgress].gift.param);
 					AudioManager.Instance.Play(AudioManager.ESFXType.GemCollect);
 					GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin += int.Parse(dataCenterTutorialList[tutorialProgress].gift.param);

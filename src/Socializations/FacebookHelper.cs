@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Facebook;
 using Newtonsoft.Json;
@@ -17,6 +18,8 @@ namespace Socializations {
         // --------------------------------------------------
         public AnalyticManager analyticManager;
 
+        public static FacebookHelper instance { get; private set; }
+
         /// <summary>
         /// Gets the login callback list.
         /// </summary>
@@ -31,6 +34,11 @@ namespace Socializations {
 
         public int Score { get; private set; }
 
+        /// <summary>
+        /// The last "/me" answer as the graph sent it.
+        /// </summary>
+        public string meFullJSON { get; private set; }
+
         public bool Logined {
             get{
                 return State == FacebookState.Logined;
@@ -41,6 +49,11 @@ namespace Socializations {
         // --------------------------------------------------
         private void Awake()
         {
+            if (instance == null)
+            {
+                instance = this;
+            }
+
             State = FacebookState.Idle;
             
             if (!FB.IsInitialized)
@@ -249,6 +262,130 @@ namespace Socializations {
                     }
                 
                 }, null);
+        }
+
+        /// <summary>
+        /// Loads the signed-in user's profile and keeps its JSON in meFullJSON.
+        /// </summary>
+        public void getMe(Action<string, FacebookMeResult> completionHandler)
+        {
+            if (!FB.IsLoggedIn)
+            {
+                return;
+            }
+
+            FB.API("/me", HttpMethod.GET,
+                response => {
+                    if (!string.IsNullOrEmpty(response.Error))
+                    {
+                        completionHandler.Invoke(response.Error, null);
+                        return;
+                    }
+
+                    meFullJSON = response.Text;
+                    completionHandler.Invoke(null, JsonConvert.DeserializeObject<FacebookMeResult>(response.Text));
+                }, null);
+        }
+
+        /// <summary>
+        /// Loads the signed-in user's friends.
+        /// </summary>
+        public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
+        {
+            if (!FB.IsLoggedIn)
+            {
+                return;
+            }
+
+            FB.API("/me/friends", HttpMethod.GET,
+                response => {
+                    if (!string.IsNullOrEmpty(response.Error))
+                    {
+                        completionHandler.Invoke(response.Error, null);
+                        return;
+                    }
+
+                    completionHandler.Invoke(null, JsonConvert.DeserializeObject<FacebookFriendsResult>(response.Text));
+                }, null);
+        }
+
+        /// <summary>
+        /// Reads a graph path; the answer comes as Hashtable, ArrayList and double values.
+        /// </summary>
+        public void graphRequest(string graphPath, Action<string, object> completionHandler)
+        {
+            if (!FB.IsLoggedIn)
+            {
+                return;
+            }
+
+            FB.API(graphPath, HttpMethod.GET,
+                response => {
+                    if (!string.IsNullOrEmpty(response.Error))
+                    {
+                        completionHandler.Invoke(response.Error, null);
+                        return;
+                    }
+
+                    completionHandler.Invoke(null, ToGraphObject(Facebook.MiniJSON.Json.Deserialize(response.Text)));
+                }, null);
+        }
+
+        /// <summary>
+        /// Posts a message with a link on the signed-in user's feed.
+        /// </summary>
+        public void postMessageWithLink(string message, string link, string linkName, Action<string, object> completionHandler)
+        {
+            if (!FB.IsLoggedIn)
+            {
+                return;
+            }
+
+            var post = new Dictionary<string, string>();
+
+            post["message"] = message;
+            post["link"] = link;
+            post["name"] = linkName;
+
+            FB.API("/me/feed", HttpMethod.POST,
+                response => {
+                    if (completionHandler != null)
+                    {
+                        completionHandler.Invoke(response.Error, response.Text);
+                    }
+                }, post);
+        }
+
+        private static object ToGraphObject(object value)
+        {
+            var dictionary = value as IDictionary<string, object>;
+            if (dictionary != null)
+            {
+                var table = new Hashtable();
+                foreach (KeyValuePair<string, object> entry in dictionary)
+                {
+                    table[entry.Key] = ToGraphObject(entry.Value);
+                }
+                return table;
+            }
+
+            var list = value as IList<object>;
+            if (list != null)
+            {
+                var array = new ArrayList();
+                foreach (object item in list)
+                {
+                    array.Add(ToGraphObject(item));
+                }
+                return array;
+            }
+
+            if (value is long)
+            {
+                return (double)(long)value;
+            }
+
+            return value;
         }
         
     }

@@ -143,8 +143,13 @@ namespace UnityEngine
 				if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, method);
 		}
 
-		/// <summary>Runs one frame of FrameStep seconds of real time.</summary>
+		/// <summary>Runs one frame of FrameStep seconds of real time, as main-thread work (MainThread).</summary>
 		public static void Step()
+		{
+			MainThread.Run(Frame);
+		}
+
+		static void Frame()
 		{
 			float dt = FrameStep;
 			Time.unscaledDeltaTime = dt;

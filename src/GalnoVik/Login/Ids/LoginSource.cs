@@ -1,0 +1,10 @@
+namespace GalnoVik.Login.Ids
+{
+    public enum LoginSource
+    {
+        None,
+        Facebook,
+        Google,
+        Android
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalnoVik.Menu.Opening
+{
+	public enum NamingState
+	{
+		None,
+		Naming,
+		Named
+	}
+}

@@ -1,0 +1,10 @@
+namespace Socializations
+{
+	public enum FacebookState
+	{
+		Idle,
+		Logining,
+		Logined,
+		LoginFailed
+	}
+}
