@@ -1,5 +1,5 @@
 // The host's finger: turns the input commands into the events the game's input libraries deliver
-// (NGUI's UICamera messages, FingerGestures' swipe and pinch).
+// (NGUI's UICamera messages, FingerGestures' swipe and pinch, the keyboard into UIInput).
 using UnityEngine;
 
 namespace Host
@@ -8,24 +8,27 @@ namespace Host
 	{
 		public static void Tap(GameObject go)
 		{
-			Press(go);
-			Release(go, true);
+			Reached(UICamera.Tap(go, Vector2.zero), go);
 		}
 
 		public static void Press(GameObject go)
 		{
-			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			Reached(UICamera.Press(go, Vector2.zero), go);
 		}
 
-		public static void Release(GameObject go, bool click)
+		public static void Release(GameObject go)
 		{
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			if (click) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Reached(UICamera.Release(go, Vector2.zero), go);
 		}
 
 		public static void Drag(GameObject go, Vector2 delta)
 		{
-			go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			Reached(UICamera.Drag(go, delta), go);
+		}
+
+		static void Reached(bool reached, GameObject go)
+		{
+			if (!reached) Debug.Log("(no finger reaches " + go.name + ")");
 		}
 
 		public static void Swipe(Vector2 from, Vector2 to)
@@ -40,12 +43,12 @@ namespace Host
 
 		public static void Type(GameObject go, string text)
 		{
+			go.GetComponent<UIInput>().value = text;
 		}
 
 		public static bool Touchable(GameObject go)
 		{
-			var collider = go.GetComponent<Collider>();
-			return go.activeInHierarchy && collider != null && collider.enabled;
+			return (go.GetComponent<Collider>() != null || go.GetComponent<UIButton>() != null) && UICamera.CanReach(go);
 		}
 	}
 }

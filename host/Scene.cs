@@ -15,17 +15,64 @@ namespace Host
 	{
 		static readonly List<GameObject> roots = new List<GameObject>();
 		static readonly HashSet<GameObject> inactive = new HashSet<GameObject>();
+		static readonly List<Action> links = new List<Action>();
+
+		// Each part of the scene is built in its own file (Scene.<Part>.cs).
+		static partial void Opening();
+		static partial void Play();
+		static partial void Cut();
+		static partial void World();
+		static partial void Shop();
+		static partial void Menus();
+		static partial void Social();
+		static partial void Tools();
 
 		public static void Build()
 		{
 			roots.Clear();
 			inactive.Clear();
+			links.Clear();
 
-			Add<OurGameController>("OurGameButton");
-			Obj("OurGameButton").AddComponent<BoxCollider>();
-			Add<PauseManager>("PauseManager");
+			Opening();
+			Play();
+			Cut();
+			World();
+			Shop();
+			Menus();
+			Social();
+			Tools();
 
 			Finish();
+		}
+
+		/// <summary>A reference to set once every part is built (it may name another part's object).</summary>
+		static void Link(Action action)
+		{
+			links.Add(action);
+		}
+
+		/// <summary>An object of the scene being built, by its path from a root.</summary>
+		static GameObject Find(string path)
+		{
+			var parts = path.Split(new[] { '/' }, 2);
+			var root = roots.First(r => r.name == parts[0]);
+			return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
+		}
+
+		/// <summary>A view or asset the scene names, loaded from Resources/.</summary>
+		static T Asset<T>(string path) where T : UnityEngine.Object
+		{
+			var asset = Resources.Load(path, typeof(T)) as T;
+			if (asset == null) throw new ArgumentException("no resource " + path);
+			return asset;
+		}
+
+		/// <summary>A view prefab placed in the scene under the parent's path.</summary>
+		static GameObject View(string resourcePath, string parentPath)
+		{
+			var go = (GameObject)Engine.InstantiateUnder(Asset<GameObject>(resourcePath), Obj(parentPath).transform);
+			go.name = resourcePath.Split('/').Last();
+			return go;
 		}
 
 		/// <summary>The object at the path, made with its parents when missing; a new root stays inactive until Finish.</summary>
@@ -81,6 +128,7 @@ namespace Host
 		/// </summary>
 		static void Finish()
 		{
+			foreach (var link in links) link();
 			var all = roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToList();
 			foreach (var c in all.Where(c => c.GetType().Assembly == typeof(PauseManager).Assembly))
 				foreach (var f in Serialization.Fields(c.GetType()))

@@ -46,6 +46,14 @@ namespace Host
 		{
 			var words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) return true;
+			bool running = true;
+			MainThread.Run(() => running = Execute(words));
+			return running;
+		}
+
+		/// <summary>Runs as the main thread's work, so what the command starts continues there (MainThread).</summary>
+		bool Execute(string[] words)
+		{
 			try
 			{
 				switch (words[0])
@@ -60,7 +68,7 @@ namespace Host
 						Finger.Press(Find(words[1]));
 						break;
 					case "release":
-						Finger.Release(Find(words[1]), false);
+						Finger.Release(Find(words[1]));
 						break;
 					case "drag":
 						Finger.Drag(Find(words[1]), new Vector2(Number(words[2]), Number(words[3])));

@@ -178,6 +178,8 @@ public class Body : MonoBehaviour, IPauseable {
     }
     private void SetMatureNowPrice()
     {
+        _matureNowButton = _matureNowRoot.GetComponentsInChildren<BodyMatureNowButton>(true)[0];
+        _matureNowButton.SetPrice(GameDataCenter.Instance.BribelixData.bribelixData.defaultMatureNowGemPrice);
     }
 
     public void StartGrowing(int index,

@@ -183,6 +183,8 @@ public class BodyController : MonoBehaviour
 
     private void RegisterDelegate()
     {
+        ShopController.Instance.onItemBought -= OnItemBought;
+        ShopController.Instance.onItemBought += OnItemBought;
     }
 
     public void OnFeedEaten(FoodFly feed)

@@ -33,7 +33,7 @@ public class BodyMatureNowButton : MonoBehaviour
         {
             if(_rootBody != null)
             {
-                _rootBody.BuyMatureNow();
+                _rootBody.ShowMatureNow();
             }
         }
     }

@@ -42,7 +42,6 @@ public class BribelixDataCenter : MonoBehaviour
 				if(isNewGame){
 						Debug.Log("StartGame New");
 						bribelixDynamic.StartNewGame();
-						TutorialController.Instance.Trigger(TutorialController.ETutorialTriggerTiming.GAME_START, null);
 				}
 					
 				FeedSpawnController.Instance.FetchCurrentLevelFeedPack();

@@ -61,6 +61,9 @@ public class FacebookSync : MonoBehaviour
 
 		FacebookManager.loginFailedEvent += OnLoginFailed;
 		FacebookManager.preLoginSucceededEvent += PreloginSuccess;
+		FacebookManager.sessionOpenedEvent += OnSessionOpened;
+		FacebookManager.graphRequestCompletedEvent += OnGraphSuccess;
+		FacebookManager.graphRequestFailedEvent += OnGraphFailed;
 		FacebookManager.reauthorizationFailedEvent += OnReauthFailed;
 		FacebookManager.reauthorizationSucceededEvent += OnReauthSuccessed;
 	}

@@ -116,6 +116,10 @@ public class FoodPackItemButton : MonoBehaviour
 
     private void SetPrice(FeedPackData data)
     {
+        int price = GameDataCenter.Instance.NewShopData.GetShopItemData(data.id).Coin;
+        _coinPriceLabel.gameObject.SetActive(true);
+        _gemPriceLabel.gameObject.SetActive(false);
+        _coinPriceLabel.text = price == 0 ? FERR_STRING : string.Empty + price;
     }
 
     #endregion

@@ -96,6 +96,8 @@ public class GroundController : MonoBehaviour
     void Start ()
     {
         RegisterBodyTailedDelegate();
+        ShopController.Instance.onItemBought -= OnItemBought;
+        ShopController.Instance.onItemBought += OnItemBought;
     }
 
     public void Initialize()

@@ -15,6 +15,8 @@ public class HudController : MonoBehaviour
 	[HideInInspector]
     public gaugeUI growBarGauge;
 
+    public BodyCDStatus bodyCDStatus;
+
     public static HudController Instance
     {
         get
@@ -61,7 +63,7 @@ public class HudController : MonoBehaviour
 
     public void SetMaxSlotCount(int count)
     {
-
+        bodyCDStatus.SetMaxCDSlot(count);
     }
 
     public void PushGrowUPCD(int index, float CD)
@@ -71,32 +73,32 @@ public class HudController : MonoBehaviour
 
     public void DeleteGrowUPCD(int index)
     {
-
+        bodyCDStatus.PushSlot(false);
     }
 
     public void AddGrowUpCDSlot(int count)
     {
-
+        bodyCDStatus.AddMaxCDSlot(count);
     }
 
     public void GrowUPCDStart(int index)
     {
-
+        bodyCDStatus.PushSlot(true);
     }
 
     public void GrowUPCDFinish(int index)
     {
-
+        bodyCDStatus.PushSlot(false);
     }
 
     public void ShowClock()
     {
-
+        bodyCDStatus.ShowClock();
     }
 
     public void HideClock()
     {
-
+        bodyCDStatus.HideClock();
     }
     #endregion
 }

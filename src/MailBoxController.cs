@@ -88,7 +88,7 @@ public class MailBoxController : MonoBehaviour {
 			case SocialMail.EMailType.USER_GIFT_REQ:
 			{
 				if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.GIFT_SEND)
-				    && !ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(inMailList[i].fbID))
+				    && ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(inMailList[i].fbID))
 				{
 					ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET].Remove(inMailList[i].fbID);
 					mailItem.buttonSprite.sprite2D = mailItem.buttonPressedSprite;
@@ -122,7 +122,7 @@ public class MailBoxController : MonoBehaviour {
 			case SocialMail.EMailType.USER_POKE:
 			{
 				if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.POKE_SEND)
-				    && !ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(inMailList[i].fbID))
+				    && ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(inMailList[i].fbID))
 				{
 					ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_GET].Remove(inMailList[i].fbID);
 					mailItem.buttonSprite.sprite2D = mailItem.buttonPressedSprite;
@@ -144,8 +144,8 @@ public class MailBoxController : MonoBehaviour {
 					isContainUserList = true;
 				}
 
-				// Unlike the other cases, a friend already present in GIFT_REQ_SEND counts as
-				// done; a missing key leaves the request button active.
+				// As in the gift request and poke cases, a friend already present in GIFT_REQ_SEND
+				// counts as done; a missing key leaves the request button active.
 				if ((ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.GIFT_REQ_SEND))
 				    && (ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_SEND].Contains(inMailList[i].fbID)))
 				{

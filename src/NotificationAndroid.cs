@@ -16,4 +16,14 @@ public class NotificationAndroid : MonoBehaviour {
         _nativeObj = new AndroidJavaObject("com.macaronics.notification.AlarmReceiver");
         _nativeObj.CallStatic("startAlarm", "BribelixTest", "Test notification", "Hello world~", 10);
     }
+
+    public void LocalPop(NotificationSetting setting) {
+        _nativeObj = new AndroidJavaObject("com.macaronics.notification.AlarmReceiver");
+        _nativeObj.CallStatic("startAlarm", "Bribelix", setting.title, setting.message, (int)setting.delay);
+    }
+
+    public void ClearLocalPop() {
+        _nativeObj = new AndroidJavaObject("com.macaronics.notification.AlarmReceiver");
+        _nativeObj.CallStatic("cancelAlarm");
+    }
 }

@@ -53,8 +53,8 @@ public class NotificationManager : MonoBehaviour {
 			notiSetting.message = LocalizationManager.Instance.GetText(LOCAL_SCHEDULED_POP_PREFIX + Random.Range(1, 4));
 			notiSetting.delay = scheduledPop[i];
 
-            // The setting goes to this object and its children; with DontRequireReceiver, nothing
-            // is scheduled and no error is raised if no component has LocalPop.
+            // The setting goes to this object and its children, to the platform's component
+            // (NotificationAndroid) that Attach adds.
             BroadcastMessage("LocalPop", notiSetting, SendMessageOptions.DontRequireReceiver);
 		}
 	}
@@ -72,6 +72,7 @@ public class NotificationManager : MonoBehaviour {
     }
 
 	public void ClearNotification() {
+		BroadcastMessage("ClearLocalPop", SendMessageOptions.DontRequireReceiver);
 	}
 }
 

@@ -450,6 +450,7 @@ public class ParseManager : Singleton<ParseManager> {
 								_receiverObj.AddToList(GIFT_GET_COLUMN, myID);
 								
 								_receiverObj.SaveAsync();
+								if (callback != null) callback(new List<GiftRecord> { new GiftRecord { sender = myID, receiver = receiverID } });
 							} else {
 								Debug.LogError ("Error: receiver " + receiverID + " not found!");
 							}

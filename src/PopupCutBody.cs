@@ -51,6 +51,7 @@ public class PopupCutBody : MonoBehaviour {
 	
 	public void PlayBodyPopup(GameObject bodyObj){
 		int TweenGroupID = 0;
+		int moneyBefore = ResultScreenController.Instance.totalResult.money;
 		// Runs first so the previous body leaves the dock before the new one takes its place.
 		PlayBodyFadeOut();
 		
@@ -165,6 +166,11 @@ public class PopupCutBody : MonoBehaviour {
 		//Enable for Animation
 		_currentBody.bodyAnimatorController.tailDock.gameObject.SetActive(true);
 		_currentBody.bodyAnimatorController.headDock.gameObject.SetActive(true);
+		
+		_currentPriceToBePlayed = ResultScreenController.Instance.totalResult.money - moneyBefore;
+		if(_currentPriceToBePlayed > 0){
+			Invoke("DelayedCoinAnimation", POP_UP_MONEY_DELAY);
+		}
 		
 		_bodyDock.gameObject.GetComponent<UIPlayTween>().tweenGroup = TweenGroupID;
 		_bodyDock.gameObject.GetComponent<UIPlayTween>().Play(true);

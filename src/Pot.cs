@@ -133,6 +133,8 @@ public class Pot : MonoBehaviour {
 		// The saved total is read back from the label, so the label text must stay a plain
 		// integer.
 		GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalWormTokens = int.Parse(_wormTokenNumberLabel.text);
+		GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin += ResultScreenController.Instance.totalResult.money;
+		_moneyNumberLabel.text = string.Empty + ResultScreenController.Instance.totalResult.money;
 		lengthBoosterController.Refresh();
 		_lengthRecordNotifier.SetActive(false);
 		_newBodyNotifier.SetActive(false);
@@ -158,6 +160,7 @@ public class Pot : MonoBehaviour {
 	public void OnLiftOver () {
 		// Only the reverse run, moving down, leads to Finish.
 		if(_liftTweener.direction == AnimationOrTween.Direction.Forward){
+			ToCollectionPanel();
 		}else{
 			Invoke ("Finish", MOVEDOWN_TO_FINISH_DELAY);
 		}
@@ -184,6 +187,7 @@ public class Pot : MonoBehaviour {
 		
 		_collectionPanel.gameObject.GetComponent<UIPlayTween>().tweenGroup = 0;
 		_collectionPanel.gameObject.GetComponent<UIPlayTween>().Play(true);
+		ResultScreenBackButton.Instance.onPressed = MoveDown;
 	}
 	
 	public void MoveDown () {

@@ -404,7 +404,7 @@ public class SaveDataCenter : MonoBehaviour
 
     private bool LoadCheck(){
         // check if length > lock limit, unlock research & collection
-        if(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxBodyLength > TutorialController.LOCK_MENU_UNTIL){
+        if(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord > TutorialController.LOCK_MENU_UNTIL){
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.isCollectionLocked = false;
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.isResearchLocked = false;
         }

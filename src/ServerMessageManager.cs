@@ -154,6 +154,13 @@ public class ServerMessageManager : MonoBehaviour {
 			Debug.Log("Empty gift req send!");
 		}
 
+		messageIDDictionary[EMessageType.POKE_SEND] = new List<string>();
+		if(serverRecord.pokeSend != null) {
+			for(int i=0; i<serverRecord.pokeSend.Count; i++) {
+				messageIDDictionary[EMessageType.POKE_SEND].Add(serverRecord.pokeSend[i].receiver);
+			}
+		}
+
 		messageIDDictionary[EMessageType.POKE_GET] = new List<string>();
 		if(serverRecord.pokeGet != null) {
 			for(int i=0; i<serverRecord.pokeGet.Count; i++) {

@@ -48,8 +48,8 @@ public class ShopButtonController : MonoBehaviour {
 	}
 	private bool CheckPrice(Transform target)
 	{
-		int coinPrice = 0;
-		int gemPrice = 0;
+		int coinPrice = target.GetComponent<ShopItemButton>().itemData.price;
+		int gemPrice = target.GetComponent<ShopItemButton>().itemData.gemPrice;
 		
 		int totalCoin = GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin;
 		int totalGem = GameDataCenter.Instance.BribelixData.bribelixDynamic.totalGem;

@@ -154,12 +154,14 @@ public class ShopController : MonoBehaviour {
 	{
 		EBuyResult result = EBuyResult.FAILED_UNKNOWN;
 		ShopItemData fakeItem = new ShopItemData();
+		fakeItem.price = GameDataCenter.Instance.NewShopData.GetShopItemData(feedpack.id).Coin;
+		result = CheckMoney(fakeItem);
 		if (onFoodpackBought != null)
 			onFoodpackBought(feedpack, result);
 		
 		if (IsPurchaseSuccess(result))
 		{
-			
+			GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin -= fakeItem.price;
 		}
 		
 		return result;

@@ -267,6 +267,9 @@ public class ShopListButton : MonoBehaviour
 			case ShopListButton.EButtonStatus.BUY:
 				NewShopController.Instance._shopDetailPage.BuyItem();
 				break;
+			case ShopListButton.EButtonStatus.EQUIPPED:
+				NewShopController.Instance.SetDetailPage(this.data);
+				break;
 			case ShopListButton.EButtonStatus.BUY_IAP:
 				if (!ADController.Instance.isInternetAvailable())
 				{

@@ -356,12 +356,16 @@ public class TutorialController : MonoBehaviour
 	
 	public void ShowSmallCanvas()
 	{
-	
+		popupPanel.transform.FindChild("BG").gameObject.GetComponent<UI2DSprite>().sprite2D = popupBGTextOnly;
+		popupPanel.transform.FindChild("ContentDock").localPosition = popupPanel.transform.FindChild("ContentDock").gameObject.GetComponent<TweenPosition>().to;
+		CallNextCompleteFunction();
 	}
 	
 	public void ShowFullCanvas()
 	{
-	
+		popupPanel.transform.FindChild("BG").gameObject.GetComponent<UI2DSprite>().sprite2D = popupBG;
+		popupPanel.transform.FindChild("ContentDock").localPosition = popupPanel.transform.FindChild("ContentDock").gameObject.GetComponent<TweenPosition>().from;
+		CallNextCompleteFunction();
 	}
 	
 	public void SetPopupText()

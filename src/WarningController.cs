@@ -65,6 +65,8 @@ public class WarningController : MonoBehaviour
         BodyController.Instance.onBodyCut += new BodyController.OnBodyCutDelegate(OnBodyCut);
         BodyController.Instance.onBodyGrownUp -= new BodyController.OnBodyGrownUp(OnBodyGrownUp);
         BodyController.Instance.onBodyGrownUp += new BodyController.OnBodyGrownUp(OnBodyGrownUp);
+        ShopController.Instance.onItemBought -= OnItemBought;
+        ShopController.Instance.onItemBought += OnItemBought;
     }
 
     public void Clear()

@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (FB, FBResult, HttpMethod), written for this project's
 // callers. Login signs in the local graph's user (LocalGraph); API answers from the graph file and keeps
-// posted scores there. Callbacks run at once, inside the call.
+// posted scores there. Each call is answered after it returns, on the main thread (MainThread.Post), as
+// the SDK answers once Facebook did. Init also makes graph.facebook.com's picture URLs answer from the
+// graph (WWW.Servers), as profile pictures are fetched by URL.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,22 +44,29 @@ namespace Facebook
 		public static string UserId { get { return LocalGraph.SignedInId ?? ""; } }
 		public static string AppId { get { return "local-app"; } }
 
-		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
+		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
 		{
-			IsInitialized = true;
-			if (onInitComplete != null) onInitComplete();
+			WWW.Servers["graph.facebook.com"] = LocalGraph.Picture;
+			MainThread.Post(() =>
+			{
+				IsInitialized = true;
+				if (onInitComplete != null) onInitComplete();
+			});
 		}
 
 		public static void ActivateApp() { }
 
-		public static void Login(string scope = "", FacebookDelegate callback = null)
+		public static void Login(string scope, FacebookDelegate callback)
 		{
-			string error;
-			string id = LocalGraph.SignIn(out error);
-			FBResult result;
-			if (id == null) result = new FBResult("", error);
-			else result = new FBResult(Json.Serialize(new Dictionary<string, object> { { "is_logged_in", true }, { "user_id", id }, { "access_token", "local-token-" + id } }));
-			if (callback != null) callback(result);
+			MainThread.Post(() =>
+			{
+				string error;
+				string id = LocalGraph.SignIn(out error);
+				FBResult result;
+				if (id == null) result = new FBResult("", error);
+				else result = new FBResult(Json.Serialize(new Dictionary<string, object> { { "is_logged_in", true }, { "user_id", id }, { "access_token", "local-token-" + id } }));
+				if (callback != null) callback(result);
+			});
 		}
 
 		public static void Logout()
@@ -67,21 +76,25 @@ namespace Facebook
 
 		/// <summary>
 		/// Answers "/me" (with ?fields=), "/{id}", "/{id}/friends", "/{app}/scores" (me and friends),
-		/// "/{id}/scores" (GET that user's, POST the signed-in user's, form "score") and "/{id}/picture".
+		/// "/{id}/scores" (GET that user's, POST the signed-in user's, form "score"), "/me/feed" (POST: printed and kept as the user's "feed")
+		/// and "/{id}/picture".
 		/// A leading version ("v2.1/") is skipped.
 		/// </summary>
-		public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+		public static void API(string query, HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData)
 		{
-			FBResult result;
-			try
+			MainThread.Post(() =>
 			{
-				result = Answer(query, method, formData);
-			}
-			catch (Exception e)
-			{
-				result = new FBResult("", e.Message);
-			}
-			if (callback != null) callback(result);
+				FBResult result;
+				try
+				{
+					result = Answer(query, method, formData);
+				}
+				catch (Exception e)
+				{
+					result = new FBResult("", e.Message);
+				}
+				if (callback != null) callback(result);
+			});
 		}
 
 		static FBResult Answer(string query, HttpMethod method, Dictionary<string, string> formData)
@@ -143,6 +156,15 @@ namespace Facebook
 				LocalGraph.FindUser(root, UserId)["score"] = (long)score;
 				LocalGraph.Save(root);
 				return Text(new Dictionary<string, object> { { "success", true } });
+			}
+			if (edge == "feed" && method == HttpMethod.POST && formData != null && formData.ContainsKey("message"))
+			{
+				Debug.Log("Facebook post: " + formData["message"] + (formData.ContainsKey("link") ? " [" + formData["link"] + "]" : ""));
+				var me = LocalGraph.FindUser(root, UserId);
+				if (!(me.ContainsKey("feed") && me["feed"] is List<object>)) me["feed"] = new List<object>();
+				((List<object>)me["feed"]).Add(formData.ToDictionary(p => p.Key, p => (object)p.Value));
+				LocalGraph.Save(root);
+				return Text(new Dictionary<string, object> { { "id", UserId + "_post" } });
 			}
 			if (edge == "picture" && method == HttpMethod.GET)
 			{

@@ -104,17 +104,25 @@ namespace Facebook
 			return SignedInId;
 		}
 
+		/// <summary>graph.facebook.com as a web server: "/{id}/picture" of a user the graph holds (a blank picture), else nothing.</summary>
+		public static byte[] Picture(Uri url)
+		{
+			var segments = url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			if (segments.Length != 2 || segments[1] != "picture" || FindUser(Load(), segments[0]) == null) return null;
+			return new byte[0];
+		}
+
 		public static void SignOut()
 		{
 			SignedInId = null;
 		}
 
-		/// <summary>The user's own fields as the graph's user node answers them (no friends or score).</summary>
+		/// <summary>The user's own fields as the graph's user node answers them (no friends, score or feed).</summary>
 		public static Dictionary<string, object> Profile(Dictionary<string, object> user)
 		{
 			var profile = new Dictionary<string, object>();
 			foreach (var pair in user)
-				if (pair.Key != "friends" && pair.Key != "score") profile[pair.Key] = pair.Value;
+				if (pair.Key != "friends" && pair.Key != "score" && pair.Key != "feed") profile[pair.Key] = pair.Value;
 			return profile;
 		}
 

@@ -1,7 +1,7 @@
 // Stand-in for the Firebase REST plugin's client (Firebase, IFirebase, AuthData, FirebaseError), written
 // for this project's callers. Anonymous sign-in gives a uid kept in the device's data folder
 // (Application.persistentDataPath, GAME_DATA_DIR), so the same folder signs in as the same user.
-// Callbacks run at once, inside the call.
+// The answer comes after the call returns, on the main thread (MainThread.Post), as the plugin's does.
 using System;
 using System.IO;
 using UnityEngine;
@@ -50,6 +50,11 @@ public class Firebase : IFirebase
 	}
 
 	public void AuthAnonymously(Action<AuthData> onSuccess, Action<FirebaseError> onError)
+	{
+		MainThread.Post(() => SignIn(onSuccess, onError));
+	}
+
+	void SignIn(Action<AuthData> onSuccess, Action<FirebaseError> onError)
 	{
 		string uid;
 		try

@@ -10,9 +10,9 @@
 //                                    OnClick to it if released on it without dragging, or OnDrop(pressed)
 //                                    to go if released elsewhere
 //   UICamera.Tap(go, screenPos)      Press then Release: a click
-// Each returns false and sends nothing when no finger could reach go: go is inactive, its collider
-// is disabled, or the UICameras that see its layer are all switched off (useTouch and useMouse
-// false, or disabled). With no active UICamera in the scene every object is reachable.
+// Each returns false and sends nothing when no finger could reach go (UICamera.CanReach): go is
+// inactive, its collider is disabled, or the UICameras that see its layer are all switched off
+// (useTouch and useMouse false, or disabled). With no active UICamera every object is reachable.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +63,7 @@ public class UICamera : MonoBehaviour
 
 	public static bool Release(GameObject go, Vector2 screenPos)
 	{
-		var target = pressed != null ? pressed : go;
+		var target = ReferenceEquals(pressed, null) ? go : pressed;
 		bool click = !dragged && target == go;
 		pressed = null;
 		dragged = false;
@@ -180,11 +180,6 @@ public class EventDelegate
 		return true;
 	}
 
-	public override string ToString()
-	{
-		return callback != null ? callback.Method.Name : (target != null ? target.GetType().Name : "null") + "/" + methodName;
-	}
-
 	/// <summary>Runs every entry of the list, in order (entries added meanwhile wait for the next run).</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
@@ -221,7 +216,7 @@ public class EventDelegate
 /// <summary>
 /// A camera moved by finger drags (Drag), gliding on after release by its momentum and springing back
 /// inside rootForBounds' widgets when it ends outside. currentMomentum points the way the finger went,
-/// in local units: the camera will still glide by -currentMomentum.
+/// in local units: the camera will still glide by -currentMomentum (it dies down while the finger holds).
 /// </summary>
 public class UIDraggableCamera : MonoBehaviour
 {
@@ -257,9 +252,10 @@ public class UIDraggableCamera : MonoBehaviour
 
 	void Update()
 	{
-		if (pressed || currentMomentum == Vector2.zero) return;
+		if (currentMomentum == Vector2.zero) return;
 		var step = currentMomentum * (1f - Mathf.Exp(-9f * Time.unscaledDeltaTime));
 		currentMomentum -= step;
+		if (pressed) return; // a held finger only damps the momentum
 		transform.localPosition -= new Vector3(step.x, step.y, 0f);
 		if (currentMomentum.magnitude < 0.5f || ConstrainToBounds()) currentMomentum = Vector2.zero;
 	}

@@ -2,10 +2,15 @@
 // GooglePurchase, GoogleSkuInfo), written for this project's callers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Prime31
 {
-	/// <summary>The billing events. GoogleIAB raises them synchronously, from inside the call that caused them.</summary>
+	/// <summary>
+	/// The billing events. GoogleIAB raises them synchronously, from inside the call that caused them,
+	/// to the listeners that are still alive: a script whose object is gone (a fresh start of the
+	/// engine in the same process) hears nothing.
+	/// </summary>
 	public static class GoogleIABManager
 	{
 		public static event Action billingSupportedEvent;
@@ -17,40 +22,46 @@ namespace Prime31
 		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 		public static event Action<string> consumePurchaseFailedEvent;
 
+		static IEnumerable<T> Live<T>(T handlers) where T : Delegate
+		{
+			if (handlers == null) return Enumerable.Empty<T>();
+			return handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null).Cast<T>();
+		}
+
 		internal static void RaiseBillingSupported()
 		{
-			if (billingSupportedEvent != null)
-				billingSupportedEvent();
+			foreach (var handler in Live(billingSupportedEvent))
+				handler();
 		}
 
 		internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus)
 		{
-			if (queryInventorySucceededEvent != null)
-				queryInventorySucceededEvent(purchases, skus);
+			foreach (var handler in Live(queryInventorySucceededEvent))
+				handler(purchases, skus);
 		}
 
 		internal static void RaisePurchaseSucceeded(GooglePurchase purchase)
 		{
-			if (purchaseSucceededEvent != null)
-				purchaseSucceededEvent(purchase);
+			foreach (var handler in Live(purchaseSucceededEvent))
+				handler(purchase);
 		}
 
 		internal static void RaisePurchaseFailed(string error, int response)
 		{
-			if (purchaseFailedEvent != null)
-				purchaseFailedEvent(error, response);
+			foreach (var handler in Live(purchaseFailedEvent))
+				handler(error, response);
 		}
 
 		internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase)
 		{
-			if (consumePurchaseSucceededEvent != null)
-				consumePurchaseSucceededEvent(purchase);
+			foreach (var handler in Live(consumePurchaseSucceededEvent))
+				handler(purchase);
 		}
 
 		internal static void RaiseConsumePurchaseFailed(string error)
 		{
-			if (consumePurchaseFailedEvent != null)
-				consumePurchaseFailedEvent(error);
+			foreach (var handler in Live(consumePurchaseFailedEvent))
+				handler(error);
 		}
 	}
 

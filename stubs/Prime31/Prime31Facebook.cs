@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Facebook plugin for Android (FacebookAndroid, FacebookManager, P31Error, Json)
 // and the Facebook result shapes its callers decode (FacebookMeResult, FacebookFriendsResult,
 // FacebookFriend), written for this project's callers. It signs in to the same local session and graph
-// file as the FB SDK stand-in; each call raises its FacebookManager events at once, inside the call.
+// file as the FB SDK stand-in; each call raises its FacebookManager events after it returns, on the main
+// thread (MainThread.Post), as the plugin's messages arrive.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,25 +74,27 @@ namespace Prime31
 		/// <summary>Signs in the local graph's user: preLoginSucceeded, then sessionOpened; loginFailed when the graph has no such user.</summary>
 		public static void login()
 		{
-			string error;
-			if (LocalGraph.SignIn(out error) == null)
+			MainThread.Post(() =>
 			{
-				FacebookManager.RaiseLoginFailed(new P31Error(error));
-				return;
-			}
-			FacebookManager.RaisePreLoginSucceeded();
-			FacebookManager.RaiseSessionOpened();
+				string error;
+				if (LocalGraph.SignIn(out error) == null)
+				{
+					FacebookManager.RaiseLoginFailed(new P31Error(error));
+					return;
+				}
+				FacebookManager.RaisePreLoginSucceeded();
+				FacebookManager.RaiseSessionOpened();
+			});
 		}
 
 		/// <summary>Grants the permissions to an open session; fails without one.</summary>
 		public static void reauthorizeWithPublishPermissions(string[] permissions, FacebookSessionDefaultAudience defaultAudience)
 		{
-			if (!isSessionValid())
+			MainThread.Post(() =>
 			{
-				FacebookManager.RaiseReauthorizationFailed(new P31Error("No open Facebook session"));
-				return;
-			}
-			FacebookManager.RaiseReauthorizationSucceeded();
+				if (!isSessionValid()) FacebookManager.RaiseReauthorizationFailed(new P31Error("No open Facebook session"));
+				else FacebookManager.RaiseReauthorizationSucceeded();
+			});
 		}
 
 		/// <summary>Prints what the dialog would post.</summary>

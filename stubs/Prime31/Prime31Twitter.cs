@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Twitter plugin for Android (TwitterAndroid, TwitterManager), written for this
 // project's callers (src/TwitterShareAndroid.cs). The login dialog signs in a local user at once; a post
-// is printed instead of sent. Each call raises its TwitterManager events at once, inside the call.
+// is printed instead of sent. Each call raises its TwitterManager events after it returns, on the main
+// thread (MainThread.Post), as the plugin's messages arrive.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,13 +39,16 @@ public static class TwitterAndroid
 	/// <summary>Signs in the local user; fails before init.</summary>
 	public static void showLoginDialog(bool useExternalBrowserForAuthentication)
 	{
-		if (!initialized)
+		MainThread.Post(() =>
 		{
-			TwitterManager.RaiseLoginFailed("Twitter is not initialized");
-			return;
-		}
-		loggedIn = true;
-		TwitterManager.RaiseLoginSucceeded(LocalUserName);
+			if (!initialized)
+			{
+				TwitterManager.RaiseLoginFailed("Twitter is not initialized");
+				return;
+			}
+			loggedIn = true;
+			TwitterManager.RaiseLoginSucceeded(LocalUserName);
+		});
 	}
 
 	public static void postStatusUpdate(string status)
@@ -60,17 +64,20 @@ public static class TwitterAndroid
 	/// <summary>Prints the post and answers with the posted tweet's text and author.</summary>
 	static void Post(string status, byte[] image)
 	{
-		if (!loggedIn)
+		MainThread.Post(() =>
 		{
-			TwitterManager.RaiseRequestDidFail("Not logged in to Twitter");
-			return;
-		}
-		Debug.Log("Twitter post: " + status + (image == null ? "" : " [image, " + image.Length + " bytes]"));
-		var tweet = new Dictionary<string, object>
-		{
-			{ "text", status },
-			{ "user", new Dictionary<string, object> { { "screen_name", LocalUserName } } },
-		};
-		TwitterManager.RaiseRequestDidFinish(tweet);
+			if (!loggedIn)
+			{
+				TwitterManager.RaiseRequestDidFail("Not logged in to Twitter");
+				return;
+			}
+			Debug.Log("Twitter post: " + status + (image == null ? "" : " [image, " + image.Length + " bytes]"));
+			var tweet = new Dictionary<string, object>
+			{
+				{ "text", status },
+				{ "user", new Dictionary<string, object> { { "screen_name", LocalUserName } } },
+			};
+			TwitterManager.RaiseRequestDidFinish(tweet);
+		});
 	}
 }

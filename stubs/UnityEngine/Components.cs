@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's built-in components (renderers, colliders and trigger physics,
 // camera, audio, particles, text mesh, legacy animation), written for this project's callers. Nothing
-// is drawn or heard: each keeps the state its callers set and read.
+// is drawn or heard: each keeps the state its callers set and read (an AudioSource prints what it plays).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -262,7 +262,11 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return playing; } }
 
-		public void Play() { playing = clip != null; }
+		public void Play()
+		{
+			playing = clip != null;
+			if (playing) Debug.Log("Audio: " + gameObject.name + " plays " + clip.name + (mute ? " (muted)" : ""));
+		}
 		public void Play(ulong delay) { Play(); }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }

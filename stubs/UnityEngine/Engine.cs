@@ -205,10 +205,15 @@ namespace UnityEngine
 		/// <summary>Forgets every object and timer, for a fresh start in the same process (tests).</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToList()) go.destroyed = true;
+			foreach (var go in objects.ToList())
+			{
+				go.destroyed = true;
+				foreach (var c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			destroys.Clear();
 			invokes.Clear();
+			MainThread.Clear();
 			coroutines.Clear();
 			levelToLoad = -1;
 			Time.Reset();
@@ -374,6 +379,12 @@ namespace UnityEngine
 
 		// ---------------------------[INSTANTIATE]---------------------------
 
+		/// <summary>Instantiate with the clone placed under the parent before it wakes (as a scene file holds it).</summary>
+		public static Object InstantiateUnder(Object original, Transform parent)
+		{
+			return Clone(original, null, null, parent);
+		}
+
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -410,7 +421,7 @@ namespace UnityEngine
 			foreach (var c in src.components)
 			{
 				if (c is Transform || c.destroyed) continue;
-				var nc = (Component)Activator.CreateInstance(c.GetType());
+				var nc = (Component)Activator.CreateInstance(c.GetType(), true);
 				nc.Attach(go);
 				go.components.Add(nc);
 				map[c] = nc;

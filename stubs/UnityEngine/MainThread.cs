@@ -1,6 +1,7 @@
-// Stand-in for Unity's main thread as task continuations see it, written for this project's callers
-// (the Parse callers' ContinueWith): continuations that scripts start on the main thread without naming
-// a scheduler run on the main thread too, before the frame (or the Run) that started them ends.
+// Stand-in for Unity's main thread as task continuations and plugin callbacks see it, written for this
+// project's callers (the Parse callers' ContinueWith, the social plugins' answers): continuations that
+// scripts start on the main thread without naming a scheduler, and callbacks the plugin stand-ins post,
+// run on the main thread after the work that started them, before the frame (or the Run) ends.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -33,6 +34,18 @@ namespace UnityEngine
 			work.RunSynchronously(instance);
 			instance.RunQueued();
 			if (work.IsFaulted) ExceptionDispatchInfo.Capture(work.Exception.InnerException).Throw();
+		}
+
+		/// <summary>Runs the action on the main thread after the current work: at the end of the current Run, else in the next frame.</summary>
+		public static void Post(Action action)
+		{
+			new Task(action).Start(instance);
+		}
+
+		/// <summary>Drops what is queued, for a fresh start in the same process (Engine.Reset).</summary>
+		internal static void Clear()
+		{
+			lock (instance.queue) instance.queue.Clear();
 		}
 
 		void RunQueued()

@@ -31,6 +31,9 @@ namespace UnityEngine
 		/// <summary>Host name to base address (scheme://host:port) that requests to it go to instead.</summary>
 		public static readonly Dictionary<string, string> Redirects = new Dictionary<string, string>();
 
+		/// <summary>Host name to an in-process stand-in server: the answer's bytes for a GET URL, null for "404 Not Found".</summary>
+		public static readonly Dictionary<string, Func<Uri, byte[]>> Servers = new Dictionary<string, Func<Uri, byte[]>>();
+
 		readonly Task task;
 		byte[] body = new byte[0];
 
@@ -44,6 +47,17 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Uri uri;
+			Func<Uri, byte[]> server;
+			if (postData == null && Uri.TryCreate(url, UriKind.Absolute, out uri) && Servers.TryGetValue(uri.Host, out server))
+			{
+				body = server(uri);
+				error = body == null ? "404 Not Found" : null;
+				body = body ?? new byte[0];
+				responseHeaders = new Dictionary<string, string>();
+				task = Task.CompletedTask;
+				return;
+			}
 			task = Send(Redirect(url), postData, headers ?? new Dictionary<string, string>());
 		}
 

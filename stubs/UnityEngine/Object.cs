@@ -129,7 +129,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
-			var c = (Component)Activator.CreateInstance(type);
+			var c = (Component)Activator.CreateInstance(type, true);
 			Serialization.FillDefaults(c);
 			c.Attach(this);
 			components.Add(c);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's device bridges (AndroidJavaClass / AndroidJavaObject), Social and the
 // immediate-mode GUI, written for this project's callers. The device, the OS and drawing are not
-// rebuilt: Java calls answer a default value, Social signs in a local user and keeps reported scores,
+// rebuilt: Java calls are logged and answer a default value, Social signs in a local user and keeps reported scores,
 // GUI draws nothing and no GUI button is ever pressed.
 using System;
 using System.Collections.Generic;
@@ -20,9 +20,12 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void Call(string methodName, params object[] args) { Console.WriteLine("Android " + className + "." + methodName); }
+		/// <summary>A call the device would carry out: logged with its arguments.</summary>
+		static void Log(string what, object[] args) { Debug.Log("Android " + what + "(" + string.Join(", ", args) + ")"); }
+
+		public void Call(string methodName, params object[] args) { Log(className + "." + methodName, args); }
 		public T Call<T>(string methodName, params object[] args) { return Default<T>(className + "." + methodName); }
-		public void CallStatic(string methodName, params object[] args) { Console.WriteLine("Android " + className + "." + methodName); }
+		public void CallStatic(string methodName, params object[] args) { Log(className + "." + methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(className + "." + methodName); }
 		public T Get<T>(string fieldName) { return Default<T>(className + "." + fieldName); }
 		public T GetStatic<T>(string fieldName) { return Default<T>(className + "." + fieldName); }

@@ -167,7 +167,15 @@ namespace UnityEngine
 				Populate(value, (JObject)token, root);
 				return value;
 			}
+			if (token is JArray && (type == typeof(Vector3) || type == typeof(Vector2))) return ReadVector((JArray)token, type);
 			return token.ToObject(type);
+		}
+
+		/// <summary>A vector written as a list of numbers ([x, y] or [x, y, z]).</summary>
+		static object ReadVector(JArray a, Type type)
+		{
+			var v = new Vector3((float)a[0], (float)a[1], a.Count > 2 ? (float)a[2] : 0f);
+			return type == typeof(Vector2) ? (object)new Vector2(v.x, v.y) : v;
 		}
 
 		/// <summary>Builds a GameObject tree from the prefab form: name, active, layer, position, scale, components, children.</summary>
@@ -186,9 +194,9 @@ namespace UnityEngine
 			if (node["active"] != null) go.activeSelfValue = (bool)node["active"];
 			if (node["layer"] != null) go.layer = (int)node["layer"];
 			if (node["tag"] != null) go.tag = (string)node["tag"];
-			if (node["position"] != null) go.transform.localPosition = node["position"].ToObject<Vector3>();
-			if (node["scale"] != null) go.transform.localScale = node["scale"].ToObject<Vector3>();
-			if (node["rotation"] != null) go.transform.localEulerAngles = node["rotation"].ToObject<Vector3>();
+			if (node["position"] != null) go.transform.localPosition = (Vector3)Read(node["position"], typeof(Vector3), go);
+			if (node["scale"] != null) go.transform.localScale = (Vector3)Read(node["scale"], typeof(Vector3), go);
+			if (node["rotation"] != null) go.transform.localEulerAngles = (Vector3)Read(node["rotation"], typeof(Vector3), go);
 			foreach (JObject c in (JArray)node["components"] ?? new JArray())
 			{
 				var type = Engine.FindType((string)c["type"]);

@@ -38,6 +38,13 @@ namespace Game.Tests
 			return Lines.Skip(from).ToList();
 		}
 
+		/// <summary>The new-game path: title tap, intro skipped, naming page, a name submitted, the tap that enters the game.</summary>
+		public List<string> EnterNewGame(string name = "Bob")
+		{
+			return Run("wait 1", "tap Opening/TitlePage", "wait 1", "press Opening", "wait 0.5", "tap Opening", "wait 1",
+				"type Opening/Naming/Input " + name, "tap Opening/Naming/Submit", "wait 1", "tap Opening", "wait 2");
+		}
+
 		public bool Printed(string text) { return Lines.Any(l => l.Contains(text)); }
 
 		public void Dispose() { Debug.onLog -= Lines.Add; }
