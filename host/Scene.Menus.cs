@@ -224,6 +224,7 @@ namespace Host
 
 			// Cheat panel (F11): seven quick taps on the hidden corner open it.
 			var cheat = Add<CheatManager>("CHEAT");
+			cheat.transform.localPosition = new Vector3(3000f, 0f, 0f);
 			Button("Menu/CheatCorner", cheat, "TryToEnterCheat");
 			Button("CHEAT/MoneyPlus", cheat, "OnMoneyPlusButton");
 			Button("CHEAT/MoneyPlus1000", cheat, "OnMoneyPlus1000Button");

@@ -16,12 +16,13 @@ namespace Host
 			Add<UnityDataConnector>("Tools/DataConnector").webServiceUrl = Session.ServicesUrl;
 			Add<GoogleDocFetcher>("Tools/GoogleDocFetcher");
 			const string sync = "Tools/SyncData";
+			var syncer = Add<RuntimeSyncDataController>(sync);
 			var popup = Add<UIPopupList>(sync);
-			popup.onChange.Add(new EventDelegate(Add<RuntimeSyncDataController>(sync), "OnListSelectionChange"));
+			popup.onChange.Add(new EventDelegate(syncer, "OnListSelectionChange"));
 			Set(popup, "valueText", "BodyData");
 			Add<UILabel>(sync + "/Label").text = "BodyData";
 			Add<BoxCollider>(sync + "/SyncButton");
-			Add<UIButton>(sync + "/SyncButton").onClick.Add(new EventDelegate(Obj(sync).GetComponent<RuntimeSyncDataController>(), "SyncData"));
+			Add<UIButton>(sync + "/SyncButton").onClick.Add(new EventDelegate(syncer, "SyncData"));
 			Add<PlaySelectedButtonSFX>(sync + "/SyncButton");
 
 			// H3: the debug label others write to, and the editor helpers that run in the scene.
@@ -36,7 +37,7 @@ namespace Host
 			Add<ScanUILabelAndTextMesh>(h);
 			Add<ForceUpdateUIPanel>(h);
 			Add<CharboostManager>(h);
-			Add<Camera>(h + "/Viewport");
+			Add<Camera>(h + "/Viewport").cullingMask = 0;
 			var viewport = Add<UIViewport>(h + "/Viewport");
 			Add<OrthoCameraResolutionAdapter>(h + "/Viewport");
 			viewport.topLeft = Obj(h + "/Viewport/TopLeft").transform;
@@ -48,18 +49,23 @@ namespace Host
 			Add<ParticleLayerChanger>(h + "/Particles/Effect").particleLayer = "Default";
 			Add<LinkPosition>(h + "/Particles")._linkTarget = viewport.topLeft;
 
-			// H2: the test components that stand alone, and those beside the component they drive.
+			// H2: the test components that stand alone, and those beside the component they drive; their
+			// inspector values are read from Data/Scene/<Test>.fields.json.
 			Add<GiftManagerTest>("Tools/Tests");
 			Add<ParseTest>("Tools/Tests").enabled = false; // its Start writes to Parse: enabled by `set`
 			Add<LeaderboardTest>("Tools/Tests");
-			Add<ShopControllerTest>("Tools/Tests");
+			var shopTest = Add<ShopControllerTest>("Tools/Tests");
+			foreach (var buy in new[] { "BuySlot", "BuyLength" })
+			{
+				Add<BoxCollider>("Tools/Tests/" + buy);
+				Add<UIButton>("Tools/Tests/" + buy).onClick.Add(new EventDelegate(shopTest, "Test" + buy));
+			}
 			Add<ResultScreenControllerTest>("Tools/Tests");
+			Add<FoodpackPatternDataTest>("Tools/Tests");
 			var spawnButton = Add<BoxCollider>("Tools/Tests/SpawnTest").gameObject;
 			Link(() =>
 			{
-				var data = Find("GameDataCenter");
-				Add<FoodpackPatternDataTest>("Tools/Tests").rawDataList = data.GetComponentsInChildren<FoodpackPatternDataCenter>(true)[0].rawData;
-				Beside<BodyController, BodyControllerTest>().bodyData = data.GetComponentsInChildren<BodyDataCenter>(true)[0].BodyDataList[0];
+				Beside<BodyController, BodyControllerTest>();
 				var spawn = Beside<FeedSpawnController, FeedSpawnControllerTest>();
 				spawn.targetButton = spawnButton;
 				spawnButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(spawn, "StartSpawnTest"));
@@ -71,10 +77,10 @@ namespace Host
 			});
 		}
 
-		/// <summary>A test component on the object of the scene's one T, which it drives.</summary>
+		/// <summary>A test component on the object of the scene's T, which it drives.</summary>
 		static TTest Beside<T, TTest>() where T : Component where TTest : Component
 		{
-			var go = roots.SelectMany(r => r.GetComponentsInChildren<T>(true)).Single().gameObject;
+			var go = roots.SelectMany(r => r.GetComponentsInChildren<T>(true)).First().gameObject;
 			return go.GetComponent<TTest>() ?? go.AddComponent<TTest>();
 		}
 	}

@@ -235,7 +235,7 @@ namespace UnityEngine
 				if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
 				if (inv.repeat > 0f) inv.at += inv.repeat;
 				else invokes.Remove(inv);
-				if (!inv.owner.gameObject.activeInHierarchy) continue;
+				// As in Unity, an Invoke still runs when its object has been deactivated meanwhile.
 				var m = Messages.Find(inv.owner.GetType(), inv.method);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 				else Messages.Call(inv.owner, m, null);

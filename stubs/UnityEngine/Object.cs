@@ -60,11 +60,15 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		/// <summary>As Unity's, the array's element type is the type asked for (callers cast it: `as SpriteRenderer[]`).</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			if (type == typeof(GameObject)) return Engine.SceneObjects().Where(g => g.activeInHierarchy).ToArray();
-			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+			var found = type == typeof(GameObject) ? Engine.SceneObjects().Where(g => g.activeInHierarchy).Cast<Object>().ToArray()
+				: Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
 				.Where(c => type.IsInstanceOfType(c) && !c.destroyed).Cast<Object>().ToArray();
+			var typed = Array.CreateInstance(type, found.Length);
+			found.CopyTo(typed, 0);
+			return (Object[])typed;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -175,6 +176,9 @@ namespace Game.Tests
 					Assert.Contains(lines, l => l.StartsWith("[LOGIN] Connect Success!"));
 					Assert.Contains("[Option/Panel/FacebookLinked]", lines);
 					Assert.DoesNotContain("[Option/Panel/Facebook]", lines);
+					lines = game.Run("tap Option/Panel/FacebookLinked", "show Option");
+					Assert.Contains("Analytics event: Option_Facebook/Disconnect//0", lines);
+					Assert.Contains("[Option/Panel/Facebook]", lines);
 				}
 			});
 		}
@@ -229,6 +233,277 @@ namespace Game.Tests
 						Assert.Equal(attempt.Item2, lines.Contains("Option/LinkDevice/Confirm/Message: The code is wrong or has expired."));
 					}
 			});
+		}
+	
+		static BribelixDynamicData Data { get { return GameDataCenter.Instance.BribelixData.bribelixDynamic.data; } }
+
+		/// <summary>
+		/// One more body segment the player's way: the cheat's grow-now, then the mouth held open until a
+		/// food is eaten; then the new body page and any rate-us popup closed, the tutorial popups read,
+		/// and a drag back up from the soil.
+		/// </summary>
+		static List<string> Grow(Game game)
+		{
+			int count = BodyController.Instance.bodyCount;
+			var lines = new List<string>();
+			for (int t = 0; t < 20 && BodyController.Instance.bodyCount == count; t++)
+				lines.AddRange(game.Run("tap CHEAT/GrowNow", "press Bribelix/HeadParts/EatCollider", "wait 1.5", "release Bribelix/HeadParts/EatCollider", "wait 0.5"));
+			Assert.Equal(count + 1, BodyController.Instance.bodyCount);
+			lines.AddRange(game.Run("wait 4", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1", "tap Popups/RateReminder/Root/No", "wait 2", "show Tutorial",
+				"tap Tutorial/PopupPanel", "wait 2", "tap Tutorial/PopupPanel", "wait 2",
+				"press Cameras/Camera/TouchDetect", "drag Cameras/Camera/TouchDetect 0 -1500", "wait 0.5", "release Cameras/Camera/TouchDetect", "wait 3"));
+			return lines;
+		}
+
+		// F4 (and F7's name variable): a new game runs the tutorial table from GAME_START to the end: its
+		// popups, the probed press and buttons, the gifts at lengths 1 and 4, the menu locks.
+		[Fact]
+		public void NewGameRunsTheTutorialToTheEnd()
+		{
+			using (var game = new Game())
+			{
+				var lines = game.EnterNewGame("Bob");
+				lines.AddRange(game.Run("show Tutorial", "tap Tutorial/PopupPanel", "wait 2", "show Tutorial", "tap Tutorial/PopupPanel", "wait 2", "show Tutorial"));
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Hi Bob! I'm so hungry.", lines);
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Press and hold on me to open my mouth. Let go to close it.", lines);
+				Assert.Contains("Tutorial/ClickMask/MaskDock/TutorialClickMask(Clone)/Text: Press here to open the mouth!", lines);
+				Assert.True(Data.isResearchLocked && Data.isCollectionLocked);
+				int coins = Data.totalCoin;
+
+				lines = Grow(game);
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: A new body segment! It grows in the soil.", lines);
+				Assert.Equal(coins + 10, Data.totalCoin);
+				Grow(game);
+				Grow(game);
+				Assert.Equal(3, TutorialController.Instance.tutorialProgress);
+				lines = Grow(game);
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: You are getting long! The lab and the collection are open now.", lines);
+				Assert.Equal(coins + 30, Data.totalCoin);
+				Assert.False(Data.isResearchLocked || Data.isCollectionLocked);
+
+				lines = game.Run("show Tutorial", "tap Menu/UIGeneralMain_Research", "wait 2", "show Tutorial", "tap Shop/NewShop/MainPage/ProgPack", "wait 2",
+					"show Tutorial", "tap Tutorial/PopupPanel", "wait 2", "tap Tutorial/PopupPanel", "wait 2", "show Tutorial", "quit");
+				Assert.Contains("Tutorial/ClickMask/MaskDock/TutorialClickMask(Clone)/Text: Tap the lab.", lines);
+				Assert.Contains("Tutorial/ClickMask/MaskDock/TutorialClickMask(Clone)/Text: Tap food packs.", lines);
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Better food makes you grow longer.", lines);
+				Assert.DoesNotContain(lines.Skip(lines.LastIndexOf("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Better food makes you grow longer.") + 1), l => l.StartsWith("Tutorial/"));
+				Assert.Equal(7, TutorialController.Instance.tutorialProgress);
+				Assert.Contains("\"TutorialProgress\":7", File.ReadAllText(Path.Combine(game.DataDir, "Save.txt")));
+			}
+		}
+
+		// Tutorial progress after a load: a step resumes from its fallback; GAME_START shows only the
+		// first step; a finished tutorial shows nothing.
+		[Theory]
+		[InlineData(1, 0, "Hi Ann! I'm so hungry.")]
+		[InlineData(4, 3, null)]
+		[InlineData(7, 7, null)]
+		public void SavedTutorialProgressResumesFromItsFallback(int saved, int resumed, string popup)
+		{
+			using (var game = Returning(s => s["TutorialProgress"] = saved))
+			{
+				var lines = game.Run("show Tutorial");
+				Assert.Equal(resumed, TutorialController.Instance.tutorialProgress);
+				Assert.Equal(popup != null, lines.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: " + popup));
+				Assert.Equal(saved == 7, game.Printed("Warning: Tutorial completed"));
+			}
+		}
+
+		// Tutorial triggers: a step with a length condition waits for its trigger with a length at least
+		// its own; a step naming ShowSmallCanvas / ShowFullCanvas goes on to its next function.
+		[Theory]
+		[InlineData("ShowSmallCanvas", "PopupBGTextOnly")]
+		[InlineData("ShowFullCanvas", "PopupBG")]
+		public void TutorialStepsWaitForTheirTriggerAndRunTheirFunctions(string canvas, string bg)
+		{
+			using (var game = Returning(s => { s["TutorialProgress"] = 3; Dynamic(s)["isResearchLocked"] = true; }))
+			{
+				var tutorial = TutorialController.Instance;
+				var step = GameDataCenter.Instance.TutorialData.tutorialList[3];
+				step.completeFunction = new List<string> { canvas, "UnlockShop" };
+				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.GROWING_EFFECT_FINISHED, new Dictionary<string, string> { { "Length", "3" } });
+				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.NEW_BODY_PAGE_CLOSE, new Dictionary<string, string> { { "Length", "4" } });
+				game.Run("wait 1");
+				Assert.Equal(3, tutorial.tutorialProgress);
+				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.GROWING_EFFECT_FINISHED, new Dictionary<string, string> { { "Length", "5" } });
+				game.Run("wait 1");
+				Assert.Equal(bg, Host.Session.Find("Tutorial/PopupPanel/BG").GetComponent<UI2DSprite>().sprite2D.name);
+				Assert.False(Data.isResearchLocked);
+				Assert.Equal(4, tutorial.tutorialProgress);
+			}
+		}
+	
+		// F5: the collection board's title follows the collection count; an item that needs a title
+		// stays locked below it.
+		[Theory]
+		[InlineData(1, "Sprout", true)]
+		[InlineData(2, "Sprout", true)]
+		[InlineData(3, "Gardener", false)]
+		[InlineData(8, "Master digger", false)]
+		public void TitleFollowsTheCollectionCount(int collected, string title, bool glassesLocked)
+		{
+			var ids = new[] { "Body_Common01_Bribelix", "Body_Leaf01", "Body_Leaf02", "Body_Root01", "Body_Root02", "Body_Stone01", "Body_Gold", "Body_Crystal" };
+			using (var game = Returning(s => s["Collection"] = new JArray(ids.Take(collected))))
+			{
+				Assert.Contains("Collection/TitleLabel: " + title, game.Run("show Collection"));
+				Assert.Equal(glassesLocked, TitleManager.Instance.isItemLocked(GameDataCenter.Instance.NewShopData.GetShopItemData("Costume_Glass_G1").UnlockTitle));
+			}
+		}
+
+		// F6: a newly dug body that asks for a rating shows the reminder (play stops meanwhile); its
+		// answer is saved, and only "rate" keeps it from showing again.
+		[Theory]
+		[InlineData("Yes", true)]
+		[InlineData("No", false)]
+		[InlineData("BG", false)]
+		public void RateUsAnswerSticksAfterARestart(string answer, bool rated)
+		{
+			string[] showGold = { "tap Menu/UIGeneralMain_Collection", "wait 1", "tap Collection/Board/Grid/008", "wait 1",
+				"set Popups/NewBodyPage NewBodyPage isNewInSoil true", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1", "show Popups/RateReminder" };
+			string dir;
+			using (var game = Returning(s => s["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Gold")))
+			{
+				var lines = game.Run(showGold);
+				Assert.Contains("Popups/RateReminder/Root/Message: Do you like Bribelix? Please rate us!", lines);
+				Assert.Equal(0f, UnityEngine.Time.timeScale);
+				lines = game.Run("tap Popups/RateReminder/Root/" + answer, "wait 1", "show Popups/RateReminder", "quit");
+				Assert.Equal(rated, lines.Contains("OpenURL: " + RateReminder.RATE_URL));
+				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/RateReminder/Root/"));
+				Assert.Equal(1f, UnityEngine.Time.timeScale);
+				dir = game.DataDir;
+			}
+			using (var game = Restart(dir))
+			{
+				Assert.Equal(rated, RateReminder.Instance.isRateusPressed);
+				Assert.Equal(!rated, game.Run(showGold).Contains("Popups/RateReminder/Root/Message: Do you like Bribelix? Please rate us!"));
+			}
+		}
+
+		// F7: labels show their text, texts take the player's name, and the text follows the locale.
+		[Fact]
+		public void TextsFollowTheLocaleWithTheirVariables()
+		{
+			using (var game = Returning(s => s["TutorialProgress"] = 0))
+			{
+				var lines = game.Run("show Menu", "show Tutorial", "set Managers/LocalizationManager LocalizationManager locale Koeran",
+					"tap Tutorial/PopupPanel", "wait 2", "tap Tutorial/PopupPanel", "wait 2", "tap Menu/UIGeneralMain_Research", "wait 1", "show Popups/MessageBox");
+				Assert.Contains("Menu/UIGeneralMain_Research/Label: Lab", lines);
+				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Hi Ann! I'm so hungry.", lines);
+				Assert.Contains("Popups/MessageBox/NORMAL/Message: 길이 5에 도달하면 열립니다.", lines);
+			}
+		}
+
+		// The locale the device's language falls back to.
+		[Theory]
+		[InlineData(UnityEngine.SystemLanguage.Korean, LocalizationManager.ELanguageSelect.Koeran)]
+		[InlineData(UnityEngine.SystemLanguage.Japanese, LocalizationManager.ELanguageSelect.Japanese)]
+		[InlineData(UnityEngine.SystemLanguage.French, LocalizationManager.ELanguageSelect.English)]
+		public void DeviceLanguageFallsBackToASupportedLocale(UnityEngine.SystemLanguage language, LocalizationManager.ELanguageSelect locale)
+		{
+			using (var game = new Game())
+			{
+				UnityEngine.Application.systemLanguage = language;
+				try { Assert.Equal(locale, LocalizationManager.Instance.GetSystemLanguageFallback()); }
+				finally { UnityEngine.Application.systemLanguage = UnityEngine.SystemLanguage.English; }
+			}
+		}
+
+		// A label's replacements: "#" names a variable of the table (an unknown one changes nothing),
+		// anything else is put in as written.
+		[Theory]
+		[InlineData("#LOCK_LENGTH", "Reach length 7 to unlock this.")]
+		[InlineData("#UNKNOWN", "Reach length [length] to unlock this.")]
+		[InlineData("9", "Reach length 9 to unlock this.")]
+		public void LocalizedTextReplacesItsVariables(string replacement, string text)
+		{
+			using (var game = new Game())
+			{
+				LocalizationManager.Instance.variableReplaceDict["#LOCK_LENGTH"] = "7";
+				var label = Host.Session.Find("Menu/UIGeneralMain_Research/Label").GetComponent<LocalizedText>();
+				label.TextID = "Menu_Locked";
+				label.replaceList = new List<ReplaceTextPair> { new ReplaceTextPair { OldString = "[length]", NewString = replacement } };
+				label.SetText();
+				Assert.Contains("Menu/UIGeneralMain_Research/Label: " + text, game.Run("show Menu"));
+			}
+		}
+	
+		// F10: the screenshot frame shows the name, the shot is written to the device, then shared by
+		// the device's share and by Twitter (which signs in first).
+		[Fact]
+		public void ScreenshotIsTakenAndShared()
+		{
+			using (var game = Returning())
+			{
+				var lines = game.Run("tap Menu/Screenshot", "show Popups/ScreenShot", "wait 1", "show Popups/ScreenShot", "tap Popups/ScreenShot/Root/Facebook",
+					"wait 3", "tap Popups/ScreenShot/Root/Twitter", "wait 3", "tap Popups/ScreenShot/Root/Twitter", "wait 3", "tap Popups/ScreenShot/Root/Close", "show Popups/ScreenShot");
+				var file = Path.Combine(game.DataDir, "ScreenShotRT.png");
+				Assert.Contains("Popups/ScreenShot/Frame/Name: Ann", lines);
+				Assert.True(File.Exists(file));
+				Assert.True(Host.Session.Find("Menu").activeSelf);
+				Assert.Contains("NativeAndroidShare: " + file, lines);
+				Assert.Contains(lines, l => l.StartsWith("Android com.unity3d.player.UnityPlayer.currentActivity.startActivity("));
+				Assert.Contains("Twitter post: Look at my Bribelix! http://download.example/app [image, 0 bytes]", lines);
+				Assert.Single(lines, "[Popups/ScreenShot/Root/Close]");
+			}
+		}
+
+		// F11: seven taps within three seconds open the cheat panel (slower taps start the count
+		// again); its buttons add coins and grow now.
+		[Fact]
+		public void SevenQuickTapsOpenTheCheatPanel()
+		{
+			using (var game = Returning())
+			{
+				var camera = Host.Session.Find("Cameras/Camera").transform;
+				var cheat = Host.Session.Find("CHEAT").transform.position;
+				for (int i = 0; i < 6; i++) game.Run("tap Menu/CheatCorner", "wait 0.2");
+				game.Run("wait 3", "tap Menu/CheatCorner");
+				Assert.NotEqual(cheat, camera.position);
+				for (int i = 0; i < 6; i++) game.Run("tap Menu/CheatCorner", "wait 0.2");
+				Assert.Equal(cheat, camera.position);
+
+				int coins = Data.totalCoin;
+				var lines = game.Run("tap CHEAT/MoneyPlus", "tap CHEAT/MoneyPlus1000", "tap CHEAT/GrowNow", "show HUD/TotalBodyScore");
+				Assert.Equal(coins + 101000, Data.totalCoin);
+				Assert.Contains("HUD/TotalBodyScore/coinScoreLabel: " + (coins + 101000), lines);
+				Assert.Equal(99999, Data.eatenPoint);
+			}
+		}
+
+		// F12: a message box closes by its button or by the mask (not in the first moment it shows); a
+		// two-button box ignores the mask, and its No runs the caller's choice.
+		[Fact]
+		public void MessageBoxesCloseByTheirButtonsOrTheMask()
+		{
+			const string Mask = "HUD/Hud/MaskPanel/Black";
+			using (var game = Returning(s => Dynamic(s)["isResearchLocked"] = true))
+			{
+				var lines = game.Run("tap Menu/UIGeneralMain_Research", "tap " + Mask, "wait 1", "show Popups/MessageBox");
+				Assert.Contains("Popups/MessageBox/NORMAL/Message: Reach length 5 to unlock this.", lines);
+				lines = game.Run("tap " + Mask, "wait 1", "show Popups/MessageBox", "show HUD/Hud/MaskPanel");
+				Assert.Empty(lines);
+				lines = game.Run("tap Menu/UIGeneralMain_Research", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "wait 1", "show Popups/MessageBox");
+				Assert.Empty(lines);
+
+				lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/Facebook", "wait 1", "tap " + Mask, "wait 1", "show Popups/MessageBox");
+				Assert.Contains("Popups/MessageBox/TWO_BUTTONS/Message: Link your Facebook account to see your friends?", lines);
+				lines = game.Run("tap Popups/MessageBox/TWO_BUTTONS/NoButton", "wait 1", "show Popups/MessageBox", "show Option");
+				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/MessageBox"));
+				Assert.Contains("Option/Panel/Title: Options", lines);
+			}
+		}
+
+		// F13: the events the menus log reach the analytics stand-in, each overload with its parts.
+		[Fact]
+		public void AnalyticsEventsReachTheStandIn()
+		{
+			using (var game = Returning())
+			{
+				var lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/LinkDevice", "wait 1", "tap Option/LinkDevice/Choose/New");
+				Assert.Contains("Analytics event: Press_Icon_Option/Length/1/0", lines);
+				Assert.Contains("Analytics event: Option_Link/Enter//0", lines);
+				Assert.Contains("Analytics event: Option_NewDevice/Click//0", lines);
+			}
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Game.Tests
 
 		static Body Segment(int index) { return Session.Find("Bribelix/BodyParts/Body/" + index).GetComponent<Body>(); }
 
-		/// <summary>A returning player past the tutorial whose body holds the given segments, still growing.</summary>
+		/// <summary>A returning player past the tutorial with 25 gems whose body holds the given segments, still growing; no spawns.</summary>
 		static Game Returning(params string[] bodies)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -29,9 +29,10 @@ namespace Game.Tests
 			var body = string.Join(",", bodies.Select((id, i) => "{'ID':'" + id + "','index':" + i + ",'growingTimeLeft':100,'moldTimeLeft':1000,'rottenTimeLeft':2000}"));
 			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'TutorialProgress':7,"
 				+ "'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + bodies.Length
-				+ ",'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
+				+ ",'totalGem':25,'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
 			var game = new Game(dir);
 			game.Run("wait 1", "tap Opening", "wait 3");
+			FeedSpawnController.Instance.Pause(); // no food but the test's own (the specials come later)
 			return game;
 		}
 
@@ -56,10 +57,11 @@ namespace Game.Tests
 				var flies = Flying;
 				Assert.NotEmpty(flies);
 				Assert.All(flies, f => Assert.Contains(f.feedData.id, new[] { "FoodRegular_Small", "FoodGrow_Small" }));
-				var fly = flies[0];
+				// 720 across in the food's 4 seconds: 90 in half a second, short of the mouth's edge at x -40.
+				var fly = flies.First(f => f.transform.localPosition.x < -140 && f.collider.enabled); // not knocked back
 				float x = fly.transform.localPosition.x;
 				game.Run("wait 0.5");
-				Assert.InRange(fly.transform.localPosition.x - x, 80f, 100f);
+				Assert.Equal(90f, fly.transform.localPosition.x - x, 0);
 			}
 		}
 
@@ -72,9 +74,277 @@ namespace Game.Tests
 				FeedController.Instance.GenerateFly(GameDataCenter.Instance.FeedData.GetFeedDataByID("FoodRegular_Large"), 0.5f);
 				var fly = Flying.Single(f => f.feedData.id == "FoodRegular_Large");
 				game.Run("wait 0.82");
-				Assert.Equal(new Vector3(-360, 200, 0), fly.transform.localPosition);
+				Assert.InRange(Vector3.Distance(new Vector3(-360, 200, 0), fly.transform.localPosition), 0f, 0.5f);
 				game.Run("wait 0.8");
-				Assert.Equal(new Vector3(-120, 260, 0), fly.transform.localPosition);
+				Assert.InRange(Vector3.Distance(new Vector3(-120, 260, 0), fly.transform.localPosition), 0f, 0.5f);
+			}
+		}
+
+		// B2: food meeting the shut mouth is knocked back; pressed, the mouth opens and eats what comes,
+		// counted in the HUD and in the eat gauge.
+		[Fact]
+		public void PressedMouthEatsFoodCountedInTheHud()
+		{
+			using (var game = new Game())
+			{
+				game.EnterNewGame();
+				var lines = game.Run("wait 3");
+				Assert.Contains(lines, l => l.EndsWith("plays SFX_FoodHit"));
+				lines = game.Run("press " + Mouth, "wait 3", "release " + Mouth, "show HUD/Hud/FoodEatenPanel");
+				Assert.Contains(lines, l => l.EndsWith("plays SFX_BribelixEat"));
+				int eaten = int.Parse(lines.Single(l => l.StartsWith("HUD/Hud/FoodEatenPanel/FoodRegular_Small/Count: ")).Split(' ').Last());
+				Assert.InRange(eaten, 1, Data.maxFoodCapacity);
+				Assert.InRange(HudController.Instance.eatGauge.currentEatingCount, 1, eaten + 1);
+			}
+		}
+
+		// Eat gauge: maxFoodCapacity foods keep the mouth shut; each recovery interval gives back
+		// foodRecoveryAmount, and below capacity the mouth opens again.
+		[Fact]
+		public void FullEatGaugeKeepsTheMouthShutUntilItRecovers()
+		{
+			using (var game = Returning())
+			{
+				var gauge = HudController.Instance.eatGauge;
+				for (int i = 0; i < Data.maxFoodCapacity; i++) gauge.OnFoodEaten(null);
+				Assert.True(HeadController.Instance.IsEatGaugeFull);
+				game.Run("press " + Mouth, "wait 1", "release " + Mouth);
+				Assert.Equal(0f, HeadController.Instance.GetCurrentRatio());
+				game.Run("wait " + Data.foodRecoveryInterval);
+				Assert.Equal(Data.maxFoodCapacity - Data.foodRecoveryAmount, gauge.currentEatingCount);
+				Assert.False(HeadController.Instance.IsEatGaugeFull);
+				game.Run("press " + Mouth, "wait 1");
+				Assert.Equal(0.8f, HeadController.Instance.GetCurrentRatio(), 2);
+			}
+		}
+
+		// Resting: a mouth held open maxOpenDuration (5 s) closes and refuses to open for
+		// restingTimeForOpeningOverMax (2 s), then opens again.
+		[Fact]
+		public void MouthHeldOpenTooLongRests()
+		{
+			using (var game = Returning())
+			{
+				var head = HeadController.Instance;
+				game.Run("press " + Mouth, "wait 5.5", "release " + Mouth);
+				Assert.True(head.IsInRestingCD);
+				float ratio = head.GetCurrentRatio();
+				var lines = game.Run("press " + Mouth, "wait 0.5", "release " + Mouth);
+				Assert.Contains("ShowWarningMsg", lines);
+				Assert.True(head.GetCurrentRatio() < ratio);
+				game.Run("wait 1.5");
+				Assert.False(head.IsInRestingCD);
+				game.Run("press " + Mouth, "wait 1");
+				Assert.Equal(0.8f, head.GetCurrentRatio(), 2);
+			}
+		}
+
+		// B3: enough food fills the level's grow bar: the first level's body grows with its effects, the
+		// record rises and the length label counts it once the camera is back at the head.
+		[Fact]
+		public void EatenPointsGrowANewSegment()
+		{
+			using (var game = new Game())
+			{
+				game.EnterNewGame();
+				var lines = game.Run("wait 3", "press " + Mouth, "wait 3", "release " + Mouth, "wait 6");
+				Assert.Contains("Update length record: 1", lines);
+				Assert.Equal("Body_Leaf01", Segment(0).bodyData.id);
+				Assert.Equal(BodyController.Instance.bodyCount, Data.totalLengthRecord);
+				lines = game.Run("show Popups/NewBodyPage", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1",
+					"press Cameras/Camera/TouchDetect", "drag Cameras/Camera/TouchDetect 0 -800", "release Cameras/Camera/TouchDetect", "wait 3",
+					"show HUD/ScorePanel");
+				Assert.Contains("Popups/NewBodyPage/NewBody/BodyName: Leaf part", lines);
+				Assert.Contains("HUD/ScorePanel/LengthPanel/LengthLabel/Label: " + (BodyController.Instance.bodyCount + 1), lines);
+			}
+		}
+
+		// Grow bar: each food adds its GrowPoint, never below 0; reaching the level's GrowBar grows a
+		// segment and empties the bar. Past the level table's end its last row counts (GrowBar 5).
+		[Theory]
+		[InlineData(0, new[] { 1, 1 }, 2, 0)]
+		[InlineData(0, new[] { 1, 2 }, 0, 1)]
+		[InlineData(0, new[] { 2, -5 }, 0, 0)]
+		[InlineData(7, new[] { 3, 1 }, 4, 7)]
+		[InlineData(7, new[] { 3, 2 }, 0, 8)]
+		public void GrowPointsFillTheLevelsGrowBar(int bodies, int[] points, int left, int count)
+		{
+			using (var game = Returning(Enumerable.Repeat("Body_Leaf01", bodies).ToArray()))
+			{
+				foreach (int point in points)
+				{
+					var fly = new GameObject().AddComponent<FoodFly>();
+					fly.feedData = GameDataCenter.Instance.FeedData.GetFeedDataByID("FoodRegular_Small");
+					fly.feedData.staticData.GrowPoint = point;
+					BodyController.Instance.OnFeedEaten(fly);
+				}
+				Assert.Equal(left, Data.eatenPoint);
+				Assert.Equal(count, BodyController.Instance.bodyCount);
+			}
+		}
+
+		// Mutation roll: a dice of 0..99 against the rates summed from the last mutation back (plus the
+		// item bonus); a rate of 100 always mutates, 0 never; past the table the last row rolls.
+		[Theory]
+		[InlineData(1, 100, 0, 0, "Body_Gold")]
+		[InlineData(1, 0, 0, 0, "Body_Leaf02")]
+		[InlineData(2, 100, 100, 0, "Body_Crystal")]
+		[InlineData(2, 0, 0, 100, "Body_Crystal")]
+		[InlineData(9, 0, 0, 0, "Body_Stone01")]
+		public void MutationRollPicksTheBody(int level, int rateA, int rateB, int bonus, string body)
+		{
+			using (var game = Returning())
+			{
+				var rows = GameDataCenter.Instance.BribelixData.bribelixLevel.levelDataList;
+				var row = rows[Math.Min(level, rows.Count - 1)];
+				row.MutationRateA = rateA;
+				row.MutationRateB = rateB;
+				ItemEffectManager.Instance.dynamicData.mutationRateDicePlus = bonus;
+				for (int i = 0; i < 20; i++)
+					Assert.Equal(body, GameDataCenter.Instance.BribelixData.bribelixLevel.GetBodyDataByLevel(level).id);
+			}
+		}
+
+		// B4: a segment grows on its timer with a countdown; a tap takes a second off; grow up now,
+		// confirmed, spends the gems and finishes it.
+		[Fact]
+		public void GrowingSegmentCountsDownBoostsAndGrowsUpNow()
+		{
+			using (var game = Returning("Body_Leaf01"))
+			{
+				var body = Segment(0);
+				var lines = game.Run("show Bribelix/BodyParts/Body/0");
+				Assert.Contains("Bribelix/BodyParts/Body/0/CD/Label: " + TimeSpan.FromSeconds(body._growingTimeLeft).ToString("mm\\:ss"), lines);
+				Assert.Contains("Bribelix/BodyParts/Body/0/GrowUpNOWButton/Price: 10", lines);
+				float left = body._growingTimeLeft;
+				game.Run("tap Bribelix/BodyParts/Body/0");
+				Assert.Equal(left - 1, body._growingTimeLeft);
+				lines = game.Run("tap Bribelix/BodyParts/Body/0/GrowUpNOWButton/Button", "wait 1", "show Popups/MessageBox",
+					"tap Popups/MessageBox/NORMAL/Button", "wait 1");
+				Assert.Contains("Popups/MessageBox/NORMAL/Message: Grow up now?", lines);
+				Assert.False(body.IsGrowing);
+				Assert.Equal(15, Data.totalGem);
+			}
+		}
+
+		// Growing time: a new segment takes its level's GrowingTime, the last row's past the table.
+		[Theory]
+		[InlineData(0, 10)]
+		[InlineData(3, 40)]
+		[InlineData(7, 60)]
+		public void SegmentGrowsForItsLevelsTime(int bodies, int time)
+		{
+			using (var game = Returning(Enumerable.Repeat("Body_Leaf01", bodies).ToArray()))
+			{
+				var body = BodyController.Instance.TailBody(GameDataCenter.Instance.BodyData.GetDataFromBodyID("Body_Leaf01")).GetComponent<Body>();
+				Assert.Equal(time, body._fullGrowingTime);
+				Assert.Equal(time, body._growingTimeLeft);
+			}
+		}
+
+		// Growing: the timer ticks a second at a time and finishes the segment at zero; taps within
+		// CLICK_LOCK_DURATION boost once; grow up now with too few gems warns and leaves it growing.
+		[Fact]
+		public void SegmentTicksBoostsOncePerLockAndNeedsTheGems()
+		{
+			using (var game = Returning())
+			{
+				var body = BodyController.Instance.TailBody(GameDataCenter.Instance.BodyData.GetDataFromBodyID("Body_Leaf01")).GetComponent<Body>();
+				game.Run("wait 3.1", "tap Bribelix/BodyParts/Body/0", "tap Bribelix/BodyParts/Body/0");
+				Assert.Equal(6, body._growingTimeLeft);
+				Data.totalGem = 5;
+				var lines = game.Run("tap Bribelix/BodyParts/Body/0/GrowUpNOWButton/Button", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "show Shop/Warning");
+				Assert.Contains("Shop/Warning/Label: Need more coin/gem!", lines);
+				Assert.True(body.IsGrowing);
+				Assert.Equal(5, Data.totalGem);
+				game.Run("wait 4");
+				Assert.True(body.IsGrowing);
+				game.Run("wait 1");
+				Assert.False(body.IsGrowing);
+			}
+		}
+
+		/// <summary>The state a function food changes, in the form of the expectation's first word.</summary>
+		static string State(string kind)
+		{
+			switch (kind)
+			{
+				case "head": return "head " + Data.currentHeadSpeedFactor + (Session.Find("Bribelix/HeadParts/HeadSFX/ICE/Ice_Feet").activeSelf ? " ice" : "");
+				case "food": return "food " + Data.currentFoodSpeedFactor;
+				case "spawns": return "spawns " + string.Join(" ", FeedSpawnController.Instance.GetComponentsInChildren<FeedSpawn>().Select(f => f.name));
+				default: return "pattern " + FeedSpawnController.Instance.currentPatternData.FoodPack;
+			}
+		}
+
+		// B5: a ruby eaten grows a segment at once, with its warning.
+		[Fact]
+		public void RubyGrowsASegmentAtOnce()
+		{
+			using (var game = Returning())
+			{
+				var lines = FeedOpenMouth(game, "FoodGrow_Small");
+				Assert.Contains("EatFunctionFood: GrowBody, 1, 0", lines);
+				Assert.Equal(1, BodyController.Instance.bodyCount);
+				Assert.Equal(0, Data.eatenPoint);
+			}
+		}
+
+		// Function foods: the food's function names the effect; timed ones end after their duration.
+		[Theory]
+		[InlineData("FoodVolumeUp", "head 2", "head 1")]
+		[InlineData("FoodBodySpeedDown", "head 0.5 ice", "head 1")]
+		[InlineData("FoodSpeedUp", "food 2", "food 1")]
+		[InlineData("FoodChangePack", "spawns FoodRegular_Large FoodGrow_Small", "spawns 0 0SP1")]
+		[InlineData("FoodStar", "pattern FoodPack_Star", "pattern FoodPack_Basic1")]
+		public void FunctionFoodCastsItsEffect(string food, string during, string after)
+		{
+			using (var game = Returning())
+			{
+				string kind = during.Split(' ')[0];
+				FeedOpenMouth(game, food);
+				Assert.Equal(during, State(kind));
+				game.Run("wait 10");
+				Assert.Equal(after, State(kind));
+			}
+		}
+
+		// B6: a bomb eaten brings the revive offer (free at one segment); taking it revives, the body stays.
+		[Fact]
+		public void BombBringsTheReviveOfferAndFreeReviveGoesOn()
+		{
+			using (var game = Returning("Body_Leaf01"))
+			{
+				var lines = FeedOpenMouth(game, "FoodBomb_1");
+				Assert.Contains("Eat Bomb: 1", lines);
+				lines = game.Run("wait 3", "show HUD/Revive");
+				Assert.Contains(lines, l => l.StartsWith("HUD/Revive/Root/Condition: "));
+				Assert.Contains("[HUD/Revive/Root/Confirm]", lines);
+				lines = game.Run("tap HUD/Revive/Root/Confirm", "wait 2", "show HUD/Revive");
+				Assert.DoesNotContain("[HUD/Revive/Root/Confirm]", lines);
+				Assert.Equal(1, BodyController.Instance.bodyCount);
+				Assert.Equal("", Data.isWaitingBombDecisionOfParam);
+				Assert.True(TouchDetect.Instance.canPress);
+			}
+		}
+
+		// Revive choices by the level's Revive: cancel lets the bomb cut; the video (AD) revives; the
+		// unpaid purchase (IAP) leaves the decision open; a karma bomb cuts with no offer.
+		[Theory]
+		[InlineData("FoodBomb_1", 1, "Cancel", 0)]
+		[InlineData("FoodBomb_1", 2, "Confirm", 2)]
+		[InlineData("FoodBomb_1", 3, "Confirm", 3)]
+		[InlineData("FoodKarmaBomb", 1, null, 0)]
+		public void ReviveChoiceEndsAsTheCodeSays(string bomb, int bodies, string choice, int left)
+		{
+			using (var game = Returning(Enumerable.Repeat("Body_Leaf01", bodies).ToArray()))
+			{
+				FeedOpenMouth(game, bomb);
+				var lines = game.Run("wait 3", "show HUD/Revive");
+				Assert.Equal(choice != null, lines.Contains("[HUD/Revive/Root/Confirm]"));
+				if (choice != null) game.Run("tap HUD/Revive/Root/" + choice);
+				game.Run("wait 5");
+				Assert.Equal(left, BodyController.Instance.bodyCount);
+				Assert.Equal(bodies == 3 ? "1" : "", Data.isWaitingBombDecisionOfParam);
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Prime31;
 using Services;
@@ -12,18 +13,32 @@ namespace Game.Tests
 
 		static BribelixDynamic Money { get { return GameDataCenter.Instance.BribelixData.bribelixDynamic; } }
 
-		/// <summary>A new game whose member and purchase services answer on a free port.</summary>
-		static void InGame(Action<Game> body)
+		/// <summary>
+		/// A new game whose member and purchase services answer on a free port; returning: the game is
+		/// saved past its tutorial with the lab unlocked, and entered again as a returning player.
+		/// </summary>
+		static void InGame(Action<Game> body, bool returning = false)
 		{
-			using (var services = new ServicesServer(ServicesServer.FindFreePort(), null, null))
+			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), null))
 			{
 				services.Start();
 				Environment.SetEnvironmentVariable("SERVICES_URL", services.BaseUrl.TrimEnd('/'));
 				try
 				{
-					using (var game = new Game())
+					using (var game = new Game(dir))
 					{
 						game.EnterNewGame();
+						if (!returning) body(game);
+						else game.Run("quit");
+					}
+					if (!returning) return;
+					var save = Path.Combine(dir, "Save.txt");
+					File.WriteAllText(save, File.ReadAllText(save).Replace("\"TutorialProgress\":0", "\"TutorialProgress\":7")
+						.Replace("\"isResearchLocked\":true", "\"isResearchLocked\":false"));
+					using (var game = new Game(dir))
+					{
+						game.Run("wait 1", "tap Opening", "wait 3");
 						body(game);
 					}
 				}
@@ -97,6 +112,26 @@ namespace Game.Tests
 			});
 		}
 
+		// E4: in the lab's coin page (a redirect button opens it) a video pays its reward once a day;
+		// banners show at the start.
+		[Fact]
+		public void VideoRewardPaysOnceADay()
+		{
+			InGame(game =>
+			{
+				var lines = game.Run("tap Shop/Redirect/IAP", "wait 1", "tap " + Grid + "IAP_Gem_Ad_G1", "wait 4", "show " + Grid + "IAP_Gem_Ad_G1");
+				Assert.Equal(PressMenuController.EMenuType.Research, PressMenuController.Instance.menuType);
+				Assert.Contains("Unity Ads: video finished", lines);
+				Assert.Equal(120, Money.totalCoin);
+				Assert.Contains(Grid + "IAP_Gem_Ad_G1/Buttons/WaitCD: Tomorrow", lines);
+				lines = game.Run("tap Popups/MessageBox/NORMAL/Button", "tap " + Grid + "IAP_Gem_Ad_G1", "wait 4", "show Popups");
+				Assert.Contains(lines, l => l.EndsWith("Message: Come back tomorrow for another video."));
+				Assert.Equal(120, Money.totalCoin);
+				Assert.True(game.Printed("AdMob banner shown: YOUR_ADMOB_BANNER_UNIT_ID (Bottom)"));
+				Assert.True(game.Printed("AdMob banner shown: YOUR_ADMOB_BANNER_UNIT_ID (Top)"));
+			}, returning: true);
+		}
+
 		// E5: following the Facebook page pays once; its row leaves the list.
 		[Fact]
 		public void FollowingThePagePaysOnce()
@@ -130,6 +165,121 @@ namespace Game.Tests
 				lines = game.Run("tap CHEAT/MoneyPlus1000", "show Shop");
 				Assert.Contains("Shop/NewShop/MoneyLabel: 1070", lines);
 				Assert.Contains("Shop/NewShop/MainPage/Crystal/Badge: 3", lines);
+			});
+		}
+
+		// ShopController.Buy: coins first, gems when the coins fall short, free when both prices are 0;
+		// a closed item or too little money buys nothing (and the shortage is warned).
+		[Theory]
+		[InlineData(30, 0, true, 100, 25, ShopController.EBuyResult.PAY_COIN, 70, 25)]
+		[InlineData(30, 5, true, 10, 25, ShopController.EBuyResult.PAY_GEM, 10, 20)]
+		[InlineData(0, 0, true, 10, 25, ShopController.EBuyResult.FREE, 10, 25)]
+		[InlineData(30, 5, true, 10, 4, ShopController.EBuyResult.FAILED_INSUFFICIENT_MONEY, 10, 4)]
+		[InlineData(30, 0, false, 100, 25, ShopController.EBuyResult.FAILED_ITEM_CLOSED, 100, 25)]
+		public void ItemShopChoosesTheCurrency(int price, int gemPrice, bool enabled, int coins, int gems, ShopController.EBuyResult result, int coinsAfter, int gemsAfter)
+		{
+			InGame(game =>
+			{
+				Money.totalCoin = coins;
+				Money.totalGem = gems;
+				var item = new ShopItemData { itemType = ShopItemData.EItemType.SLOT_UP, ID = "SLOT_UP_T", param = "1", isEnabled = enabled, price = price, gemPrice = gemPrice };
+				Assert.Equal(result, ShopController.Instance.Buy(item));
+				Assert.Equal(coinsAfter, Money.totalCoin);
+				Assert.Equal(gemsAfter, Money.totalGem);
+				Assert.Equal(ShopController.IsPurchaseSuccess(result) ? 11 : 10, Money.data.maxGrowingBody);
+				Assert.Equal(result == ShopController.EBuyResult.FAILED_INSUFFICIENT_MONEY, game.Printed("ShowWarningMsg"));
+			});
+		}
+
+		// NewShopController.BuyItem: a rented item is not bought again and expires after its time; an
+		// owned one is equipped again for free from its detail page.
+		[Fact]
+		public void RentedItemsExpireAndOwnedItemsAreNotPaidTwice()
+		{
+			InGame(game =>
+			{
+				var data = Money.data;
+				game.Run("tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1");
+				Assert.Equal(new[] { "Crystal_Mold_G1" }, data.rentingShopItemID);
+				var lines = game.Run("tap " + Grid + "Crystal_Mold_G1", "wait 1");
+				Assert.Contains("Try to buy item #Crystal_Mold_G1: FAILED_ALREADY_HAVE", lines);
+				Assert.Equal(80, Money.totalCoin);
+				lines = game.Run("wait 60");
+				Assert.Contains("OnItemExpire: Crystal_Mold_G1 vs Crystal_Mold_G1", lines);
+				Assert.Empty(data.rentingShopItemID);
+				Assert.Empty(data.rentingShopItemExpireTime);
+
+				game.Run("tap Shop/NewShop/MainPage/ProgPack", "wait 1", "tap " + Grid + "ProgPack_Basic1_G1", "wait 1");
+				Assert.Equal("FoodPack_Basic1", data.currentFoodPatternID);
+				lines = game.Run("tap " + Grid + "ProgPack_Basic1_G1", "wait 1", "show Shop/NewShop/DetailPage",
+					"tap Shop/NewShop/DetailPage/UIShop_Info/buttonGroup/ButtonBuyable");
+				Assert.Contains("Shop/NewShop/DetailPage/UIShop_Info/buttonGroup/ButtonBuyable: Equip", lines);
+				Assert.Contains("Try to buy item #ProgPack_Basic1_G1: REEQUIPPED", lines);
+				Assert.Equal(80, Money.totalCoin);
+			});
+		}
+
+		// The load ages rentals by the offline time: those at or below zero are dropped.
+		[Theory]
+		[InlineData(45f, new[] { "B" }, new[] { 15f })]
+		[InlineData(60f, new string[0], new float[0])]
+		[InlineData(10f, new[] { "A", "B" }, new[] { 20f, 50f })]
+		public void OfflineTimeEndsRentals(float offline, string[] left, float[] timesLeft)
+		{
+			InGame(game =>
+			{
+				var data = Money.data;
+				data.rentingShopItemID.AddRange(new[] { "A", "B" });
+				data.rentingShopItemExpireTime.AddRange(new[] { 30f, 60f });
+				GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(offline);
+				Assert.Equal(left, data.rentingShopItemID);
+				Assert.Equal(timesLeft, data.rentingShopItemExpireTime);
+			});
+		}
+
+		// Only the gem products grant, their item's coins, matched exactly; the revive product grants nothing here.
+		[Theory]
+		[InlineData("com.solvovik.galnovik01.10000gem", IAPManager.EIAPType.GEM, 10100)]
+		[InlineData("com.solvovik.galnovik01.revivenow", IAPManager.EIAPType.REVIVE, 100)]
+		[InlineData("COM.SOLVOVIK.GALNOVIK01.3000GEM", IAPManager.EIAPType.MAX, 100)]
+		public void OnlyGemProductsGrantCoins(string product, IAPManager.EIAPType type, int coinsAfter)
+		{
+			InGame(game =>
+			{
+				Assert.Equal(type, IAPManager.Instance.GetProductType(product));
+				NewShopController.Instance.OnIAPCompleted(new GooglePurchase { productId = product });
+				Assert.Equal(coinsAfter, Money.totalCoin);
+			});
+		}
+
+		// The video row waits while the last video was watched on this day of the month.
+		[Theory]
+		[InlineData(0, "WaitCD: Tomorrow")]
+		[InlineData(-1, "Free: Free")]
+		public void VideoRowWaitsForTheNextDay(int daysAgo, string button)
+		{
+			InGame(game =>
+			{
+				Money.data.lastClickedADTime = DateTime.Now.AddDays(daysAgo);
+				var lines = game.Run("tap Shop/NewShop/MainPage/IAP", "wait 1", "show " + Grid + "IAP_Gem_Ad_G1");
+				Assert.Contains(Grid + "IAP_Gem_Ad_G1/Buttons/" + button, lines);
+			});
+		}
+
+		// The item shop button counts the displayed items either currency can pay for.
+		[Theory]
+		[InlineData(100, 25, 2)]
+		[InlineData(29, 25, 1)]
+		[InlineData(100, 4, 1)]
+		[InlineData(29, 4, 0)]
+		public void AffordableItemsAreCounted(int coins, int gems, int count)
+		{
+			InGame(game =>
+			{
+				Money.totalCoin = coins;
+				Money.totalGem = gems;
+				var lines = game.Run("show Shop/ItemShop/EnterShopButton");
+				Assert.Contains("Shop/ItemShop/EnterShopButton/ItemCountLabel: " + count, lines);
 			});
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -10,32 +11,39 @@ namespace Game.Tests
 	public class WorldTests
 	{
 		const string Touch = "Cameras/Camera/TouchDetect";
+		const string Fresh = ",'moldTimeLeft':900,'rottenTimeLeft':999";
+		const string SixBodies = "[{'ID':'Body_Leaf01','index':0" + Fresh + "},{'ID':'Body_Leaf02','index':1" + Fresh + "},{'ID':'Body_Root01','index':2" + Fresh
+			+ "},{'ID':'Body_Root02','index':3" + Fresh + "},{'ID':'Body_Stone01','index':4" + Fresh + "},{'ID':'Body_Stone01','index':5" + Fresh + "}]";
+
+		const string AllBodies = "['Body_Common01_Bribelix','Body_Leaf01','Body_Leaf02','Body_Root01','Body_Root02','Body_Stone01','Body_Gold','Body_Crystal']";
 
 		static Transform Camera { get { return Session.Find("Cameras/Camera").transform; } }
 
 		static CameraMover.ECameraMode Mode { get { return CameraMover.Instance.cameraMode; } }
 
-		/// <summary>A returning player past the tutorial, with best length `best`, in play.</summary>
-		static Game Returning(int best = 0)
+		static AudioSource Channel(string name) { return AudioManager.Instance.transform.Find(name).GetComponent<AudioSource>(); }
+
+		/// <summary>A returning player past the tutorial who has seen every body, loaded through the title: bodies and best length from the save.</summary>
+		static Game Returning(string bodies = "[]", int best = 0, bool musicMute = false, bool soundMute = false)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[],'isMusicMute':false,'isSoundMute':false,'TutorialProgress':7,"
-				+ "'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best
-				+ ",'currentFeedPackID':'FoodPack_Basic','isResearchLocked':false,'isCollectionLocked':false}}");
+			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':" + bodies + ",'isMusicMute':" + musicMute.ToString().ToLower()
+				+ ",'isSoundMute':" + soundMute.ToString().ToLower() + ",'RateUsPressed':false,'TutorialProgress':7,'Collection':" + AllBodies + ",'TimeStamp':'"
+				+ DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best + ",'currentFeedPackID':'FoodPack_Basic'}}");
 			var game = new Game(dir);
 			game.Run("wait 1", "tap Opening", "wait 3");
 			return game;
 		}
 
 		/// <summary>A finger on the play field: down, moved dy pixels up, held, lifted; then time to settle.</summary>
-		static System.Collections.Generic.List<string> Drag(Game game, float dy)
+		static List<string> Drag(Game game, float dy)
 		{
 			return game.Run("press " + Touch, "drag " + Touch + " 0 " + dy, "wait 0.5", "release " + Touch, "wait 2");
 		}
 
-		// D1: a drag down into the ground snaps to the soil view (the soil theme plays); deep down the
-		// fast-scroll arrow shows and brings the camera back to the eating view.
+		// D1: a drag into the ground snaps to the soil view (soil theme, soil mask); deep down the fast-scroll
+		// arrow shows and brings the camera back to the eating view.
 		[Fact]
 		public void DragSnapsToTheSoilAndTheFastScrollBringsItBack()
 		{
@@ -45,16 +53,17 @@ namespace Game.Tests
 				Assert.Equal(CameraMover.ECameraMode.Soil, Mode);
 				Assert.Equal(-1040f, Camera.localPosition.y, 1);
 				Assert.Contains("Audio: Soil plays Soil", lines);
+				Assert.True(Session.Find("Cameras/Camera/SoilModeMask").GetComponent<UIPanel>().enabled);
 
-				lines = Drag(game, 300);
-				lines = game.Run("show Cameras");
-				Assert.Contains("[Cameras/Camera/FastScroll/Root]", lines);
+				Drag(game, 300);
+				Assert.Contains("[Cameras/Camera/FastScroll/Root]", game.Run("show Cameras"));
 
 				lines = game.Run("tap Cameras/Camera/FastScroll/Root", "wait 2", "show Cameras");
 				Assert.Equal(CameraMover.ECameraMode.Eating, Mode);
 				Assert.Equal(0f, Camera.localPosition.y, 1);
 				Assert.Contains("Audio: Surface plays Surface", lines);
 				Assert.DoesNotContain("[Cameras/Camera/FastScroll/Root]", lines);
+				Assert.False(Session.Find("Cameras/Camera/SoilModeMask").GetComponent<UIPanel>().enabled);
 			}
 		}
 
@@ -73,6 +82,171 @@ namespace Game.Tests
 				Drag(game, dy);
 				Assert.Equal(mode, Mode);
 				Assert.InRange(Camera.localPosition.y, y - 2, y + 2);
+			}
+		}
+
+		// Only a closing pinch in the eating view enters the soil.
+		[Theory]
+		[InlineData(-1, CameraMover.ECameraMode.Soil)]
+		[InlineData(1, CameraMover.ECameraMode.Eating)]
+		public void PinchEntersTheSoilOnlyWhenClosing(float delta, CameraMover.ECameraMode mode)
+		{
+			using (var game = Returning())
+			{
+				game.Run("pinch " + delta, "wait 1");
+				Assert.Equal(mode, Mode);
+			}
+		}
+
+		// D1: the stomach slots follow the growing bodies (HudController into BodyCDStatus); a slot or the
+		// slot hint scrolls to its growing body; with every slot busy the clock shows, and it hides when a
+		// body is grown.
+		[Fact]
+		public void StomachSlotsFollowTheGrowingBodiesAndScrollToThem()
+		{
+			var bodies = "[" + string.Join(",", Enumerable.Range(0, 10).Select(i => "{'ID':'Body_Leaf01','index':" + i + ",'growingTimeLeft':" + (i == 0 ? 20 : 300) + Fresh + "}")) + "]";
+			using (var game = Returning(bodies, 10))
+			{
+				var lines = game.Run("show Cameras");
+				Assert.Contains("Cameras/Camera/SlotLabel: 10/10", lines);
+				Assert.Contains("[Cameras/Camera/Slots/9]", lines);
+				var clock = Session.Find("Cameras/Camera/Clock").GetComponent<TweenPosition>();
+				Assert.Equal(clock.to, clock.transform.localPosition);
+				Assert.NotEmpty(Session.Find("Cameras/Camera/Clock/Time").GetComponent<UILabel>().text);
+
+				game.Run("tap Cameras/Camera/Slots/1", "wait 1");
+				Assert.Equal(Session.Find("Bribelix/BodyParts/Body/1").transform.position.y, Camera.position.y, 1);
+				game.Run("tap Cameras/Camera/SlotHint", "wait 1");
+				Assert.Equal(Session.Find("Bribelix/BodyParts/Body/0").transform.position.y, Camera.position.y, 1);
+
+				lines = game.Run("wait 20", "show Cameras");
+				Assert.Contains("Cameras/Camera/SlotLabel: 9/10", lines);
+				Assert.DoesNotContain("[Cameras/Camera/Slots/9]", lines);
+				Assert.Equal(clock.from, clock.transform.localPosition);
+			}
+		}
+
+		// D1: the head's cap hint scrolls to the bottom of the column; the one on the soil cap opens the
+		// cheapest length-up item.
+		[Fact]
+		public void CapHintsScrollToTheBottomAndOfferTheLengthUp()
+		{
+			using (var game = Returning())
+			{
+				game.Run("set Bribelix/HeadParts HeadController IsCapReached true", "tap Bribelix/HeadParts/HeadHint/CAP", "wait 1");
+				Assert.Equal(-4367 + 1280, Camera.localPosition.y, 1);
+				var lines = game.Run("tap Ground/Soil/SoilCap/CapHint", "wait 1", "show Shop/ItemShop/DetailBox");
+				Assert.Contains("[Shop/ItemShop/DetailBox/BG/OK]", lines);
+			}
+		}
+
+		// D2: the column is laid for the level list (or a longer record), extended when the body grows
+		// past it, and the best marker moves to the new record's soil.
+		[Fact]
+		public void TheColumnGrowsWithTheBodyAndTheBestMarkerFollows()
+		{
+			using (var game = Returning(SixBodies, 6))
+			{
+				var lines = game.Run("show Ground");
+				Assert.Contains("Ground/CutlineRoot/12/DepthLabel: 60mm", lines);
+				Assert.DoesNotContain(lines, l => l.Contains("70mm"));
+
+				lines = game.Run("tap CHEAT/GrowNow", "press Bribelix/HeadParts/EatCollider", "wait 4", "release Bribelix/HeadParts/EatCollider", "wait 3", "show Ground");
+				Assert.Contains("Ground/CutlineRoot/14/DepthLabel: 70mm", lines);
+				Assert.Equal(15, GroundController.Instance.GroundCount);
+				Assert.Equal(Session.Find("Ground/Soil/14").transform.position, Session.Find("Ground/BestIndicator").transform.position);
+			}
+		}
+
+		// The camera's bounds come from the column: a drag past its bottom springs back to it, and a
+		// longer record lays a longer column.
+		[Theory]
+		[InlineData(0, -400 - 13 * 256 + 1 + 640)]
+		[InlineData(8, -400 - 17 * 256 + 1 + 640)]
+		public void TheCameraStopsAtTheColumnBottom(int best, float bottom)
+		{
+			using (var game = Returning(best: best))
+			{
+				Drag(game, 400);
+				Drag(game, 6000);
+				Assert.InRange(Camera.localPosition.y, bottom - 1, bottom + 1);
+			}
+		}
+
+		// Soil for a length n: the tile 2n+1 of the list (named 2n+2); past the end the last tile with soil.
+		[Theory]
+		[InlineData(0, "2")]
+		[InlineData(2, "6")]
+		[InlineData(99, "12")]
+		public void SoilForALength(int length, string tile)
+		{
+			using (var game = Returning())
+				Assert.Equal(tile, GroundController.Instance.GetSoilFromLength(length).name);
+		}
+
+		// D2: a friend signed in through the ground's Facebook button sits at the depth of their score.
+		[Fact]
+		public void FacebookFriendsSitAtTheirDepth()
+		{
+			using (var game = Returning())
+			{
+				game.Run("tap Ground/FacebookButton", "wait 1", "tap Popups/MessageBox/TWO_BUTTONS/OKButton", "wait 3");
+				Assert.True(Session.Find("Ground/Soil/5/FBFriendDock1").activeSelf);
+				Assert.False(Session.Find("Ground/FacebookButton").activeSelf);
+			}
+		}
+
+		// D3: the surface theme plays from the start, the soil theme with the soil view (the eating channel
+		// silent there), the surface theme again back up; effects play on their channels.
+		[Fact]
+		public void MusicFollowsTheCameraAndEffectsPlay()
+		{
+			using (var game = Returning())
+			{
+				Assert.True(game.Printed("Audio: Surface plays Surface"));
+				Assert.Contains("Audio: Soil plays Soil", Drag(game, 400));
+				Assert.Equal(1f, Channel("Soil").volume);
+				Assert.Equal(0f, Channel("Surface").volume);
+				Assert.False(Channel("1").enabled);
+				Assert.Contains("Audio: Surface plays Surface", Drag(game, -600));
+				Assert.Contains("Audio: 0 plays SFX_BribelixOpen", game.Run("press Bribelix/HeadParts/EatCollider", "wait 0.5"));
+			}
+		}
+
+		// Crossfade rule: each mode change fades to its theme, except the first change after the menu.
+		[Theory]
+		[InlineData("Soil", "Soil")]
+		[InlineData("Soil,Eating", "Surface")]
+		[InlineData("Menu,Soil", "Surface")]
+		[InlineData("Menu,Eating,Soil", "Soil")]
+		public void CrossfadeOnModeChange(string modes, string theme)
+		{
+			using (var game = Returning())
+			{
+				foreach (var mode in modes.Split(','))
+				{
+					CameraMover.Instance.isScrolling = false;
+					CameraMover.Instance.cameraMode = (CameraMover.ECameraMode)Enum.Parse(typeof(CameraMover.ECameraMode), mode);
+					game.Run("wait 1");
+				}
+				var other = Channel(theme == "Soil" ? "Surface" : "Soil");
+				Assert.True(Channel(theme).isPlaying && Channel(theme).volume == 1f);
+				Assert.True(!other.isPlaying || other.volume == 0f);
+			}
+		}
+
+		// Mute holds: the saved settings mute the themes and the effect channels, and a crossfade keeps them so.
+		[Theory]
+		[InlineData(true, false)]
+		[InlineData(false, true)]
+		public void MuteHoldsThroughTheCrossfade(bool music, bool sound)
+		{
+			using (var game = Returning(musicMute: music, soundMute: sound))
+			{
+				var lines = Drag(game, 400);
+				Assert.Contains("Audio: Soil plays Soil" + (music ? " (muted)" : ""), lines);
+				Assert.Equal(music, Channel("Surface").mute);
+				Assert.Equal(sound, Channel("0").mute);
 			}
 		}
 	}

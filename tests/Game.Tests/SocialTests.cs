@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Two players are two games in turn on one folder of server data (the graph and Parse's file).</summary>
+	public class SocialTests : IDisposable
+	{
+		const string Alex = "100000000000001", Jamie = "100000000000002";
+		const string Mail = "Social/MailBox/Pivot/Content/Scroll/Grid/MailItem(Clone)";
+		readonly string stubs = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		readonly string oldStubs = Environment.GetEnvironmentVariable("STUBS_DATA_DIR");
+
+		public SocialTests()
+		{
+			Directory.CreateDirectory(stubs);
+			Environment.SetEnvironmentVariable("STUBS_DATA_DIR", stubs);
+			UnityEngine.Social.Active = new LocalPlatform();
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("STUBS_DATA_DIR", oldStubs);
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+		}
+
+		static string Row(int i) { return "Social/Panel/Friends//GUI/FacebookFriend_Result" + i; }
+
+		/// <summary>A returning player past the tutorial with best length `best`, signed in as the graph's user `fbUser`, in play.</summary>
+		static Game Player(string fbUser, int best = 0)
+		{
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", fbUser);
+			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[],'TutorialProgress':7,'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o")
+				+ "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best + ",'currentFeedPackID':'FoodPack_Basic'}}");
+			var game = new Game(dir);
+			game.Run("wait 1", "tap Opening", "wait 3");
+			return game;
+		}
+
+		static List<string> Login(Game game) { return game.Run("tap Social/Panel/Login", "wait 3"); }
+
+		/// <summary>Parse's objects as both players' earlier logins left them; Alex's message record gets the extra columns.</summary>
+		void Seed(string alexMessages = "")
+		{
+			File.WriteAllText(Path.Combine(stubs, "parse.json"), "{ \"Neu\": ["
+				+ "{ \"objectId\": \"a1\", \"FacebookID\": \"" + Alex + "\", \"MAX_LENGTH\": 41, \"COLLECTION\": 3 },"
+				+ "{ \"objectId\": \"j1\", \"FacebookID\": \"" + Jamie + "\", \"MAX_LENGTH\": 5, \"COLLECTION\": 1 } ],"
+				+ "\"Neu_User\": [ { \"objectId\": \"a2\", \"FacebookID\": \"" + Alex + "\"" + alexMessages + " },"
+				+ "{ \"objectId\": \"j2\", \"FacebookID\": \"" + Jamie + "\" } ] }");
+		}
+
+		// G1: the social panel's login signs in, the panel shows the player's row with its picture and the
+		// friend functions instead of the login button.
+		[Fact]
+		public void FacebookLoginShowsThePlayerWithItsPicture()
+		{
+			using (var game = Player(Alex, 41))
+			{
+				var lines = Login(game);
+				lines = game.Run("show Social/Panel");
+				Assert.Contains(Row(1) + "/UserName: Alex Kim", lines);
+				Assert.Contains(Row(1) + "/Score: 41[sub]mm[/sub]", lines);
+				Assert.Contains("[Social/Panel/Functions/Mail]", lines);
+				Assert.DoesNotContain("[Social/Panel/Login]", lines);
+				Assert.NotNull(Session.Find(Row(1) + "/Pic").GetComponent<UITexture>().mainTexture);
+			}
+		}
+
+		// A graph without the user: the login fails and the panel keeps its login button.
+		[Fact]
+		public void LoginOfAnUnknownUserKeepsTheLoginButton()
+		{
+			using (var game = Player("42"))
+			{
+				var lines = Login(game);
+				Assert.Contains("OnLoginFailed No Facebook user 42", lines);
+				lines = game.Run("show Social/Panel");
+				Assert.Contains("[Social/Panel/Login]", lines);
+				Assert.DoesNotContain("[Social/Panel/Functions/Mail]", lines);
+			}
+		}
+
+		// A picture that can't be had: the row keeps no picture and asks again 40 s later, then every 20 s.
+		[Fact]
+		public void AMissingPictureIsRequestedAgainUntilItComes()
+		{
+			using (var game = Player(Alex))
+			{
+				var pictures = WWW.Servers["graph.facebook.com"];
+				WWW.Servers["graph.facebook.com"] = url => null;
+				var lines = Login(game);
+				var pic = Session.Find(Row(1) + "/Pic").GetComponent<UITexture>();
+				Assert.Contains("Error attempting to load profile image: 404 Not Found", lines);
+				lines = game.Run("wait 40");
+				Assert.Null(pic.mainTexture);
+				Assert.Contains(lines, l => l.StartsWith("Seems not responding. request again"));
+				WWW.Servers["graph.facebook.com"] = pictures;
+				game.Run("wait 20");
+				Assert.NotNull(pic.mainTexture);
+			}
+		}
+
+		// G2: each login sends the player's best to Parse; the friend's comes back to the other player's
+		// panel and ground, where the deeper score sits lower.
+		[Fact]
+		public void TheFriendsScoreShowsOnThePanelAndInTheGround()
+		{
+			using (var alex = Player(Alex, 41)) Login(alex);
+			using (var jamie = Player(Jamie, 5))
+			{
+				Login(jamie);
+				var lines = jamie.Run("wait 6", "show Social/Panel/Friends", "show Ground/FacebookFriends");
+				Assert.Contains(Row(1) + "/UserName: Alex Kim", lines);
+				Assert.Contains(Row(1) + "/Score: 41[sub]mm[/sub]", lines);
+				Assert.Contains(Row(2) + "/UserName: Jamie Lee", lines);
+				Assert.Contains(Row(2) + "/Score: 5[sub]mm[/sub]", lines);
+				Assert.Contains("Ground/FacebookFriends/" + Alex + "/UserName: Alex Kim", lines);
+				Assert.True(Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y < Session.Find("Ground/FacebookFriends/" + Jamie).transform.position.y);
+			}
+		}
+
+		// The top four: the player's own row always uses the local best (not its Parse score); friends 1-3
+		// keep slots 1-3, the fourth slot goes to the fourth only when the player is above, else to the
+		// player with the true rank.
+		[Theory]
+		[InlineData(100, 1, 1, "F30", 4)]
+		[InlineData(35, 3, 3, "F30", 4)]
+		[InlineData(0, 4, 6, "Alex Kim", 6)]
+		public void TheTopFourKeepThePlayerInView(int best, int slot, int rank, string fourth, int fourthRank)
+		{
+			var friends = new[] { 10, 20, 30, 40, 50 };
+			File.WriteAllText(Path.Combine(stubs, "facebook-graph.json"), "{ \"users\": [ { \"id\": \"" + Alex + "\", \"name\": \"Alex Kim\", \"friends\": ["
+				+ string.Join(",", friends.Select(f => "\"" + f + "\"")) + "] }, "
+				+ string.Join(",", friends.Select(f => "{ \"id\": \"" + f + "\", \"name\": \"F" + f + "\", \"friends\": [\"" + Alex + "\"] }")) + "] }");
+			File.WriteAllText(Path.Combine(stubs, "parse.json"), "{ \"Neu\": [ { \"objectId\": \"a\", \"FacebookID\": \"" + Alex + "\", \"MAX_LENGTH\": 99 }, "
+				+ string.Join(",", friends.Select(f => "{ \"objectId\": \"o" + f + "\", \"FacebookID\": \"" + f + "\", \"MAX_LENGTH\": " + f + " }")) + "] }");
+			using (var game = Player(Alex, best))
+			{
+				Login(game);
+				var lines = game.Run("show Social/Panel/Friends");
+				Assert.Contains(Row(1) + "/UserName: F50", lines);
+				Assert.Contains(Row(slot) + "/UserName: Alex Kim", lines);
+				Assert.Contains(Row(slot) + "/Rank: " + rank, lines);
+				Assert.Contains(Row(slot) + "/Score: " + best + "[sub]mm[/sub]", lines);
+				Assert.Contains(Row(4) + "/UserName: " + fourth, lines);
+				Assert.Contains(Row(4) + "/Rank: " + fourthRank, lines);
+			}
+		}
+
+		// G3: a gift sent from the friend's detail panel comes to the other player's mailbox; its picture
+		// opens the sender's panel; taking the gift adds a superball and the superball button spends it.
+		[Fact]
+		public void AGiftBecomesASuperballThatIsSpent()
+		{
+			Seed();
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Gift", "wait 1");
+				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.GiftButtonSprite.sprite2D.name);
+			}
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Social/Panel/Functions/Mail", "wait 1", "show Social/MailBox");
+				Assert.Contains(Mail + "/Description: Super ball get!", lines);
+				lines = alex.Run("tap " + Mail + "/Pic", "wait 1", "show Social/Detail");
+				Assert.Contains("Social/Detail/BG/Name: Jamie Lee", lines);
+				lines = alex.Run("tap Social/Detail/BG/Close", "wait 1", "tap " + Mail + "/Button", "wait 1", "show Social/Panel/Superball");
+				Assert.Contains("Social/Panel/Superball/Count: 1", lines);
+				lines = alex.Run("tap Social/Panel/Superball", "wait 1", "show Social/Panel/Superball");
+				Assert.Contains("Use superball", lines);
+				Assert.DoesNotContain("Social/Panel/Superball/Count: 1", lines);
+				Assert.Equal(0, GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalSuperball);
+			}
+		}
+
+		// A poke from the detail panel shows as sent; the other player's mailbox pokes back, and the poke
+		// comes back to the first player's mailbox.
+		[Fact]
+		public void APokeShowsAsSentAndComesBack()
+		{
+			Seed();
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
+				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.PokeButtonSprite.sprite2D.name);
+			}
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Social/Panel/Functions/Mail", "wait 1", "tap " + Mail + "/Button", "wait 1");
+				Assert.Contains("On poke done: True", lines);
+			}
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				var lines = jamie.Run("tap Social/Panel/Functions/Mail", "wait 1", "show Social/MailBox");
+				Assert.Contains(Mail + "/UserName: Alex Kim", lines);
+				Assert.Contains(Mail + "/Description: [FF0000]Poke! 9999", lines);
+			}
+		}
+
+		// The mailbox rows' done marks: a request is done once a gift went to the sender, a poke once it
+		// was poked back; an untaken gift and the others keep their button.
+		[Theory]
+		[InlineData(", \"GiftReqGet\": [\"" + Jamie + "\"], \"GiftSend\": [\"" + Jamie + "\"]", "Send", true)]
+		[InlineData(", \"GiftReqGet\": [\"" + Jamie + "\"]", "Send", false)]
+		[InlineData(", \"PokeGet\": [\"" + Jamie + "\"], \"PokeContent\": [\"9999\"], \"PokeSend\": [\"" + Jamie + "\"]", "Poke", true)]
+		[InlineData(", \"PokeGet\": [\"" + Jamie + "\"], \"PokeContent\": [\"9999\"]", "Poke", false)]
+		[InlineData(", \"GiftGet\": [\"" + Jamie + "\"]", "Claim", false)]
+		public void MailRowsAreDoneByWhatWasSent(string messages, string action, bool done)
+		{
+			Seed(messages);
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Social/Panel/Functions/Mail", "wait 1", "show Social/MailBox");
+				Assert.Contains(Mail + "/Button/Label: " + action, lines);
+				var row = Session.Find(Mail).GetComponent<MailItemController>();
+				Assert.Equal(done, row.isActionDone);
+				Assert.Equal(done, row.onButtonPressed == null);
+			}
+		}
+
+		// Without a superball the button opens the friend list to ask for one; before the message list
+		// came, the list stays hidden and the login shows, and the login's message list opens it. A
+		// request reaches the friend's mailbox.
+		[Fact]
+		public void NoSuperballAsksAFriendForOne()
+		{
+			Seed();
+			using (var alex = Player(Alex))
+			{
+				var lines = alex.Run("tap Social/Panel/Superball", "wait 1", "show Social");
+				Assert.Contains("Error: empty message record!", lines);
+				Assert.Contains("[Social/Panel/Login]", lines);
+				Assert.DoesNotContain(lines, l => l.Contains("Content"));
+				lines = Login(alex).Concat(alex.Run("show Social/MailBox")).ToList();
+				Assert.Contains("Social/MailBox/Pivot/Title: REQUEST SUPERBALL", lines);
+				Assert.Contains(Mail + "/UserName: Jamie Lee", lines);
+				alex.Run("tap " + Mail + "/Button", "wait 1");
+			}
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				var lines = jamie.Run("tap Social/Panel/Functions/Mail", "wait 1", "show Social/MailBox");
+				Assert.Contains(Mail + "/Description: [FF0000]Help! Need a superball! ", lines);
+			}
+		}
+
+		// G4: Google sign-in, then the leaderboard button reports the collection and the best length
+		// (plus one) and shows the leaderboards.
+		[Fact]
+		public void GooglePlayReportsTheScores()
+		{
+			using (var game = Player(Alex, 41))
+			{
+				var lines = game.Run("tap Social/Panel/Google", "tap Social/Panel/Leaderboard", "wait 1");
+				Assert.DoesNotContain("Not logged in yet", lines);
+				Assert.Contains("Social.ReportScore LEADERBOARD_ID_COLLECTION: 0", lines);
+				Assert.Contains("Social.ReportScore LEADERBOARD_ID_LENGTH: 42", lines);
+				Assert.Contains("Social.ShowLeaderboardUI", lines);
+			}
+		}
+
+		// The leaderboard button signs in first when needed; the reports without UI wait for the sign-in
+		// and then send only when a value changed.
+		[Fact]
+		public void ReportsWithoutUIWaitForSignInAndChanges()
+		{
+			using (var game = Player(Alex, 41))
+			{
+				GameCenter.Instance.SetLeaderboardWithoutUI();
+				var lines = game.Run("wait 1");
+				Assert.DoesNotContain(lines, l => l.StartsWith("Social.ReportScore"));
+				lines = game.Run("tap Social/Panel/Leaderboard", "wait 1");
+				Assert.Contains("Authenticating...", lines);
+				Assert.Contains("Social.ReportScore LEADERBOARD_ID_LENGTH: 42", lines);
+				GameCenter.Instance.SetLeaderboardWithoutUI();
+				lines = game.Run("wait 1");
+				Assert.Contains("SetLeaderboardWithoutUI: False", lines);
+				GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord = 50;
+				GameCenter.Instance.SetLeaderboardWithoutUI();
+				lines = game.Run("wait 1");
+				Assert.Contains("Social.ReportScore LEADERBOARD_ID_LENGTH: 51", lines);
+				Assert.DoesNotContain("Social.ShowLeaderboardUI", lines);
+			}
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Services;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ToolsTests
+	{
+		const string Fetcher = "set Tools/GoogleDocFetcher GoogleDocFetcher ";
+
+		/// <summary>The game with the spreadsheet service on a free port, answering from Resources/Data.</summary>
+		static void WithSheets(Action<Game, ServicesServer> body)
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), UnityEngine.Resources.RootDirectory))
+			{
+				services.Start();
+				Environment.SetEnvironmentVariable("SERVICES_URL", services.BaseUrl.TrimEnd('/'));
+				try
+				{
+					using (var game = new Game(dir)) body(game, services);
+				}
+				finally { Environment.SetEnvironmentVariable("SERVICES_URL", null); }
+			}
+		}
+
+		// H1: goUpdate fetches the selected sheet; its data center then holds the served rows.
+		[Fact]
+		public void GoUpdateFetchesTheSheetIntoItsDataCenter()
+		{
+			WithSheets((game, services) =>
+			{
+				game.Run("wait 0.5");
+				var before = GameDataCenter.Instance.FeedData.FeedDataList;
+				game.Run(Fetcher + "type Food", Fetcher + "goUpdate true", "wait 0.5");
+				string error;
+				var served = services.Sheets.ReadRows("Food", out error);
+				var after = GameDataCenter.Instance.FeedData.FeedDataList;
+				Assert.NotSame(before, after);
+				Assert.Equal(served.Select(r => (string)r["id"]), after.Select(d => d.id));
+				Assert.False(GoogleDocFetcher.Instance.goUpdate);
+			});
+		}
+
+		// Sheet chaining: "All" in the sync list walks every sheet in declared order but Treasure and
+		// Environment, one request each, and its end reports success once.
+		[Fact]
+		public void SyncAllChainsThroughTheSheetsAndEndsWithOneSuccess()
+		{
+			WithSheets((game, services) =>
+			{
+				var lines = game.Run("wait 0.5", "set Tools/SyncData UIPopupList value All", "tap Tools/SyncData/SyncButton", "wait 2", "show Popups/MessageBox");
+				var sheets = lines.Where(l => l.StartsWith("Connecting to webservice")).Select(l => l.Split(' ').Last()).ToList();
+				var expected = Enum.GetNames(typeof(GoogleDocFetcher.ESheetType)).Except(new[] { "Treasure", "Environment", "All" });
+				Assert.Equal(expected, sheets);
+				Assert.Single(lines, l => l.EndsWith("Message: Sync Successed!"));
+				Assert.DoesNotContain(lines, l => l.StartsWith("WWW failed"));
+			});
+		}
+
+		// Failure path: a sheet the service does not know (All fetched alone) fails the fetch, the
+		// sync box says so, and no data center changes.
+		[Fact]
+		public void AnUnknownSheetReportsFailure()
+		{
+			WithSheets((game, services) =>
+			{
+				game.Run("wait 0.5", "set Tools/SyncData UIPopupList value Title", "tap Tools/SyncData/SyncButton", "wait 0.5");
+				var titles = GameDataCenter.Instance.TitleData.titleDataList;
+				var lines = game.Run(Fetcher + "type All", Fetcher + "goUpdate true", "wait 0.5", "show Popups/MessageBox");
+				Assert.Contains("WWW failed: 404 Not Found", lines);
+				Assert.Contains(lines, l => l.EndsWith("Message: Sync Failed!"));
+				Assert.Same(titles, GameDataCenter.Instance.TitleData.titleDataList);
+			});
+		}
+
+		// H2: an inspector toggle, set, does once what its Update says and clears itself.
+		[Theory]
+		[InlineData("Bribelix/BodyParts", "BodyControllerTest", "isTestTailBody", "/CD/Label")]
+		[InlineData("Feed/FeedSpawnController", "FeedSpawnControllerTest", "IsFetchFeedPackData", "FetchFeedPack: ")]
+		[InlineData("Social/MailBox", "MailBoxControllerTest", "isSendTestMail", "ProcessMail: 1")]
+		[InlineData("Social/MailBox", "MailBoxControllerTest", "isClearReadMail", "ClearMail: True")]
+		[InlineData("Ground/FacebookFriends", "FacebookLeaderBoardFriendUITest", "isFireTestData", "SetUserData")]
+		[InlineData("Managers/SaveDataCenter", "SaveDataCenter", "isTestingSave", "Save file to:")]
+		[InlineData("Social/ServerMessageManager", "ServerMessageManager", "isTestGetGiftList", "Request message list")]
+		[InlineData("Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend", "TestSendLeaderScore")]
+		public void ToggleRunsOnceAndClearsItself(string path, string component, string field, string effect)
+		{
+			using (var game = new Game())
+			{
+				var lines = game.Run("wait 0.5", string.Join(" ", "set", path, component, field, "true"), "wait 0.5", "show " + path);
+				Assert.Single(lines, l => l.Contains(effect));
+				var target = Session.Find(path).GetComponent(component);
+				Assert.False((bool)target.GetType().GetField(field).GetValue(target));
+			}
+		}
+	}
+}
