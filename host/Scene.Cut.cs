@@ -1,6 +1,5 @@
 // The scene's cut and result part: the cutter, the result screen with its pot, pop-up bodies and
 // boosters, the coin and gem HUD, and the length booster table.
-using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -14,14 +13,14 @@ namespace Host
 			View("GUI/TotalBodyScore", "HUD");
 
 			var result = Add<ResultScreenController>("ResultScreen");
-			var bg = View("GUI/Result/BG", "ResultScreen");
+			View("GUI/Result/BG", "ResultScreen");
 			Off("ResultScreen/BG");
 			Add<Camera>("ResultScreen/Camera");
 			Add<TweenPosition>("ResultScreen/Camera").enabled = false;
 			Off("ResultScreen/Camera");
-			Set(result, "moneyLabel", bg.transform.Find("MoneyLabel").GetComponent<UILabel>());
-			Set(result, "recordLabel", bg.transform.Find("RecordLabel").GetComponent<UILabel>());
-			Link(() => Set(result, "mainCameraObject", roots.SelectMany(r => r.GetComponentsInChildren<Camera>(true)).FirstOrDefault(c => c.CompareTag("MainCamera"))?.gameObject));
+			result.moneyLabel = Add<UILabel>("ResultScreen/BG/MoneyLabel");
+			result.recordLabel = Add<UILabel>("ResultScreen/BG/RecordLabel");
+			Link(() => result.mainCameraObject = Find("Cameras/Camera"));
 
 			var pot = Add<Pot>("ResultScreen/BG/Pot");
 			Add<TweenPosition>("ResultScreen/BG/Pot").onFinished.Add(new EventDelegate(pot, "OnLiftOver"));

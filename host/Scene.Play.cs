@@ -107,10 +107,14 @@ namespace Host
 			revive.bribelixNameLabel = Add<UILabel>("HUD/Revive/Root/Name");
 			revive.loseLengthLabel = Add<UILabel>("HUD/Revive/Root/LoseLength");
 			revive._conditionLabel = Add<UILabel>("HUD/Revive/Root/Condition");
+			Add<UILabel>("HUD/Revive/Root/Title");
+			Add<LocalizedText>("HUD/Revive/Root/Title").TextID = "Revive_Title";
 			foreach (var choice in new[] { "Confirm", "Cancel" })
 			{
 				Add<BoxCollider>("HUD/Revive/Root/" + choice);
 				Add<UIButton>("HUD/Revive/Root/" + choice).onClick.Add(new EventDelegate(revive, choice + "Revive"));
+				Add<UILabel>("HUD/Revive/Root/" + choice + "/Label");
+				Add<LocalizedText>("HUD/Revive/Root/" + choice + "/Label").TextID = choice == "Confirm" ? "Revive_Yes" : "Revive_No";
 			}
 			Off("HUD/Revive/Root");
 			Add<Animator>("HUD/Revive/ReviveSFX").enabled = false;

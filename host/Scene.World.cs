@@ -94,15 +94,19 @@ namespace Host
 				touch.gameObject.AddComponent<PinchRecognizer>();
 				touch.gameObject.AddComponent<MouseWheelHandler>();
 				touch.GetComponent<UIDragCamera>().draggableCamera = drag;
-				foreach (var input in roots.SelectMany(r => r.GetComponentsInChildren<InputController>(true))) input.uiCamera.Add(ui);
+				foreach (var input in roots.SelectMany(r => r.GetComponentsInChildren<InputController>(true)))
+				{
+					input.uiCamera.Add(ui);
+					input.DRAG_EAT_TO_SOIL_EXTRA_THRESHOLD = 100; // a drag on the ground past 100 pixels switches view
+				}
 
 				// The head's cap hint scrolls to the bottom; its twin sits on the soil cap.
 				foreach (var hint in roots.SelectMany(r => r.GetComponentsInChildren<HeadHint>(true)))
 				{
 					hint.UndergroundCapHint = cap.gameObject;
 					var capHint = hint.transform.Find("CAP").gameObject;
-					if (capHint.GetComponent<CapHint>() == null) capHint.AddComponent<CapHint>();
-					if (capHint.GetComponent<BoxCollider>() == null) capHint.AddComponent<BoxCollider>();
+					capHint.AddComponent<CapHint>();
+					capHint.AddComponent<BoxCollider>();
 				}
 
 				// The themes the music crossfades between.

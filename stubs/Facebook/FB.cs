@@ -37,6 +37,11 @@ namespace Facebook
 
 	public static class FB
 	{
+		static FB()
+		{
+			Engine.Resetting += () => IsInitialized = false;
+		}
+
 		const int PictureSize = 100;
 
 		public static bool IsInitialized { get; private set; }

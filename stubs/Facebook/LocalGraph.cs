@@ -1,6 +1,7 @@
 // Stand-in for Facebook's servers and the device's Facebook session, written for this project: the
 // graph (users, friends, scores) kept in <STUBS_DATA_DIR>/facebook-graph.json, shared by every device
-// on this machine, and the one session the FB SDK and Prime31 stand-ins both sign in to.
+// on this machine, and the one session the FB SDK and Prime31 stand-ins both sign in to (a new run of
+// the program, Engine.Reset, starts signed out).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +37,11 @@ namespace Facebook
 }
 ";
 		static readonly object fileLock = new object();
+
+		static LocalGraph()
+		{
+			UnityEngine.Engine.Resetting += SignOut;
+		}
 
 		/// <summary>The signed-in user's id, null while signed out.</summary>
 		public static string SignedInId { get; private set; }

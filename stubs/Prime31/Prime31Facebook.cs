@@ -2,7 +2,7 @@
 // and the Facebook result shapes its callers decode (FacebookMeResult, FacebookFriendsResult,
 // FacebookFriend), written for this project's callers. It signs in to the same local session and graph
 // file as the FB SDK stand-in; each call raises its FacebookManager events after it returns, on the main
-// thread (MainThread.Post), as the plugin's messages arrive.
+// thread (MainThread.Post), as the plugin's messages arrive. A new run (Engine.Reset) drops their handlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +40,17 @@ namespace Prime31
 
 	public static class FacebookManager
 	{
+		static FacebookManager()
+		{
+			Engine.Resetting += () => loginFailedEvent = null;
+			Engine.Resetting += () => preLoginSucceededEvent = null;
+			Engine.Resetting += () => sessionOpenedEvent = null;
+			Engine.Resetting += () => graphRequestCompletedEvent = null;
+			Engine.Resetting += () => graphRequestFailedEvent = null;
+			Engine.Resetting += () => reauthorizationSucceededEvent = null;
+			Engine.Resetting += () => reauthorizationFailedEvent = null;
+		}
+
 		public static event Action<P31Error> loginFailedEvent;
 		public static event Action preLoginSucceededEvent;
 		public static event Action sessionOpenedEvent;

@@ -23,6 +23,9 @@ namespace UnityEngine
 		/// <summary>Called by Application.LoadLevel to build the scene again (the host sets it).</summary>
 		public static Action<int> SceneBuilder;
 
+		/// <summary>Raised by Reset, a new run of the program: the outside libraries' stand-ins drop what the last run kept in memory (sessions, event handlers).</summary>
+		public static event Action Resetting;
+
 		internal class Invocation
 		{
 			public MonoBehaviour owner;
@@ -218,6 +221,8 @@ namespace UnityEngine
 			levelToLoad = -1;
 			Time.Reset();
 			Resources.Clear();
+			Social.Active = new SocialPlatforms.LocalPlatform();
+			if (Resetting != null) Resetting();
 		}
 
 		// ---------------------------[INVOKE AND COROUTINES]---------------------------

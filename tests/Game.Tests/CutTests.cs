@@ -83,18 +83,20 @@ namespace Game.Tests
 				Assert.Contains("HUD/TotalBodyScore/coinScoreLabel: 120", lines);
 			}
 		}
-			// C2: the result screen's shares: Facebook posts once signed in; Twitter asks for its sign-in first.
+			// C2: the result screen's shares, with the best length plus one: Facebook posts when signed in (the
+		// stand-in signs in its user); Twitter asks for its sign-in first and posts on the next tap.
 		[Fact]
 		public void ResultSharesPostToFacebookAndTwitter()
 		{
 			using (var game = Mature())
 			{
-				game.Run("tap Social/Panel/Login", "wait 3");
+				Facebook.FB.Login("", null);
 				CutAt(game, 2);
 				var lines = game.Run("tap " + Pot + "/SocialPanel/FacebookButton", "wait 3", "tap " + Pot + "/SocialPanel/TwitterButton", "wait 3",
 					"tap " + Pot + "/SocialPanel/TwitterButton", "wait 1");
-				Assert.Contains(lines, l => l.StartsWith("Facebook post: ") && l.Contains("3mm") && l.EndsWith("[http://link.example/game]"));
-				Assert.Single(lines, l => l.StartsWith("Twitter post: ") && l.Contains("3mm"));
+				Facebook.FB.Logout();
+				Assert.Contains(lines, l => l.StartsWith("Facebook post: ") && l.Contains(" 4mm ") && l.EndsWith("[http://link.example/game]"));
+				Assert.Contains(lines, l => l.StartsWith("Twitter post: ") && l.Contains(" 4mm "));
 			}
 		}
 

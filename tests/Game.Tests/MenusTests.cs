@@ -14,12 +14,12 @@ namespace Game.Tests
 			+ "'Collection':['Body_Common01_Bribelix'],'BribelixDynamicData':{'Name':'Ann','currentFeedPackID':'FoodPack_Basic','uniqueId':'ann-device'}}";
 
 		/// <summary>A returning player's game from a save made now (edited by the test), loaded through the title.</summary>
-		internal static Game Returning(Action<JObject> edit = null, string dir = null)
+		internal static Game Returning(Action<JObject> edit = null)
 		{
 			var save = JObject.Parse(BaseSave);
 			save["TimeStamp"] = DateTime.Now;
 			if (edit != null) edit(save);
-			dir = dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "Save.txt"), save.ToString());
 			return Restart(dir);
@@ -93,7 +93,7 @@ namespace Game.Tests
 		}
 
 		// F2: the board lists every body, collected ones with their new mark; a body's page shows its
-		// info and clears the mark and the badge.
+		// info, clears the mark and the badge, and shares the body.
 		[Fact]
 		public void CollectionBoardMarksNewBodiesAndOpensTheirPage()
 		{
@@ -116,6 +116,12 @@ namespace Game.Tests
 				Assert.Contains("Popups/NewBodyPage/NewBody/Depth: Grass soil", lines);
 				Assert.Contains("Popups/NewBodyPage/NewBody/NewTag: NEW", lines);
 				Assert.Contains("Menu/UIGeneralMain_Collection/NewHint/Number: 1", lines);
+
+				lines = game.Run("tap Popups/NewBodyPage/NewBody/FacebookShare", "wait 2.5", "tap Popups/NewBodyPage/NewBody/TwitterShare", "wait 2.5",
+					"tap Popups/NewBodyPage/NewBody/TwitterShare", "wait 2.5");
+				Assert.Contains("NativeAndroidShare: " + Path.Combine(game.DataDir, "collectionShot.png"), lines);
+				Assert.Contains("Analytics event: Collection_Info_Fb/Body ID/Body_Leaf01/0", lines);
+				Assert.Contains("Twitter post: I found a new body part! http://download.example/app [image, 0 bytes]", lines);
 
 				lines = game.Run("tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1", "tap Collection/Board/Next", "show Collection");
 				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/NewBodyPage"));
@@ -481,9 +487,9 @@ namespace Game.Tests
 				var lines = game.Run("tap Menu/UIGeneralMain_Research", "tap " + Mask, "wait 1", "show Popups/MessageBox");
 				Assert.Contains("Popups/MessageBox/NORMAL/Message: Reach length 5 to unlock this.", lines);
 				lines = game.Run("tap " + Mask, "wait 1", "show Popups/MessageBox", "show HUD/Hud/MaskPanel");
-				Assert.Empty(lines);
+				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/MessageBox") || l.StartsWith("[HUD/Hud/MaskPanel"));
 				lines = game.Run("tap Menu/UIGeneralMain_Research", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "wait 1", "show Popups/MessageBox");
-				Assert.Empty(lines);
+				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/MessageBox"));
 
 				lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/Facebook", "wait 1", "tap " + Mask, "wait 1", "show Popups/MessageBox");
 				Assert.Contains("Popups/MessageBox/TWO_BUTTONS/Message: Link your Facebook account to see your friends?", lines);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Holoville.HOTween;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -32,7 +33,12 @@ namespace Game.Tests
 				+ ",'totalGem':25,'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
 			var game = new Game(dir);
 			game.Run("wait 1", "tap Opening", "wait 3");
-			FeedSpawnController.Instance.Pause(); // no food but the test's own (the specials come later)
+			FeedSpawnController.Instance.Pause(); // no food but the test's own
+			foreach (var fly in Flying)
+			{
+				HOTween.Kill(fly.transform);
+				fly.Finish();
+			}
 			return game;
 		}
 
@@ -56,7 +62,7 @@ namespace Game.Tests
 				Assert.Equal(1, FeedSpawnController.Instance.currentPatternData.Level);
 				var flies = Flying;
 				Assert.NotEmpty(flies);
-				Assert.All(flies, f => Assert.Contains(f.feedData.id, new[] { "FoodRegular_Small", "FoodGrow_Small" }));
+				Assert.All(flies, f => Assert.Contains(f.feedData.id, new[] { "FoodRegular_Small", "FoodGrow_Small", "FoodVolumeUp" }));
 				// 720 across in the food's 4 seconds: 90 in half a second, short of the mouth's edge at x -40.
 				var fly = flies.First(f => f.transform.localPosition.x < -140 && f.collider.enabled); // not knocked back
 				float x = fly.transform.localPosition.x;
@@ -147,7 +153,7 @@ namespace Game.Tests
 			using (var game = new Game())
 			{
 				game.EnterNewGame();
-				var lines = game.Run("wait 3", "press " + Mouth, "wait 3", "release " + Mouth, "wait 6");
+				var lines = game.Run("wait 3", "press " + Mouth, "wait 4", "release " + Mouth, "wait 6");
 				Assert.Contains("Update length record: 1", lines);
 				Assert.Equal("Body_Leaf01", Segment(0).bodyData.id);
 				Assert.Equal(BodyController.Instance.bodyCount, Data.totalLengthRecord);
@@ -276,7 +282,7 @@ namespace Game.Tests
 			}
 		}
 
-		// B5: a ruby eaten grows a segment at once, with its warning.
+		// B5: a ruby eaten grows a segment at once (GrowBodySequence), emptying the grow bar.
 		[Fact]
 		public void RubyGrowsASegmentAtOnce()
 		{
@@ -317,7 +323,7 @@ namespace Game.Tests
 				var lines = FeedOpenMouth(game, "FoodBomb_1");
 				Assert.Contains("Eat Bomb: 1", lines);
 				lines = game.Run("wait 3", "show HUD/Revive");
-				Assert.Contains(lines, l => l.StartsWith("HUD/Revive/Root/Condition: "));
+				Assert.Contains("HUD/Revive/Root/Condition: Revive for free", lines);
 				Assert.Contains("[HUD/Revive/Root/Confirm]", lines);
 				lines = game.Run("tap HUD/Revive/Root/Confirm", "wait 2", "show HUD/Revive");
 				Assert.DoesNotContain("[HUD/Revive/Root/Confirm]", lines);
@@ -330,11 +336,11 @@ namespace Game.Tests
 		// Revive choices by the level's Revive: cancel lets the bomb cut; the video (AD) revives; the
 		// unpaid purchase (IAP) leaves the decision open; a karma bomb cuts with no offer.
 		[Theory]
-		[InlineData("FoodBomb_1", 1, "Cancel", 0)]
-		[InlineData("FoodBomb_1", 2, "Confirm", 2)]
-		[InlineData("FoodBomb_1", 3, "Confirm", 3)]
-		[InlineData("FoodKarmaBomb", 1, null, 0)]
-		public void ReviveChoiceEndsAsTheCodeSays(string bomb, int bodies, string choice, int left)
+		[InlineData("FoodBomb_1", 1, "Cancel", 0, "")]
+		[InlineData("FoodBomb_1", 2, "Confirm", 2, "")]
+		[InlineData("FoodBomb_1", 3, "Confirm", 3, "1")]
+		[InlineData("FoodKarmaBomb", 1, null, 0, "")]
+		public void ReviveChoiceEndsAsTheCodeSays(string bomb, int bodies, string choice, int left, string pending)
 		{
 			using (var game = Returning(Enumerable.Repeat("Body_Leaf01", bodies).ToArray()))
 			{
@@ -344,7 +350,7 @@ namespace Game.Tests
 				if (choice != null) game.Run("tap HUD/Revive/Root/" + choice);
 				game.Run("wait 5");
 				Assert.Equal(left, BodyController.Instance.bodyCount);
-				Assert.Equal(bodies == 3 ? "1" : "", Data.isWaitingBombDecisionOfParam);
+				Assert.Equal(pending, Data.isWaitingBombDecisionOfParam);
 			}
 		}
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
+using Socializations;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -65,6 +66,7 @@ namespace Game.Tests
 			using (var game = Player(Alex, 41))
 			{
 				var lines = Login(game);
+				Assert.Contains(lines, l => l.StartsWith("Facebook dialog stream.publish"));
 				lines = game.Run("show Social/Panel");
 				Assert.Contains(Row(1) + "/UserName: Alex Kim", lines);
 				Assert.Contains(Row(1) + "/Score: 41[sub]mm[/sub]", lines);
@@ -85,6 +87,20 @@ namespace Game.Tests
 				lines = game.Run("show Social/Panel");
 				Assert.Contains("[Social/Panel/Login]", lines);
 				Assert.DoesNotContain("[Social/Panel/Functions/Mail]", lines);
+			}
+		}
+
+		// FacebookHelper's login (the ground's connect prompt): its state and its listeners follow the graph.
+		[Theory]
+		[InlineData(Alex, FacebookState.Logined, "Analytics event: Ground_Facebook/Success//0")]
+		[InlineData("42", FacebookState.LoginFailed, "Analytics event: Account_Login/Fb/SocialFailed/0")]
+		public void FacebookHelperLoginStateFollowsTheGraph(string user, FacebookState state, string analytics)
+		{
+			using (var game = Player(user))
+			{
+				var lines = game.Run("tap Ground/FacebookButton", "wait 1", "tap Popups/MessageBox/TWO_BUTTONS/OKButton", "wait 1");
+				Assert.Equal(state, FacebookHelper.instance.State);
+				Assert.Contains(analytics, lines);
 			}
 		}
 
@@ -109,21 +125,23 @@ namespace Game.Tests
 		}
 
 		// G2: each login sends the player's best to Parse; the friend's comes back to the other player's
-		// panel and ground, where the deeper score sits lower.
+		// panel and to the ground, at the depth of the friend's length (plus one).
 		[Fact]
 		public void TheFriendsScoreShowsOnThePanelAndInTheGround()
 		{
-			using (var alex = Player(Alex, 41)) Login(alex);
-			using (var jamie = Player(Jamie, 5))
+			using (var alex = Player(Alex, 4)) Login(alex);
+			using (var jamie = Player(Jamie, 1))
 			{
 				Login(jamie);
 				var lines = jamie.Run("wait 6", "show Social/Panel/Friends", "show Ground/FacebookFriends");
 				Assert.Contains(Row(1) + "/UserName: Alex Kim", lines);
-				Assert.Contains(Row(1) + "/Score: 41[sub]mm[/sub]", lines);
+				Assert.Contains(Row(1) + "/Score: 4[sub]mm[/sub]", lines);
 				Assert.Contains(Row(2) + "/UserName: Jamie Lee", lines);
-				Assert.Contains(Row(2) + "/Score: 5[sub]mm[/sub]", lines);
+				Assert.Contains(Row(2) + "/Score: 1[sub]mm[/sub]", lines);
 				Assert.Contains("Ground/FacebookFriends/" + Alex + "/UserName: Alex Kim", lines);
-				Assert.True(Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y < Session.Find("Ground/FacebookFriends/" + Jamie).transform.position.y);
+				var depth = GroundController.Instance.GetGroundY(5);
+				Assert.True(depth < GroundController.Instance.GetGroundY(2));
+				Assert.Equal(depth - 106f, Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y, 0);
 			}
 		}
 
@@ -146,7 +164,7 @@ namespace Game.Tests
 			{
 				Login(game);
 				var lines = game.Run("show Social/Panel/Friends");
-				Assert.Contains(Row(1) + "/UserName: F50", lines);
+				Assert.Contains(Row(slot == 1 ? 2 : 1) + "/UserName: F50", lines);
 				Assert.Contains(Row(slot) + "/UserName: Alex Kim", lines);
 				Assert.Contains(Row(slot) + "/Rank: " + rank, lines);
 				Assert.Contains(Row(slot) + "/Score: " + best + "[sub]mm[/sub]", lines);
@@ -273,25 +291,27 @@ namespace Game.Tests
 			}
 		}
 
-		// The leaderboard button signs in first when needed; the reports without UI wait for the sign-in
-		// and then send only when a value changed.
+		// The reports without UI (at the length label's tween end) wait for the sign-in, then send only
+		// what changed; the leaderboard button signs in first when needed.
 		[Fact]
 		public void ReportsWithoutUIWaitForSignInAndChanges()
 		{
 			using (var game = Player(Alex, 41))
 			{
-				GameCenter.Instance.SetLeaderboardWithoutUI();
-				var lines = game.Run("wait 1");
-				Assert.DoesNotContain(lines, l => l.StartsWith("Social.ReportScore"));
-				lines = game.Run("tap Social/Panel/Leaderboard", "wait 1");
+				Func<List<string>> withoutUI = () =>
+				{
+					int from = game.Lines.Count;
+					GameCenter.Instance.SetLeaderboardWithoutUI();
+					game.Run("wait 1");
+					return game.Lines.Skip(from).ToList();
+				};
+				Assert.DoesNotContain(withoutUI(), l => l.StartsWith("Social.ReportScore"));
+				var lines = game.Run("tap Social/Panel/Leaderboard", "wait 1");
 				Assert.Contains("Authenticating...", lines);
 				Assert.Contains("Social.ReportScore LEADERBOARD_ID_LENGTH: 42", lines);
-				GameCenter.Instance.SetLeaderboardWithoutUI();
-				lines = game.Run("wait 1");
-				Assert.Contains("SetLeaderboardWithoutUI: False", lines);
+				Assert.Contains("SetLeaderboardWithoutUI: False", withoutUI());
 				GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord = 50;
-				GameCenter.Instance.SetLeaderboardWithoutUI();
-				lines = game.Run("wait 1");
+				lines = withoutUI();
 				Assert.Contains("Social.ReportScore LEADERBOARD_ID_LENGTH: 51", lines);
 				Assert.DoesNotContain("Social.ShowLeaderboardUI", lines);
 			}

@@ -85,6 +85,24 @@ namespace Game.Tests
 			}
 		}
 
+		// A drag on the ground past 100 pixels switches view: up into the soil, down out of it; a smaller
+		// one in the soil scrolls the camera.
+		[Theory]
+		[InlineData(false, 50, CameraMover.ECameraMode.Eating, 0)]
+		[InlineData(false, 150, CameraMover.ECameraMode.Soil, -1040)]
+		[InlineData(true, -50, CameraMover.ECameraMode.Soil, -990)]
+		[InlineData(true, -150, CameraMover.ECameraMode.Eating, 0)]
+		public void GroundDragSwitchesViewPastTheThreshold(bool fromSoil, float dy, CameraMover.ECameraMode mode, float y)
+		{
+			using (var game = Returning())
+			{
+				if (fromSoil) Drag(game, 400);
+				game.Run("drag Ground/GroundDrag 0 " + dy, "wait 2");
+				Assert.Equal(mode, Mode);
+				Assert.InRange(Camera.localPosition.y, y - 2, y + 2);
+			}
+		}
+
 		// Only a closing pinch in the eating view enters the soil.
 		[Theory]
 		[InlineData(-1, CameraMover.ECameraMode.Soil)]
