@@ -48,10 +48,10 @@ namespace Game.Tests
 			return game.Run(string.Format(CultureInfo.InvariantCulture, "swipe {0} {1} {2} {3}", x0, at, x1, at + dy));
 		}
 
-		/// <summary>A swipe between segment index-1 and index (above the head for 0), then the whole result sequence.</summary>
+		/// <summary>A swipe between segments index-1 and index, then the whole result sequence.</summary>
 		static List<string> CutAt(Game game, int index)
 		{
-			float y = index == 0 ? Segment(0).screenPos.y + 1 : (Segment(index - 1).screenPos.y + Segment(index).screenPos.y) / 2;
+			float y = (Segment(index - 1).screenPos.y + Segment(index).screenPos.y) / 2;
 			var lines = Swipe(game, y);
 			for (int i = 0; i < 30; i++) lines.AddRange(game.Run("wait 0.5", "show ResultScreen/BG/PopupBody"));
 			lines.AddRange(game.Run("show ResultScreen"));

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using Socializations;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Game.Tests
@@ -22,7 +22,9 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(stubs);
 			Environment.SetEnvironmentVariable("STUBS_DATA_DIR", stubs);
-			UnityEngine.Social.Active = new LocalPlatform();
+			// A new run of the program: an earlier test's new-game reload destroyed ParseManager, which
+			// shuts the game's Singleton for the rest of that run.
+			typeof(Singleton<ParseManager>).GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		}
 
 		public void Dispose()
