@@ -28,7 +28,7 @@ namespace Host
 			// The social panel: the login button, then the top four and the friend functions.
 			const string p = "Social/Panel";
 			var panel = Add<SocialPanel>(p);
-			panel.loginButton = Button(p + "/Login", panel, "OnLoginButtonPressed", "Facebook");
+			panel.loginButton = SocialButton(p + "/Login", panel, "OnLoginButtonPressed", "Facebook");
 			Add<UI2DSprite>(p + "/Login/Sprite");
 			panel.loginButtonNormalSprite = Asset<Sprite>("GUI/Social/Login");
 			panel.loginButtonConnectingSprite = Asset<Sprite>("GUI/Social/Connecting");
@@ -43,22 +43,22 @@ namespace Host
 			}
 			panel.functionsUI = Off(p + "/Functions");
 			var server = Add<ServerMessageManager>("Social/ServerMessageManager");
-			Button(p + "/Functions/Mail", panel, "OpenMessageBox", "Mailbox");
+			SocialButton(p + "/Functions/Mail", panel, "OpenMessageBox", "Mailbox");
 			server.messageCountLabel = Off(p + "/Functions/Mail/Count");
 			Add<UILabel>(p + "/Functions/Mail/Count");
-			Button(p + "/Functions/Request", panel, "OpenGiftReqList", "Request superball");
+			SocialButton(p + "/Functions/Request", panel, "OpenGiftReqList", "Request superball");
 			var superball = Add<SuperballController>(p + "/Superball");
-			Button(p + "/Superball", superball, "TryUseSuperball", "Superball");
+			SocialButton(p + "/Superball", superball, "TryUseSuperball", "Superball");
 			superball.superballCountLabel = Add<UILabel>(p + "/Superball/Count");
-			Button(p + "/Leaderboard", gameCenter, "SetLeaderboard", "Leaderboard");
-			Button(p + "/Google", google, "Login", "Google");
+			SocialButton(p + "/Leaderboard", gameCenter, "SetLeaderboard", "Leaderboard");
+			SocialButton(p + "/Google", google, "Login", "Google");
 
 			// The mailbox: its frame and title, then the list with its count.
 			const string m = "Social/MailBox";
 			var mail = Add<MailBoxController>(m);
 			mail.pivot = Off(m + "/Pivot");
 			mail.titleLabel = Add<UILabel>(m + "/Pivot/Title");
-			Button(m + "/Pivot/Close", mail, "ClearAndClose", "Close");
+			SocialButton(m + "/Pivot/Close", mail, "ClearAndClose", "Close");
 			mail.contentPivot = Off(m + "/Pivot/Content");
 			mail.messageCountLabel = Add<UILabel>(m + "/Pivot/Content/Count");
 			mail.scrollView = Add<UIScrollView>(m + "/Pivot/Content/Scroll");
@@ -73,18 +73,18 @@ namespace Host
 			detail.collectionTitleLabel = Add<UILabel>(d + "/BG/Title");
 			detail.lengthRecordLabel = Add<UILabel>(d + "/BG/Length");
 			detail.userPic = Add<UITexture>(d + "/BG/Pic");
-			Button(d + "/BG/Gift", detail, "GiveGift", "Gift");
+			SocialButton(d + "/BG/Gift", detail, "GiveGift", "Gift");
 			detail.GiftButtonSprite = Add<UI2DSprite>(d + "/BG/Gift");
-			Button(d + "/BG/Poke", detail, "Poke", "Poke");
+			SocialButton(d + "/BG/Poke", detail, "Poke", "Poke");
 			detail.PokeButtonSprite = Add<UI2DSprite>(d + "/BG/Poke");
-			Button(d + "/BG/Close", detail, "Hide", "Close");
+			SocialButton(d + "/BG/Close", detail, "Hide", "Close");
 			detail.normalGiftSprite = Asset<Sprite>("GUI/Social/Gift");
 			detail.normalPokeSprite = Asset<Sprite>("GUI/Social/Poke");
 			detail.disabledSprite = Asset<Sprite>("GUI/Social/Disabled");
 		}
 
 		/// <summary>A button with its label whose click calls the method.</summary>
-		static GameObject Button(string path, MonoBehaviour target, string method, string text)
+		static GameObject SocialButton(string path, MonoBehaviour target, string method, string text)
 		{
 			Add<BoxCollider>(path);
 			Add<UIButton>(path).onClick.Add(new EventDelegate(target, method));

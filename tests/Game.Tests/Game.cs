@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,10 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			if (Environment.GetEnvironmentVariable("STUBS_DATA_DIR") == null)
 				Environment.SetEnvironmentVariable("STUBS_DATA_DIR", Path.Combine(DataDir, "stubs"));
+			// A new run of the program: an earlier game's scene reload may have destroyed a Singleton,
+			// which shuts it for the rest of that run.
+			foreach (var type in typeof(Singleton<>).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
+				type.BaseType.GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			Debug.onLog += Lines.Add;
 			session = new Session(Lines.Add);
 			session.Start();

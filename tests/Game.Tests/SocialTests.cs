@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using Socializations;
 using UnityEngine;
@@ -22,9 +21,6 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(stubs);
 			Environment.SetEnvironmentVariable("STUBS_DATA_DIR", stubs);
-			// A new run of the program: an earlier test's new-game reload destroyed ParseManager, which
-			// shuts the game's Singleton for the rest of that run.
-			typeof(Singleton<ParseManager>).GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		}
 
 		public void Dispose()
