@@ -10,16 +10,6 @@ namespace Host
 	{
 		static partial void Menus()
 		{
-			void Button(string path, MonoBehaviour target, string method)
-			{
-				Add<BoxCollider>(path);
-				Add<UIButton>(path).onClick.Add(new EventDelegate(target, method));
-			}
-			UILabel Label(string path, string textId = null)
-			{
-				if (textId != null) Add<LocalizedText>(path).TextID = textId;
-				return Add<UILabel>(path);
-			}
 			TweenPosition Slide(string path, MonoBehaviour finished, string method, float fromY = -1500f)
 			{
 				var t = Add<TweenPosition>(path);

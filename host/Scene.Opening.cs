@@ -39,8 +39,7 @@ namespace Host
 			// starts first: the opening's Start plays its animator.
 			var title = Add<TitleController>("Opening");
 			var opening = Add<OpeningController>("Opening");
-			Add<BoxCollider>("Opening");
-			Add<UIButton>("Opening").onClick.Add(new EventDelegate(opening, "OnBackgroundClick"));
+			Button("Opening", opening, "OnBackgroundClick");
 			opening.uiCamera = gameCamera;
 			opening.lengthLabel = Add<UILabel>("Opening/LengthLabel");
 			Add<SpriteRenderer>("Opening/WhiteMask");
@@ -61,8 +60,7 @@ namespace Host
 			Set(Add<Animator>("Opening/OpeningAnimation"), "controller", Asset<RuntimeAnimatorController>("Art/Anim/Intro"));
 			Add<OpeningAnimationEndTrigger>("Opening/OpeningAnimation");
 			title.titlePage = Obj("Opening/TitlePage");
-			Add<BoxCollider>("Opening/TitlePage");
-			Add<UIButton>("Opening/TitlePage").onClick.Add(new EventDelegate(opening, "OnBackgroundClick"));
+			Button("Opening/TitlePage", opening, "OnBackgroundClick");
 			Label("Opening/TitlePage/TapLabel", "Opening_TapToStart");
 			Add<NewGameController>("Opening/TitlePage/NewGameButton");
 			Add<BoxCollider>("Opening/TitlePage/NewGameButton");
@@ -83,8 +81,7 @@ namespace Host
 			input.label = Add<UILabel>("Opening/Naming/Input/Label");
 			Set(naming, "namingField", input);
 			Label("Opening/Naming/Submit", "Naming_Submit");
-			Add<BoxCollider>("Opening/Naming/Submit");
-			Add<UIButton>("Opening/Naming/Submit").onClick.Add(new EventDelegate(naming, "Submit"));
+			Button("Opening/Naming/Submit", naming, "Submit");
 
 			// The data centers, as GameDataCenter's children; the root is made last so that it wakes
 			// after every other part's objects (BribelixDataCenter's Awake starts a new game on them).
@@ -105,12 +102,6 @@ namespace Host
 					go.SetActive(true);
 				}
 			});
-		}
-
-		static void Label(string path, string textId)
-		{
-			Add<UILabel>(path);
-			Add<LocalizedText>(path).TextID = textId;
 		}
 	}
 }

@@ -111,8 +111,7 @@ namespace Host
 			Add<LocalizedText>("HUD/Revive/Root/Title").TextID = "Revive_Title";
 			foreach (var choice in new[] { "Confirm", "Cancel" })
 			{
-				Add<BoxCollider>("HUD/Revive/Root/" + choice);
-				Add<UIButton>("HUD/Revive/Root/" + choice).onClick.Add(new EventDelegate(revive, choice + "Revive"));
+				Button("HUD/Revive/Root/" + choice, revive, choice + "Revive");
 				Add<UILabel>("HUD/Revive/Root/" + choice + "/Label");
 				Add<LocalizedText>("HUD/Revive/Root/" + choice + "/Label").TextID = choice == "Confirm" ? "Revive_Yes" : "Revive_No";
 			}

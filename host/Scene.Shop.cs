@@ -21,8 +21,7 @@ namespace Host
 				var button = "Shop/NewShop/MainPage/" + category.Key;
 				Add<UILabel>(button);
 				Add<LocalizedText>(button).TextID = "Shop_Category_" + category.Key;
-				Add<BoxCollider>(button);
-				Add<UIButton>(button).onClick.Add(new EventDelegate(shop, category.Value));
+				Button(button, shop, category.Value);
 				Add<UILabel>(button + "/NewItem/Root/Mark").text = "NEW";
 				if (category.Key == "IAP") continue;
 				var badge = Add<NewItemHint>(button + "/Badge");
@@ -62,8 +61,7 @@ namespace Host
 			Add<UIPanel>("Shop/ItemShop/FoodPacks");
 			Add<FoodPackButtonController>("Shop/ItemShop/FoodPacks")._grid = Add<UIGrid>("Shop/ItemShop/FoodPacks/Grid");
 			Add<EnterShopButton>("Shop/ItemShop/EnterShopButton");
-			Add<BoxCollider>("Shop/ItemShop/EnterShopButton");
-			Add<UIButton>("Shop/ItemShop/EnterShopButton").onClick.Add(new EventDelegate(itemShop, "EnterShopUI"));
+			Button("Shop/ItemShop/EnterShopButton", itemShop, "EnterShopUI");
 			Add<UILabel>("Shop/ItemShop/EnterShopButton/ItemCountLabel");
 			const string box = "Shop/ItemShop/DetailBox";
 			var detailBox = Add<ShopItemDetailBox>(box);
@@ -76,8 +74,7 @@ namespace Host
 			foreach (var button in new[] { "OK", "Cancel" })
 			{
 				Add<UILabel>(box + "/BG/" + button).text = button;
-				Add<BoxCollider>(box + "/BG/" + button);
-				Add<UIButton>(box + "/BG/" + button).onClick.Add(new EventDelegate(detailBox, "On" + button + "ButtonPressed"));
+				Button(box + "/BG/" + button, detailBox, "On" + button + "ButtonPressed");
 			}
 
 			// Purchases, ads and the warnings.

@@ -86,8 +86,7 @@ namespace Host
 		/// <summary>A button with its label whose click calls the method.</summary>
 		static GameObject SocialButton(string path, MonoBehaviour target, string method, string text)
 		{
-			Add<BoxCollider>(path);
-			Add<UIButton>(path).onClick.Add(new EventDelegate(target, method));
+			Button(path, target, method);
 			Add<UILabel>(path + "/Label").text = text;
 			return Obj(path);
 		}

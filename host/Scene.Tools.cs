@@ -21,8 +21,7 @@ namespace Host
 			popup.onChange.Add(new EventDelegate(syncer, "OnListSelectionChange"));
 			Set(popup, "valueText", "BodyData");
 			Add<UILabel>(sync + "/Label").text = "BodyData";
-			Add<BoxCollider>(sync + "/SyncButton");
-			Add<UIButton>(sync + "/SyncButton").onClick.Add(new EventDelegate(syncer, "SyncData"));
+			Button(sync + "/SyncButton", syncer, "SyncData");
 			Add<PlaySelectedButtonSFX>(sync + "/SyncButton");
 
 			// H3: the debug label others write to, and the editor helpers that run in the scene.
@@ -57,8 +56,7 @@ namespace Host
 			var shopTest = Add<ShopControllerTest>("Tools/Tests");
 			foreach (var buy in new[] { "BuySlot", "BuyLength" })
 			{
-				Add<BoxCollider>("Tools/Tests/" + buy);
-				Add<UIButton>("Tools/Tests/" + buy).onClick.Add(new EventDelegate(shopTest, "Test" + buy));
+				Button("Tools/Tests/" + buy, shopTest, "Test" + buy);
 			}
 			Add<ResultScreenControllerTest>("Tools/Tests");
 			Add<FoodpackPatternDataTest>("Tools/Tests");

@@ -44,8 +44,7 @@ namespace Host
 			var fast = Add<FastScrollPanel>(cam + "/FastScroll");
 			Add<TweenScale>(cam + "/FastScroll").enabled = false;
 			Off(cam + "/FastScroll/Root");
-			Add<BoxCollider>(cam + "/FastScroll/Root");
-			Add<UIButton>(cam + "/FastScroll/Root").onClick.Add(new EventDelegate(fast, "OnFastScrollPressed"));
+			Button(cam + "/FastScroll/Root", fast, "OnFastScrollPressed");
 
 			Add<UIPanel>(cam + "/SoilModeMask").enabled = false;
 			Add<SoilModeMask>(cam + "/SoilModeMask");

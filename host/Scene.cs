@@ -106,6 +106,22 @@ namespace Host
 			return go.GetComponent<T>() ?? go.AddComponent<T>();
 		}
 
+		/// <summary>A button whose click list calls the method, with the collider a finger needs.</summary>
+		static UIButton Button(string path, MonoBehaviour target, string method)
+		{
+			Add<BoxCollider>(path);
+			var button = Add<UIButton>(path);
+			button.onClick.Add(new EventDelegate(target, method));
+			return button;
+		}
+
+		/// <summary>A label, localised by the text id when one is given.</summary>
+		static UILabel Label(string path, string textId = null)
+		{
+			if (textId != null) Add<LocalizedText>(path).TextID = textId;
+			return Add<UILabel>(path);
+		}
+
 		/// <summary>Marks an object the scene holds inactive.</summary>
 		static GameObject Off(string path)
 		{
