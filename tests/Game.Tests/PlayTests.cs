@@ -28,7 +28,7 @@ namespace Game.Tests
 			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			var body = string.Join(",", bodies.Select((id, i) => "{'ID':'" + id + "','index':" + i + ",'growingTimeLeft':100,'moldTimeLeft':1000,'rottenTimeLeft':2000}"));
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'TutorialProgress':7,"
+			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
 				+ "'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + bodies.Length
 				+ ",'totalGem':25,'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
 			var game = new Game(dir);
