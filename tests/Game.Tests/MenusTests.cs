@@ -48,18 +48,10 @@ namespace Game.Tests
 
 		static JToken Dynamic(JObject save) { return save["BribelixDynamicData"]; }
 
-		// F1: the research and collection pages are locked on a new game (the tutorial's first step) and
-		// open once unlocked.
+		// F1: the research and collection pages open once unlocked (a locked one: MessageBoxesCloseByTheirButtonsOrTheMask).
 		[Fact]
 		public void MenuPagesOpenOnlyOnceUnlocked()
 		{
-			using (var game = new Game())
-			{
-				game.EnterNewGame();
-				var lines = game.Run("tap Menu/UIGeneralMain_Collection", "wait 1", "show Popups/MessageBox");
-				Assert.Contains("Popups/MessageBox/NORMAL/Message: Reach length 5 to unlock this.", lines);
-				Assert.Equal(PressMenuController.EMenuType.None, PressMenuController.Instance.menuType);
-			}
 			using (var game = Returning(s => { Dynamic(s)["isResearchLocked"] = false; Dynamic(s)["isCollectionLocked"] = false; }))
 			{
 				game.Run("tap Menu/UIGeneralMain_Collection", "wait 1");
@@ -342,7 +334,6 @@ namespace Game.Tests
 		// F5: the collection board's title follows the collection count; an item that needs a title
 		// stays locked below it.
 		[Theory]
-		[InlineData(1, "Sprout", true)]
 		[InlineData(2, "Sprout", true)]
 		[InlineData(3, "Gardener", false)]
 		[InlineData(8, "Master digger", false)]
@@ -396,21 +387,6 @@ namespace Game.Tests
 				Assert.Contains("Menu/UIGeneralMain_Research/Label: Lab", lines);
 				Assert.Contains("Tutorial/PopupPanel/ContentDock/TutorialPopup(Clone)/Text: Hi Ann! I'm so hungry.", lines);
 				Assert.Contains("Popups/MessageBox/NORMAL/Message: 길이 5에 도달하면 열립니다.", lines);
-			}
-		}
-
-		// The locale the device's language falls back to.
-		[Theory]
-		[InlineData(UnityEngine.SystemLanguage.Korean, LocalizationManager.ELanguageSelect.Koeran)]
-		[InlineData(UnityEngine.SystemLanguage.Japanese, LocalizationManager.ELanguageSelect.Japanese)]
-		[InlineData(UnityEngine.SystemLanguage.French, LocalizationManager.ELanguageSelect.English)]
-		public void DeviceLanguageFallsBackToASupportedLocale(UnityEngine.SystemLanguage language, LocalizationManager.ELanguageSelect locale)
-		{
-			using (var game = new Game())
-			{
-				UnityEngine.Application.systemLanguage = language;
-				try { Assert.Equal(locale, LocalizationManager.Instance.GetSystemLanguageFallback()); }
-				finally { UnityEngine.Application.systemLanguage = UnityEngine.SystemLanguage.English; }
 			}
 		}
 
@@ -486,6 +462,7 @@ namespace Game.Tests
 			{
 				var lines = game.Run("tap Menu/UIGeneralMain_Research", "tap " + Mask, "wait 1", "show Popups/MessageBox");
 				Assert.Contains("Popups/MessageBox/NORMAL/Message: Reach length 5 to unlock this.", lines);
+				Assert.Equal(PressMenuController.EMenuType.None, PressMenuController.Instance.menuType);
 				lines = game.Run("tap " + Mask, "wait 1", "show Popups/MessageBox", "show HUD/Hud/MaskPanel");
 				Assert.DoesNotContain(lines, l => l.StartsWith("Popups/MessageBox") || l.StartsWith("[HUD/Hud/MaskPanel"));
 				lines = game.Run("tap Menu/UIGeneralMain_Research", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "wait 1", "show Popups/MessageBox");

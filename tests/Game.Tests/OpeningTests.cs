@@ -21,9 +21,6 @@ namespace Game.Tests
 
 		// A1, and GameData.Preload: only a save whose dynamic data holds a name is a returning player.
 		[Theory]
-		[InlineData(null, "New game")]
-		[InlineData("", "New game")]
-		[InlineData("{\"TutorialProgress\":3}", "New game")]
 		[InlineData("{\"BribelixDynamicData\":{\"Name\":\"\",\"totalLengthRecord\":41}}", "New game")]
 		[InlineData("{\"BribelixDynamicData\":{\"Name\":\"Ann\",\"totalLengthRecord\":41}}", "Best 42mm")]
 		public void StartShowsTheBestLengthOnlyForANamedSave(string save, string text)

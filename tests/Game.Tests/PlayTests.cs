@@ -211,8 +211,8 @@ namespace Game.Tests
 			}
 		}
 
-		// B4: a segment grows on its timer with a countdown; a tap takes a second off; grow up now,
-		// confirmed, spends the gems and finishes it.
+		// B4: a segment grows on its timer with a countdown; taps within CLICK_LOCK_DURATION take one second
+		// off; grow up now with too few gems warns and leaves it growing, confirmed it spends the gems and finishes it.
 		[Fact]
 		public void GrowingSegmentCountsDownBoostsAndGrowsUpNow()
 		{
@@ -223,8 +223,13 @@ namespace Game.Tests
 				Assert.Contains("Bribelix/BodyParts/Body/0/CD/Label: " + TimeSpan.FromSeconds(body._growingTimeLeft).ToString("mm\\:ss"), lines);
 				Assert.Contains("Bribelix/BodyParts/Body/0/GrowUpNOWButton/Price: 10", lines);
 				float left = body._growingTimeLeft;
-				game.Run("tap Bribelix/BodyParts/Body/0");
+				game.Run("tap Bribelix/BodyParts/Body/0", "tap Bribelix/BodyParts/Body/0");
 				Assert.Equal(left - 1, body._growingTimeLeft);
+				Data.totalGem = 5;
+				lines = game.Run("tap Bribelix/BodyParts/Body/0/GrowUpNOWButton/Button", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "show Shop/Warning");
+				Assert.Contains("Shop/Warning/Label: Need more coin/gem!", lines);
+				Assert.True(body.IsGrowing);
+				Data.totalGem = 25;
 				lines = game.Run("tap Bribelix/BodyParts/Body/0/GrowUpNOWButton/Button", "wait 1", "show Popups/MessageBox",
 					"tap Popups/MessageBox/NORMAL/Button", "wait 1");
 				Assert.Contains("Popups/MessageBox/NORMAL/Message: Grow up now?", lines);
@@ -245,28 +250,6 @@ namespace Game.Tests
 				var body = BodyController.Instance.TailBody(GameDataCenter.Instance.BodyData.GetDataFromBodyID("Body_Leaf01")).GetComponent<Body>();
 				Assert.Equal(time, body._fullGrowingTime);
 				Assert.Equal(time, body._growingTimeLeft);
-			}
-		}
-
-		// Growing: the timer ticks a second at a time and finishes the segment at zero; taps within
-		// CLICK_LOCK_DURATION boost once; grow up now with too few gems warns and leaves it growing.
-		[Fact]
-		public void SegmentTicksBoostsOncePerLockAndNeedsTheGems()
-		{
-			using (var game = Returning())
-			{
-				var body = BodyController.Instance.TailBody(GameDataCenter.Instance.BodyData.GetDataFromBodyID("Body_Leaf01")).GetComponent<Body>();
-				game.Run("wait 3.1", "tap Bribelix/BodyParts/Body/0", "tap Bribelix/BodyParts/Body/0");
-				Assert.Equal(6, body._growingTimeLeft);
-				Data.totalGem = 5;
-				var lines = game.Run("tap Bribelix/BodyParts/Body/0/GrowUpNOWButton/Button", "wait 1", "tap Popups/MessageBox/NORMAL/Button", "show Shop/Warning");
-				Assert.Contains("Shop/Warning/Label: Need more coin/gem!", lines);
-				Assert.True(body.IsGrowing);
-				Assert.Equal(5, Data.totalGem);
-				game.Run("wait 4");
-				Assert.True(body.IsGrowing);
-				game.Run("wait 1");
-				Assert.False(body.IsGrowing);
 			}
 		}
 

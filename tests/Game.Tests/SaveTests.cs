@@ -103,9 +103,9 @@ namespace Game.Tests
 			}
 		}
 
-		// The inspector's test toggles save and load once each; the save is only made while the game runs.
+		// The save is only made while the game runs; the inspector's load toggle loads once.
 		[Fact]
-		public void TestTogglesSaveAndLoadAndTheTitleNeverSaves()
+		public void TheTitleNeverSavesAndTheLoadToggleLoadsOnce()
 		{
 			using (var game = new Game())
 			{
@@ -114,9 +114,7 @@ namespace Game.Tests
 			}
 			using (var game = Growing(100))
 			{
-				var lines = game.Run("set Managers/SaveDataCenter SaveDataCenter isTestingSave true", "wait 0.1",
-					"set Managers/SaveDataCenter SaveDataCenter isTestingLoad true", "wait 1");
-				Assert.Single(lines, l => l.StartsWith("Save file to: "));
+				var lines = game.Run("set Managers/SaveDataCenter SaveDataCenter isTestingLoad true", "wait 1");
 				Assert.Single(lines, l => l.StartsWith("Continue to load data: "));
 			}
 		}

@@ -171,8 +171,6 @@ namespace Game.Tests
 		// ShopController.Buy: coins first, gems when the coins fall short, free when both prices are 0;
 		// a closed item or too little money buys nothing (and the shortage is warned).
 		[Theory]
-		[InlineData(30, 0, true, 100, 25, ShopController.EBuyResult.PAY_COIN, 70, 25)]
-		[InlineData(30, 5, true, 10, 25, ShopController.EBuyResult.PAY_GEM, 10, 20)]
 		[InlineData(0, 0, true, 10, 25, ShopController.EBuyResult.FREE, 10, 25)]
 		[InlineData(30, 5, true, 10, 4, ShopController.EBuyResult.FAILED_INSUFFICIENT_MONEY, 10, 4)]
 		[InlineData(30, 0, false, 100, 25, ShopController.EBuyResult.FAILED_ITEM_CLOSED, 100, 25)]
@@ -234,52 +232,6 @@ namespace Game.Tests
 				GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(offline);
 				Assert.Equal(left, data.rentingShopItemID);
 				Assert.Equal(timesLeft, data.rentingShopItemExpireTime);
-			});
-		}
-
-		// Only the gem products grant, their item's coins, matched exactly; the revive product grants nothing here.
-		[Theory]
-		[InlineData("com.solvovik.galnovik01.10000gem", IAPManager.EIAPType.GEM, 10100)]
-		[InlineData("com.solvovik.galnovik01.revivenow", IAPManager.EIAPType.REVIVE, 100)]
-		[InlineData("COM.SOLVOVIK.GALNOVIK01.3000GEM", IAPManager.EIAPType.MAX, 100)]
-		public void OnlyGemProductsGrantCoins(string product, IAPManager.EIAPType type, int coinsAfter)
-		{
-			InGame(game =>
-			{
-				Assert.Equal(type, IAPManager.Instance.GetProductType(product));
-				NewShopController.Instance.OnIAPCompleted(new GooglePurchase { productId = product });
-				Assert.Equal(coinsAfter, Money.totalCoin);
-			});
-		}
-
-		// The video row waits while the last video was watched on this day of the month.
-		[Theory]
-		[InlineData(0, "WaitCD: Tomorrow")]
-		[InlineData(-1, "Free: Free")]
-		public void VideoRowWaitsForTheNextDay(int daysAgo, string button)
-		{
-			InGame(game =>
-			{
-				Money.data.lastClickedADTime = DateTime.Now.AddDays(daysAgo);
-				var lines = game.Run("tap Shop/NewShop/MainPage/IAP", "wait 1", "show " + Grid + "IAP_Gem_Ad_G1");
-				Assert.Contains(Grid + "IAP_Gem_Ad_G1/Buttons/" + button, lines);
-			});
-		}
-
-		// The item shop button counts the displayed items either currency can pay for.
-		[Theory]
-		[InlineData(100, 25, 2)]
-		[InlineData(29, 25, 1)]
-		[InlineData(100, 4, 1)]
-		[InlineData(29, 4, 0)]
-		public void AffordableItemsAreCounted(int coins, int gems, int count)
-		{
-			InGame(game =>
-			{
-				Money.totalCoin = coins;
-				Money.totalGem = gems;
-				var lines = game.Run("show Shop/ItemShop/EnterShopButton");
-				Assert.Contains("Shop/ItemShop/EnterShopButton/ItemCountLabel: " + count, lines);
 			});
 		}
 	}

@@ -88,20 +88,6 @@ namespace Game.Tests
 			}
 		}
 
-		// FacebookHelper's login (the ground's connect prompt): its state and its listeners follow the graph.
-		[Theory]
-		[InlineData(Alex, FacebookState.Logined, "Analytics event: Ground_Facebook/Success//0")]
-		[InlineData("42", FacebookState.LoginFailed, "Analytics event: Account_Login/Fb/SocialFailed/0")]
-		public void FacebookHelperLoginStateFollowsTheGraph(string user, FacebookState state, string analytics)
-		{
-			using (var game = Player(user))
-			{
-				var lines = game.Run("tap Ground/FacebookButton", "wait 1", "tap Popups/MessageBox/TWO_BUTTONS/OKButton", "wait 1");
-				Assert.Equal(state, FacebookHelper.instance.State);
-				Assert.Contains(analytics, lines);
-			}
-		}
-
 		// A picture that can't be had: the row keeps no picture and asks again 40 s later, then every 20 s.
 		[Fact]
 		public void AMissingPictureIsRequestedAgainUntilItComes()

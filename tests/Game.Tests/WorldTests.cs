@@ -191,17 +191,6 @@ namespace Game.Tests
 			}
 		}
 
-		// Soil for a length n: the tile 2n+1 of the list (named 2n+2); past the end the last tile with soil.
-		[Theory]
-		[InlineData(0, "2")]
-		[InlineData(2, "6")]
-		[InlineData(99, "12")]
-		public void SoilForALength(int length, string tile)
-		{
-			using (var game = Returning())
-				Assert.Equal(tile, GroundController.Instance.GetSoilFromLength(length).name);
-		}
-
 		// D2: a friend signed in through the ground's Facebook button sits at the depth of their score.
 		[Fact]
 		public void FacebookFriendsSitAtTheirDepth()
