@@ -53,9 +53,11 @@ public class BodyCDStatus : MonoBehaviour
 
   public void SetMaxCDSlot(int maxSlot)
   {
-    for(int i = transform.childCount; i > 0; i--) {
-      Destroy(transform.GetChild(i));
+    for(int i = transform.childCount - 1; i >= 0; i--) {
+      Destroy(transform.GetChild(i).gameObject);
     }
+    _slotList.Clear();
+    _emptySlotList.Clear();
     AddMaxCDSlot (maxSlot);
   }
 

@@ -116,7 +116,8 @@ public class FoodPackItemButton : MonoBehaviour
 
     private void SetPrice(FeedPackData data)
     {
-        int price = GameDataCenter.Instance.NewShopData.GetShopItemData(data.id).Coin;
+        NewShopData shopData = GameDataCenter.Instance.NewShopData.GetShopItemData(data.id);
+        int price = shopData == null ? 0 : shopData.Coin;
         _coinPriceLabel.gameObject.SetActive(true);
         _gemPriceLabel.gameObject.SetActive(false);
         _coinPriceLabel.text = price == 0 ? FERR_STRING : string.Empty + price;

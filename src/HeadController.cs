@@ -176,7 +176,11 @@ public class HeadController : MonoBehaviour {
 	}
 
 
-	public void OnBodyTailed(GameObject bodyObj) {}
+	public void OnBodyTailed(GameObject bodyObj) {
+		if (BodyController.Instance.bodyLength >= GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxBodyLength) {
+			IsCapReached = true;
+		}
+	}
 
 	/// <summary>
 	/// Handler for when a body is grown up, when the feed that has already caused the bribelix to enter stomach full state

@@ -210,6 +210,11 @@ public class NewShopDataCenter : MonoBehaviour
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.RemoveAt(indexToRemove[i]);
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime.RemoveAt(indexToRemove[i]);
         }
+
+        if (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.Count > 0 && !ItemEffectManager.Instance.IsInvoking("CheckItemExpiration"))
+        {
+            ItemEffectManager.Instance.InvokeRepeating("CheckItemExpiration", 0.0f, 1.0f);
+        }
     }
 
     /// <summary>

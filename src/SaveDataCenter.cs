@@ -370,6 +370,8 @@ public class SaveDataCenter : MonoBehaviour
 
 		GameDataCenter.Instance.BribelixData.bribelixDynamic.Refresh();
 
+		HudController.Instance.SetMaxSlotCount(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxGrowingBody);
+
 		GameDataCenter.Instance.NewShopData.ParseShopBoughtItemRecord();
 
 		// Renting records are aged by the same offline span as the bodies.

@@ -95,8 +95,9 @@ public class ShopItemDetailBox : MonoBehaviour
 
 	void ShowFoodpackDetail(FeedPackData packData)
 	{
-		// Pack details leave the price label with whatever the previous item set.
 		_itemPic.sprite2D		= packData.Image;
+		NewShopData shopData	= GameDataCenter.Instance.NewShopData.GetShopItemData(packData.id);
+		_price.text				= shopData == null || shopData.Coin == 0 ? FREE_STRING : string.Empty + shopData.Coin;
 		_duration.gameObject.SetActive(false);
 		
 		_itemName.text			= packData.TEXT_Name;

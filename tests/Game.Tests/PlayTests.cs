@@ -233,6 +233,22 @@ namespace Game.Tests
 			}
 		}
 
+		// Length cap: a body grown to maxBodyLength shows the CAP hint and the mouth refuses until "length up" is bought.
+		[Fact]
+		public void BodyAtItsMaxLengthShutsTheMouthUntilLengthUp()
+		{
+			using (var game = Returning())
+			{
+				Data.maxBodyLength = 1;
+				FeedOpenMouth(game, "FoodGrow_Small");
+				var lines = game.Run("wait 3", "press " + Mouth, "wait 1", "release " + Mouth, "show Bribelix/HeadParts/HeadHint");
+				Assert.Contains("[Bribelix/HeadParts/HeadHint/CAP]", lines);
+				Assert.Equal(0f, HeadController.Instance.GetCurrentRatio());
+				lines = game.Run("tap Shop/ItemShop/Items/Grid/2ITEM_LENGTH_UP_5", "wait 1", "tap Shop/ItemShop/DetailBox/BG/OK", "wait 1", "show Bribelix/HeadParts/HeadHint");
+				Assert.DoesNotContain("[Bribelix/HeadParts/HeadHint/CAP]", lines);
+			}
+		}
+
 		// Growing time: a new segment takes its level's GrowingTime, the last row's past the table.
 		[Theory]
 		[InlineData(0, 10)]

@@ -95,6 +95,18 @@ namespace Game.Tests
 			});
 		}
 
+		// E2: the food-pack detail box shows the pack's own price, not the one of the item shown before.
+		[Fact]
+		public void FoodPackDetailShowsItsOwnPrice()
+		{
+			InGame(game =>
+			{
+				var lines = game.Run("tap Shop/ItemShop/Items/Grid/2ITEM_LENGTH_UP_5", "wait 1", "tap Shop/ItemShop/DetailBox/BG/Cancel", "wait 1",
+					"tap Shop/ItemShop/FoodPacks/Grid/1FOODPACK_FoodPack_Party", "wait 1", "show Shop/ItemShop/DetailBox");
+				Assert.Contains("Shop/ItemShop/DetailBox/BG/Price: 40", lines);
+			});
+		}
+
 		// E3: the store answers unpaid, nothing is granted; a test's own call makes it pay, the
 		// services stand-in validates the order and the item's coins are granted.
 		[Fact]
@@ -216,6 +228,21 @@ namespace Game.Tests
 				Assert.Contains("Shop/NewShop/DetailPage/UIShop_Info/buttonGroup/ButtonBuyable: Equip", lines);
 				Assert.Contains("Try to buy item #ProgPack_Basic1_G1: REEQUIPPED", lines);
 				Assert.Equal(80, Money.totalCoin);
+			});
+		}
+
+		// A rental kept over a quit ends on its time after the load and can be rented again.
+		[Fact]
+		public void RentalKeptOverAQuitEndsAndRentsAgain()
+		{
+			InGame(game =>
+			{
+				game.Run("tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1", "quit");
+				using (var again = new Game(game.DataDir))
+				{
+					var lines = again.Run("wait 1", "tap Opening", "wait 70", "tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1");
+					Assert.Contains("Try to buy item #Crystal_Mold_G1: PAY_COIN", lines);
+				}
 			});
 		}
 

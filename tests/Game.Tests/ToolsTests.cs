@@ -11,11 +11,11 @@ namespace Game.Tests
 	{
 		const string Fetcher = "set Tools/GoogleDocFetcher GoogleDocFetcher ";
 
-		/// <summary>The game with the spreadsheet service on a free port, answering from Resources/Data.</summary>
-		static void WithSheets(Action<Game, ServicesServer> body)
+		/// <summary>The game with the spreadsheet service on a free port, answering from Resources/Data (or the given folder's Data).</summary>
+		static void WithSheets(Action<Game, ServicesServer> body, string resources = null)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), UnityEngine.Resources.RootDirectory))
+			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), resources ?? UnityEngine.Resources.RootDirectory))
 			{
 				services.Start();
 				Environment.SetEnvironmentVariable("SERVICES_URL", services.BaseUrl.TrimEnd('/'));
@@ -75,6 +75,24 @@ namespace Game.Tests
 				Assert.Contains(lines, l => l.EndsWith("Message: Sync Failed!"));
 				Assert.Same(titles, GameDataCenter.Instance.TitleData.titleDataList);
 			});
+		}
+
+		// H1: a FoodPack sheet holding a pack with no shop row syncs; the new pack shows as free.
+		[Fact]
+		public void ANewFoodPackWithoutAShopRowSyncs()
+		{
+			var resources = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(resources, "Data"));
+			var packs = File.ReadAllText(Path.Combine(UnityEngine.Resources.RootDirectory, "Data", "FoodPackData.prefab.json"));
+			File.WriteAllText(Path.Combine(resources, "Data", "FoodPackData.prefab.json"),
+				packs.Replace("\"feedPackList\": [", "\"feedPackList\": [ { \"id\": \"FoodPack_New\", \"feedDataIDList\": [] },"));
+			WithSheets((game, services) =>
+			{
+				var lines = game.Run("wait 0.5", "set Tools/SyncData UIPopupList value FoodPack", "tap Tools/SyncData/SyncButton", "wait 1",
+					"show Popups/MessageBox", "show Shop/ItemShop/FoodPacks");
+				Assert.Contains(lines, l => l.EndsWith("Message: Sync Successed!"));
+				Assert.Contains("Shop/ItemShop/FoodPacks/Grid/1FOODPACK_FoodPack_New/CoinPriceLabel: FREE", lines);
+			}, resources);
 		}
 
 		// H2: an inspector toggle, set, does once what its Update says and clears itself.

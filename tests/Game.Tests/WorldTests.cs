@@ -144,6 +144,21 @@ namespace Game.Tests
 			}
 		}
 
+		// D1: a slot bought, quit and started again: the load gives the stomach slots the bought count.
+		[Fact]
+		public void BoughtSlotIsCountedAfterALoad()
+		{
+			string dir;
+			using (var game = new Game())
+			{
+				dir = game.DataDir;
+				game.EnterNewGame();
+				game.Run("tap Shop/ItemShop/Items/Grid/2ITEM_SLOT_UP_1", "wait 1", "tap Shop/ItemShop/DetailBox/BG/OK", "wait 1", "quit");
+			}
+			using (var game = new Game(dir))
+				Assert.Contains("Cameras/Camera/SlotLabel: 0/11", game.Run("wait 1", "tap Opening", "wait 3", "show Cameras/Camera/SlotLabel"));
+		}
+
 		// D1: the head's cap hint scrolls to the bottom of the column; the one on the soil cap opens the
 		// cheapest length-up item.
 		[Fact]
