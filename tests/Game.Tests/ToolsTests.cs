@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -95,25 +96,54 @@ namespace Game.Tests
 			}, resources);
 		}
 
-		// H2: an inspector toggle, set, does once what its Update says and clears itself.
-		[Theory]
-		[InlineData("Bribelix/BodyParts", "BodyControllerTest", "isTestTailBody", "/CD/Label")]
-		[InlineData("Feed/FeedSpawnController", "FeedSpawnControllerTest", "IsFetchFeedPackData", "FetchFeedPack: ")]
-		[InlineData("Social/MailBox", "MailBoxControllerTest", "isSendTestMail", "ProcessMail: 1")]
-		[InlineData("Social/MailBox", "MailBoxControllerTest", "isClearReadMail", "ClearMail: True")]
-		[InlineData("Ground/FacebookFriends", "FacebookLeaderBoardFriendUITest", "isFireTestData", "SetUserData")]
-		[InlineData("Managers/SaveDataCenter", "SaveDataCenter", "isTestingSave", "Save file to:")]
-		[InlineData("Social/ServerMessageManager", "ServerMessageManager", "isTestGetGiftList", "Request message list")]
-		[InlineData("Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend", "TestSendLeaderScore")]
-		public void ToggleRunsOnceAndClearsItself(string path, string component, string field, string effect)
+		// H2: each inspector toggle, set, does once what its Update says and clears itself.
+		[Fact]
+		public void TogglesRunOnceAndClearThemselves()
 		{
 			using (var game = new Game())
 			{
-				var lines = game.Run("wait 0.5", string.Join(" ", "set", path, component, field, "true"), "wait 0.5", "show " + path);
-				Assert.Single(lines, l => l.Contains(effect));
-				var target = Session.Find(path).GetComponent(component);
-				Assert.False((bool)target.GetType().GetField(field).GetValue(target));
+				game.Run("wait 0.5");
+				int bodies = BodyController.Instance.bodyCount;
+				Toggle(game, "Bribelix/BodyParts", "BodyControllerTest", "isTestTailBody");
+				Assert.Equal(bodies + 1, BodyController.Instance.bodyCount);
+
+				Toggle(game, "Feed/FeedSpawnController", "FeedSpawnControllerTest", "IsFetchFeedPackData");
+				Assert.Equal(GameDataCenter.Instance.FeedPackData.feedPackList[0].feedDataIDList,
+					FeedSpawnController.Instance.GetComponentsInChildren<FeedSpawn>().Select(f => f.name));
+
+				var grid = Session.Find("Social/MailBox/Pivot/Content/Scroll/Grid").transform;
+				Toggle(game, "Social/MailBox", "MailBoxControllerTest", "isSendTestMail");
+				Assert.Equal(1, grid.childCount);
+				grid.GetChild(0).GetComponent<MailItemController>().isActionDone = true;
+				Toggle(game, "Social/MailBox", "MailBoxControllerTest", "isClearReadMail");
+				Assert.Equal(0, grid.childCount);
+
+				Toggle(game, "Ground/FacebookFriends", "FacebookLeaderBoardFriendUITest", "isRefreshTestData");
+				Toggle(game, "Ground/FacebookFriends", "FacebookLeaderBoardFriendUITest", "isFireTestData");
+				Assert.NotNull(Session.Find("Ground/FacebookFriends").transform.Find("100001"));
+
+				Toggle(game, "Managers/SaveDataCenter", "SaveDataCenter", "isTestingSave");
+				Assert.True(File.Exists(Path.Combine(game.DataDir, "Save.txt")));
+
+				var stubs = Directory.CreateDirectory(Environment.GetEnvironmentVariable("STUBS_DATA_DIR")).FullName;
+				File.WriteAllText(Path.Combine(stubs, "parse.json"),
+					"{ \"Neu_User\": [ { \"objectId\": \"t1\", \"FacebookID\": \"900001\", \"GiftReqGet\": [\"900002\"] } ] }");
+				game.Run("set Social/ServerMessageManager ServerMessageManager testMyID 900001");
+				Toggle(game, "Social/ServerMessageManager", "ServerMessageManager", "isTestGetGiftList");
+				Assert.Equal(new[] { "900002" }, ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET]);
+
+				var lines = Toggle(game, "Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend");
+				Assert.Single(lines, l => l.StartsWith("Facebook dialog stream.publish"));
 			}
+		}
+
+		/// <summary>Sets the component's toggle, runs half a second and checks that the toggle cleared itself.</summary>
+		static List<string> Toggle(Game game, string path, string component, string field)
+		{
+			var lines = game.Run(string.Join(" ", "set", path, component, field, "true"), "wait 0.5");
+			var target = Session.Find(path).GetComponent(component);
+			Assert.False((bool)target.GetType().GetField(field).GetValue(target));
+			return lines;
 		}
 	}
 }
