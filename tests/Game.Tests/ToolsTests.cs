@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Host;
 using Services;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -134,6 +135,33 @@ namespace Game.Tests
 
 				var lines = Toggle(game, "Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend");
 				Assert.Single(lines, l => l.StartsWith("Facebook dialog stream.publish"));
+			}
+		}
+
+		// H3: the editor helpers run in the scene: SpriteRenderer2UI2DSprite scans its renderers and turns each
+		// into a UI2DSprite of the sprite's scaled size; UITweenSync rewinds its enabled tweens.
+		[Fact]
+		public void EditorHelpersConvertSpritesAndRewindTweens()
+		{
+			using (var game = new Game())
+			{
+				var sprite = Session.Find("Tools/Helpers/Sprite");
+				var renderer = sprite.GetComponent<SpriteRenderer>();
+				var size = renderer.sprite.bounds.size;
+				Toggle(game, "Tools/Helpers", "SpriteRenderer2UI2DSprite", "isGoScan");
+				Toggle(game, "Tools/Helpers", "SpriteRenderer2UI2DSprite", "isGoTransform");
+				var u2d = sprite.GetComponent<UI2DSprite>();
+				Assert.Same(renderer.sprite, u2d.sprite2D);
+				Assert.Equal((int)size.x, u2d.width);
+				Assert.Equal((int)size.y, u2d.height);
+				Assert.Null(sprite.GetComponent<SpriteRenderer>());
+
+				var tween = sprite.GetComponent<TweenScale>(); // playing, 100 s long, half way
+				tween.duration = 100f;
+				tween.enabled = true;
+				tween.tweenFactor = 0.5f;
+				Toggle(game, "Tools/Helpers", "UITweenSync", "isSync");
+				Assert.InRange(tween.tweenFactor, 0f, 0.01f);
 			}
 		}
 
