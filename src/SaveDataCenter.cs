@@ -366,7 +366,11 @@ public class SaveDataCenter : MonoBehaviour
 			return false;
 		}
 
+		string signedInId = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.uniqueId;
 		GameDataCenter.Instance.BribelixData.bribelixDynamic.data = JsonConvert.DeserializeObject<BribelixDynamicData>(_saveDataTable["BribelixDynamicData"].ToString());
+		// A save begun as a new game holds no id: the one signed in at this start is kept.
+		if(string.IsNullOrEmpty(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.uniqueId))
+			GameDataCenter.Instance.BribelixData.bribelixDynamic.data.uniqueId = signedInId;
 
 		GameDataCenter.Instance.BribelixData.bribelixDynamic.Refresh();
 

@@ -165,13 +165,21 @@ namespace Game.Tests
 			}
 		}
 
-		// F3: the page links, and linking the Facebook account through the prompt to the member service.
+		// F3: the page links, and linking the Facebook account through the prompt to the member service,
+		// on a save that a new game wrote (with no uid): the uid signed in at the start goes in the next save.
 		[Fact]
 		public void OptionsOpenThePagesAndLinkFacebook()
 		{
 			WithServices(() =>
 			{
-				using (var game = Returning())
+				string dir;
+				using (var game = new Game())
+				{
+					game.EnterNewGame();
+					game.Run("quit");
+					dir = game.DataDir;
+				}
+				using (var game = Restart(dir))
 				{
 					var lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/FacebookPage", "tap Option/Panel/TwitterPage",
 						"tap Option/Panel/Facebook", "wait 1", "show Popups/MessageBox", "tap Popups/MessageBox/TWO_BUTTONS/OKButton", "wait 3",
@@ -185,6 +193,8 @@ namespace Game.Tests
 					lines = game.Run("tap Option/Panel/FacebookLinked", "show Option");
 					Assert.Contains("Analytics event: Option_Facebook/Disconnect//0", lines);
 					Assert.Contains("[Option/Panel/Facebook]", lines);
+					game.Run("quit");
+					Assert.NotEmpty((string)Dynamic(JObject.Parse(File.ReadAllText(Path.Combine(dir, "Save.txt"))))["uniqueId"]);
 				}
 			});
 		}
