@@ -54,12 +54,12 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Overwrites only the local player's entry with the stored length record and redraws. Throws
-    /// if that player's id is not a key in resultCache.
+    /// Overwrites only the local player's entry with the stored length record and redraws. Does
+    /// nothing if that player's id is not a key in resultCache.
     /// </summary>
     public void UpdateMyScore()
     {
-        if (resultCache == null || LeaderboardSync.Instance.myFacebookResult == null)
+        if (resultCache == null || LeaderboardSync.Instance.myFacebookResult == null || !resultCache.ContainsKey(LeaderboardSync.Instance.myFacebookResult.id))
         {
             return;
         }

@@ -143,6 +143,20 @@ namespace Game.Tests
 			}
 		}
 
+		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
+		// and a new record still runs the whole growth (the level-up sound comes after the record).
+		[Fact]
+		public void ANewRecordAfterAFirstLoginGrowsWhole()
+		{
+			using (var game = Player(Alex))
+			{
+				Login(game);
+				var lines = game.Run("tap CHEAT/GrowNow", "press Bribelix/HeadParts/EatCollider", "wait 4", "release Bribelix/HeadParts/EatCollider", "wait 3");
+				Assert.Contains("Update length record: 1", lines);
+				Assert.Contains("Audio: 3 plays SFX_BribelixLevel", lines);
+			}
+		}
+
 		// The top four: the player's own row always uses the local best (not its Parse score); friends 1-3
 		// keep slots 1-3, the fourth slot goes to the fourth only when the player is above, else to the
 		// player with the true rank.
