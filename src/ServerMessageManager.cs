@@ -92,18 +92,15 @@ public class ServerMessageManager : MonoBehaviour {
 	}
 
 	public void OnGetMessageList(ServerMessageRecord serverRecord) {
-		// The cache is replaced even by a null result, and the lists are cleared before the early
-		// return.
+		// A null result (the player's record is not made yet) counts as an empty record, so every
+		// list below exists and is empty.
 		cachedRecord = serverRecord;
 
 		messageIDDictionary.Clear();
 
 		if(serverRecord == null) {
 			Debug.Log("OnGetMessageList: null result.");
-			if(onServerMessage != null) {
-				onServerMessage();
-			}
-			return;
+			cachedRecord = serverRecord = new ServerMessageRecord();
 		}
 
 		// Every list is recreated even when the record's list is null, so later lookups by key

@@ -213,6 +213,23 @@ namespace Game.Tests
 			}
 		}
 
+		// G3 on a first-ever login: the message list is asked for before the player's record is made, and
+		// comes back empty: the friend's panel sends a gift and a poke, and the mailbox counts none.
+		[Fact]
+		public void AFirstLoginHasEmptyMessageLists()
+		{
+			using (var jamie = Player(Jamie)) Login(jamie);
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Gift", "wait 1",
+					"tap Social/Detail/BG/Poke", "wait 1", "show Social/Panel/Functions/Mail");
+				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.GiftButtonSprite.sprite2D.name);
+				Assert.Contains("On poke done: True", lines);
+				Assert.Contains("Social/Panel/Functions/Mail/Count: 0", lines);
+			}
+		}
+
 		// A poke from the detail panel shows as sent; the other player's mailbox pokes back, and the poke
 		// comes back to the first player's mailbox.
 		[Fact]
