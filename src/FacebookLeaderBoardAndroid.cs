@@ -33,6 +33,15 @@ public class FacebookLeaderBoardAndroid : MonoBehaviour {
 		FacebookManager.graphRequestFailedEvent += OnGraphFailed;
 	}
 
+	// The plugin's events outlive the scene: a destroyed component's handlers are removed.
+	void OnDestroy() {
+		FacebookManager.loginFailedEvent -= OnLoginFailed;
+		FacebookManager.preLoginSucceededEvent -= PreloginSuccess;
+		FacebookManager.sessionOpenedEvent -= TestSendLeaderScore;
+		FacebookManager.graphRequestCompletedEvent -= OnGraphSuccess;
+		FacebookManager.graphRequestFailedEvent -= OnGraphFailed;
+	}
+
 	// Update is called once per frame
 	void Update () {
 		if (isTestSend) {

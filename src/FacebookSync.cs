@@ -68,6 +68,18 @@ public class FacebookSync : MonoBehaviour
 		FacebookManager.reauthorizationSucceededEvent += OnReauthSuccessed;
 	}
 
+	// The plugin's events outlive the scene: a destroyed component's handlers are removed.
+	void OnDestroy()
+	{
+		FacebookManager.loginFailedEvent -= OnLoginFailed;
+		FacebookManager.preLoginSucceededEvent -= PreloginSuccess;
+		FacebookManager.sessionOpenedEvent -= OnSessionOpened;
+		FacebookManager.graphRequestCompletedEvent -= OnGraphSuccess;
+		FacebookManager.graphRequestFailedEvent -= OnGraphFailed;
+		FacebookManager.reauthorizationFailedEvent -= OnReauthFailed;
+		FacebookManager.reauthorizationSucceededEvent -= OnReauthSuccessed;
+	}
+
 	public void PreloginSuccess()
 	{
 		Debug.Log("PreloginSuccess");

@@ -15,7 +15,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // After any instance is destroyed, Instance returns null for every later caller, so
+            // Once the application quits, Instance returns null for every later caller, so
             // nothing is recreated during shutdown.
             if (applicationIsQuitting) {
                 Debug.LogWarning("[Singleton] Instance '"
@@ -44,10 +44,9 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
-        // Set on every destroy, not only on quit, so destroying the object during play also
-        // disables Instance for the rest of the session.
+        // Set on quit only: an instance destroyed by a scene load is found or made again.
         applicationIsQuitting = true;
     }
 }

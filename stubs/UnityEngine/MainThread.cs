@@ -1,7 +1,8 @@
 // Stand-in for Unity's main thread as task continuations and plugin callbacks see it, written for this
 // project's callers (the Parse callers' ContinueWith, the social plugins' answers): continuations that
 // scripts start on the main thread without naming a scheduler, and callbacks the plugin stand-ins post,
-// run on the main thread after the work that started them, before the frame (or the Run) ends.
+// run on the main thread after the work that started them, before the frame (or the Run) ends; what
+// those post in turn runs at the end of the next frame (or Run).
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -27,6 +28,7 @@ namespace UnityEngine
 			if (TaskScheduler.Current == instance)
 			{
 				action();
+				instance.RunQueued();
 				return;
 			}
 			instance.threadId = Thread.CurrentThread.ManagedThreadId;
@@ -50,7 +52,11 @@ namespace UnityEngine
 
 		void RunQueued()
 		{
-			while (true)
+			// Only what was queued before: what that posts runs at the next Run (frame), as Unity delivers a
+			// plugin's messages in a later frame, so a cycle of callbacks never holds a frame.
+			int count;
+			lock (queue) count = queue.Count;
+			while (count-- > 0)
 			{
 				Task task;
 				lock (queue)

@@ -26,8 +26,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			if (Environment.GetEnvironmentVariable("STUBS_DATA_DIR") == null)
 				Environment.SetEnvironmentVariable("STUBS_DATA_DIR", Path.Combine(DataDir, "stubs"));
-			// A new run of the program: an earlier game's scene reload may have destroyed a Singleton,
-			// which shuts it for the rest of that run.
+			// A new run of the program: an earlier game's quit shuts every Singleton for the rest of that run.
 			foreach (var type in typeof(Singleton<>).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>)))
 				type.BaseType.GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			Debug.onLog += Lines.Add;

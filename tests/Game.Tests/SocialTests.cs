@@ -88,6 +88,20 @@ namespace Game.Tests
 			}
 		}
 
+		// A4 then G1: after the new-game button built the scene again, a new game's login ends with the
+		// leaderboard.
+		[Fact]
+		public void LoginAfterTheNewGameButtonShowsTheLeaderboard()
+		{
+			using (var game = new Game())
+			{
+				game.Run("wait 1", "tap Opening/TitlePage/NewGameButton", "wait 1");
+				game.EnterNewGame();
+				Login(game);
+				Assert.Contains(Row(1) + "/UserName: Alex Kim", game.Run("show Social/Panel/Friends"));
+			}
+		}
+
 		// FacebookHelper's login (the ground's connect prompt): its state and its listeners follow the graph.
 		[Theory]
 		[InlineData(Alex, FacebookState.Logined, "Analytics event: Ground_Facebook/Success//0")]
