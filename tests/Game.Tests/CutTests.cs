@@ -27,7 +27,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(dir);
 			var body = string.Join(",", bodies.Select((b, i) => "{'ID':'" + b.id + "','index':" + i + ",'growingTimeLeft':" + b.growing
 				+ ",'moldStatus':'" + b.mold + "','moldTimeLeft':1000,'rottenTimeLeft':2000}"));
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'TutorialProgress':7,"
+			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
 				+ "'Collection':['" + string.Join("','", collection.Where(c => c.Length > 0)) + "'],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann',"
 				+ "'totalCoin':100,'totalGem':25,'totalWormTokens':" + tokens + ",'totalLengthRecord':" + bodies.Length
 				+ ",'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");

@@ -37,7 +37,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("FACEBOOK_USER", fbUser);
 			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[],'TutorialProgress':7,'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o")
+			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o")
 				+ "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best + ",'currentFeedPackID':'FoodPack_Basic'}}");
 			var game = new Game(dir);
 			game.Run("wait 1", "tap Opening", "wait 3");
@@ -88,6 +88,20 @@ namespace Game.Tests
 			}
 		}
 
+		// A4 then G1: after the new-game button built the scene again, a new game's login ends with the
+		// leaderboard.
+		[Fact]
+		public void LoginAfterTheNewGameButtonShowsTheLeaderboard()
+		{
+			using (var game = new Game())
+			{
+				game.Run("wait 1", "tap Opening/TitlePage/NewGameButton", "wait 1");
+				game.EnterNewGame();
+				Login(game);
+				Assert.Contains(Row(1) + "/UserName: Alex Kim", game.Run("show Social/Panel/Friends"));
+			}
+		}
+
 		// A picture that can't be had: the row keeps no picture and asks again 40 s later, then every 20 s.
 		[Fact]
 		public void AMissingPictureIsRequestedAgainUntilItComes()
@@ -126,6 +140,20 @@ namespace Game.Tests
 				var depth = GroundController.Instance.GetGroundY(5);
 				Assert.True(depth < GroundController.Instance.GetGroundY(2));
 				Assert.Equal(depth - 106f, Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y, 0);
+			}
+		}
+
+		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
+		// and a new record still runs the whole growth (the level-up sound comes after the record).
+		[Fact]
+		public void ANewRecordAfterAFirstLoginGrowsWhole()
+		{
+			using (var game = Player(Alex))
+			{
+				Login(game);
+				var lines = game.Run("tap CHEAT/GrowNow", "press Bribelix/HeadParts/EatCollider", "wait 4", "release Bribelix/HeadParts/EatCollider", "wait 3");
+				Assert.Contains("Update length record: 1", lines);
+				Assert.Contains("Audio: 3 plays SFX_BribelixLevel", lines);
 			}
 		}
 
@@ -182,6 +210,23 @@ namespace Game.Tests
 				Assert.Contains("Use superball", lines);
 				Assert.DoesNotContain("Social/Panel/Superball/Count: 1", lines);
 				Assert.Equal(0, GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalSuperball);
+			}
+		}
+
+		// G3 on a first-ever login: the message list is asked for before the player's record is made, and
+		// comes back empty: the friend's panel sends a gift and a poke, and the mailbox counts none.
+		[Fact]
+		public void AFirstLoginHasEmptyMessageLists()
+		{
+			using (var jamie = Player(Jamie)) Login(jamie);
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Gift", "wait 1",
+					"tap Social/Detail/BG/Poke", "wait 1", "show Social/Panel/Functions/Mail");
+				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.GiftButtonSprite.sprite2D.name);
+				Assert.Contains("On poke done: True", lines);
+				Assert.Contains("Social/Panel/Functions/Mail/Count: 0", lines);
 			}
 		}
 
