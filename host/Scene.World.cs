@@ -16,7 +16,9 @@ namespace Host
 			Add<UIRoot>("Cameras");
 			Obj("Cameras/GroundTop").transform.localPosition = new Vector3(0, -1040, 0);
 			var ui = Add<UICamera>(cam);
-			Add<Camera>(cam).tag = "MainCamera";
+			var main = Add<Camera>(cam);
+			main.tag = "MainCamera";
+			main.orthographicSize = 640; // half the 1280-pixel screen: one unit a pixel
 			Add<AudioListener>(cam);
 			var drag = Add<UIDraggableCamera>(cam);
 			drag.rootForBounds = Obj("Ground").transform;
@@ -57,7 +59,7 @@ namespace Host
 			bound.pivot = UIWidget.Pivot.TopLeft;
 			bound.transform.localPosition = new Vector3(-360, 640, 0);
 			bound.width = 720;
-			bound.height = 4367; // down to the bottom of the first level list's 13 tiles of 256
+			bound.height = 1280; // the view; the tiles add their own heights
 			var ground = Add<GroundController>("Ground/Soil");
 			ground.transform.localPosition = new Vector3(0, -400, 0);
 			ground.CameraBound = bound;

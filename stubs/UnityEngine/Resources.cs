@@ -2,6 +2,7 @@
 // Resources.Load reads the project's Resources/ folder (prefab files, blank placeholder art and sound,
 // animator controller placeholders, text).
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -54,12 +55,13 @@ namespace UnityEngine
 		public Rect rect { get; private set; }
 		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0f)); } }
+		public float pixelsPerUnit { get; private set; }
+		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -123,13 +125,15 @@ namespace UnityEngine
 			}
 			if ((any || typeof(RuntimeAnimatorController).IsAssignableFrom(type)) && File.Exists(file + ".controller.json"))
 				return new RuntimeAnimatorController(JObject.Parse(File.ReadAllText(file + ".controller.json"))) { name = name };
-			foreach (var ext in new[] { ".png", ".jpg" })
-				if (File.Exists(file + ext))
-				{
-					var tex = new Texture2D(4, 4) { name = name };
-					if (type == typeof(Sprite)) return Sprite.Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-					if (any || type.IsAssignableFrom(typeof(Texture2D))) return tex;
-				}
+			if (File.Exists(file + ".png"))
+			{
+				// Blank art of the size its PNG header gives (width and height at bytes 16 and 20), imported
+				// at one unit a pixel.
+				var png = File.ReadAllBytes(file + ".png");
+				var tex = new Texture2D(BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20))) { name = name };
+				if (type == typeof(Sprite)) return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f), 1f);
+				if (any || type.IsAssignableFrom(typeof(Texture2D))) return tex;
+			}
 			foreach (var ext in new[] { ".wav", ".ogg", ".mp3" })
 				if (File.Exists(file + ext) && (any || type == typeof(AudioClip))) return new AudioClip { name = name };
 			foreach (var ext in new[] { ".txt", ".json", ".bytes" })

@@ -41,10 +41,11 @@ namespace Game.Tests
 			return Returning(tokens, new[] { "Body_Leaf01" }, ("Body_Leaf01", 0, "NORMAL"), ("Body_Leaf02", 0, "NORMAL"), ("Body_Root01", 0, "NORMAL"));
 		}
 
-		/// <summary>A swipe from x0 to x1 at the height y of the segments' screen positions (screen y plus the camera's).</summary>
+		/// <summary>A swipe from x0 to x1 at the height y of the segments' screen positions (screen y plus the camera's), on the screen.</summary>
 		static List<string> Swipe(Game game, float y, float x0 = 100, float x1 = 600, float dy = 0)
 		{
 			float at = y - TouchDetect.Instance.ControlCamera.transform.localPosition.y;
+			Assert.InRange(at, 0, UnityEngine.Screen.height);
 			return game.Run(string.Format(CultureInfo.InvariantCulture, "swipe {0} {1} {2} {3}", x0, at, x1, at + dy));
 		}
 
@@ -121,7 +122,8 @@ namespace Game.Tests
 			}
 		}
 			// Which segment a swipe hits: the first one, from the head down, whose screen height lies below the
-		// swipe, and only for a sideways swipe that crosses the body.
+		// swipe, and only for a sideways swipe that crosses the body (above the first one, with the camera
+		// dragged up from the soil view's top).
 		[Theory]
 		[InlineData(0, 100, 600, 0, 0)]
 		[InlineData(2, 600, 100, 0, 2)]
@@ -132,6 +134,7 @@ namespace Game.Tests
 		{
 			using (var game = Mature())
 			{
+				if (gap == 0) game.Run("press " + Touch, "drag " + Touch + " 0 -400", "wait 0.5", "release " + Touch, "wait 2");
 				float y = gap == 0 ? Segment(0).screenPos.y + 1 : gap == 3 ? Segment(2).screenPos.y - 1
 					: (Segment(gap - 1).screenPos.y + Segment(gap).screenPos.y) / 2;
 				var lines = Swipe(game, y, x0, x1, dy);

@@ -117,8 +117,8 @@ namespace Game.Tests
 		}
 
 		// D1: the stomach slots follow the growing bodies (HudController into BodyCDStatus); a slot or the
-		// slot hint scrolls to its growing body; with every slot busy the clock shows, and it hides when a
-		// body is grown.
+		// slot hint scrolls to its growing body (a deep one below the soil view's top); with every slot busy
+		// the clock shows, and it hides when a body is grown.
 		[Fact]
 		public void StomachSlotsFollowTheGrowingBodiesAndScrollToThem()
 		{
@@ -132,8 +132,9 @@ namespace Game.Tests
 				Assert.Equal(clock.to, clock.transform.localPosition);
 				Assert.NotEmpty(Session.Find("Cameras/Camera/Clock/Time").GetComponent<UILabel>().text);
 
-				game.Run("tap Cameras/Camera/Slots/1", "wait 1");
-				Assert.Equal(Session.Find("Bribelix/BodyParts/Body/1").transform.position.y, Camera.position.y, 1);
+				game.Run("tap Cameras/Camera/Slots/5", "wait 1");
+				Assert.Equal(Session.Find("Bribelix/BodyParts/Body/5").transform.position.y, Camera.position.y, 1);
+				Assert.True(Camera.position.y < Session.Find("Cameras/GroundTop").transform.position.y);
 				game.Run("tap Cameras/Camera/SlotHint", "wait 1");
 				Assert.Equal(Session.Find("Bribelix/BodyParts/Body/0").transform.position.y, Camera.position.y, 1);
 
@@ -152,14 +153,14 @@ namespace Game.Tests
 			using (var game = Returning())
 			{
 				game.Run("set Bribelix/HeadParts HeadController IsCapReached true", "tap Bribelix/HeadParts/HeadHint/CAP", "wait 1");
-				Assert.Equal(-4367 + 1280, Camera.localPosition.y, 1);
+				Assert.Equal(-(1280 + 13 * 256) + 1280, Camera.localPosition.y, 1); // the bound's height less the screen's
 				var lines = game.Run("tap Ground/Soil/SoilCap/CapHint", "wait 1", "show Shop/ItemShop/DetailBox");
 				Assert.Contains("[Shop/ItemShop/DetailBox/BG/OK]", lines);
 			}
 		}
 
 		// D2: the column is laid for the level list (or a longer record), extended when the body grows
-		// past it, and the best marker moves to the new record's soil.
+		// past it (the camera's bound by the two new tiles), and the best marker moves to the new record's soil.
 		[Fact]
 		public void TheColumnGrowsWithTheBodyAndTheBestMarkerFollows()
 		{
@@ -168,19 +169,22 @@ namespace Game.Tests
 				var lines = game.Run("show Ground");
 				Assert.Contains("Ground/CutlineRoot/12/DepthLabel: 60mm", lines);
 				Assert.DoesNotContain(lines, l => l.Contains("70mm"));
+				int bound = GroundController.Instance.CameraBound.height;
 
 				lines = game.Run("tap CHEAT/GrowNow", "press Bribelix/HeadParts/EatCollider", "wait 4", "release Bribelix/HeadParts/EatCollider", "wait 3", "show Ground");
 				Assert.Contains("Ground/CutlineRoot/14/DepthLabel: 70mm", lines);
 				Assert.Equal(15, GroundController.Instance.GroundCount);
+				Assert.Equal(bound + 2 * 256, GroundController.Instance.CameraBound.height);
 				Assert.Equal(Session.Find("Ground/Soil/14").transform.position, Session.Find("Ground/BestIndicator").transform.position);
 			}
 		}
 
-		// The camera's bounds come from the column: a drag past its bottom springs back to it, and a
-		// longer record lays a longer column.
+		// The camera's bounds come from the column: the bound (from the screen top, 640) is the view's 1280
+		// plus each tile's 256; a drag past its bottom springs back to it, and a longer record lays a longer
+		// column.
 		[Theory]
-		[InlineData(0, -400 - 13 * 256 + 1 + 640)]
-		[InlineData(8, -400 - 17 * 256 + 1 + 640)]
+		[InlineData(0, 640 - (1280 + 13 * 256) + 640)]
+		[InlineData(8, 640 - (1280 + 17 * 256) + 640)]
 		public void TheCameraStopsAtTheColumnBottom(int best, float bottom)
 		{
 			using (var game = Returning(best: best))
