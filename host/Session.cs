@@ -130,7 +130,7 @@ namespace Host
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
-		/// <summary>Each active label with its text, and each active object a finger can touch.</summary>
+		/// <summary>Each active, enabled label with its text, and each active object a finger can touch.</summary>
 		void Show(GameObject under)
 		{
 			var roots = under != null ? new[] { under } : Engine.Roots().ToArray();
@@ -138,7 +138,7 @@ namespace Host
 				foreach (var go in root.GetComponentsInChildren<Transform>().Select(t => t.gameObject))
 				{
 					var label = go.GetComponents<Component>().FirstOrDefault(c => c is TextMesh || c.GetType().Name == "UILabel");
-					if (label != null)
+					if (label != null && (label as Behaviour)?.enabled != false) // a disabled label is not drawn
 					{
 						var text = label.GetType().GetProperty("text")?.GetValue(label) ?? label.GetType().GetField("text")?.GetValue(label);
 						if (!string.IsNullOrEmpty(text as string)) output(PathOf(go.transform) + ": " + text);

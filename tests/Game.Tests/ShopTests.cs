@@ -148,7 +148,8 @@ namespace Game.Tests
 			});
 		}
 
-		// E6: the money label, the category badges and the item shop's affordable count follow the coins.
+		// E6: the money label, the category badges and the item shop's affordable count follow the coins; a
+		// badge with nothing left to buy is hidden.
 		[Fact]
 		public void LabelsAndBadgesFollowTheMoney()
 		{
@@ -165,6 +166,9 @@ namespace Game.Tests
 				lines = game.Run("tap CHEAT/MoneyPlus1000", "show Shop");
 				Assert.Contains("Shop/NewShop/MoneyLabel: 1070", lines);
 				Assert.Contains("Shop/NewShop/MainPage/Crystal/Badge: 3", lines);
+				lines = game.Run("tap Shop/NewShop/MainPage/Necklace", "wait 1", "tap " + Grid + "Necklace_Leaf_G1", "wait 1", "show Shop");
+				Assert.Contains("Shop/NewShop/MoneyLabel: 1020", lines);
+				Assert.DoesNotContain(lines, l => l.StartsWith("Shop/NewShop/MainPage/Necklace/Badge"));
 			});
 		}
 
