@@ -84,6 +84,17 @@ namespace Game.Tests
 				Assert.Contains("HUD/TotalBodyScore/coinScoreLabel: 120", lines);
 			}
 		}
+
+		// E6 on the result screen: its money label follows the player's coins (here the cheat's 1000).
+		[Fact]
+		public void ResultMoneyLabelFollowsTheCoins()
+		{
+			using (var game = Mature())
+			{
+				CutAt(game, 1);
+				Assert.Contains("ResultScreen/BG/MoneyLabel: 1120", game.Run("tap CHEAT/MoneyPlus1000", "show ResultScreen/BG"));
+			}
+		}
 			// C2: the result screen's shares, with the best length plus one: Facebook posts when signed in (the
 		// stand-in signs in its user); Twitter asks for its sign-in first and posts on the next tap.
 		[Fact]
@@ -120,6 +131,14 @@ namespace Game.Tests
 				Assert.Equal(4, BodyController.Instance.bodyCount);
 				Assert.DoesNotContain(lines, l => l.StartsWith("ResultScreen/BG"));
 			}
+		}
+
+		// C3, F7: below the boosters' open length (3) their lock mask says the length they need.
+		[Fact]
+		public void LockedBoostersSayTheLengthTheyNeed()
+		{
+			using (var game = Returning(0, new[] { "Body_Leaf01" }, ("Body_Leaf01", 0, "NORMAL"), ("Body_Leaf02", 0, "NORMAL")))
+				Assert.Contains(Pot + "/SocialPanel/Boosters/Mask/Text: Reach length 3 to unlock.", CutAt(game, 1));
 		}
 			// Which segment a swipe hits: the first one, from the head down, whose screen height lies below the
 		// swipe, and only for a sideways swipe that crosses the body (above the first one, with the camera
