@@ -71,6 +71,22 @@ namespace Game.Tests
 			}
 		}
 
+		// F1: a drag on a page swipes the menu pages sideways and its release snaps them to the nearest
+		// dock; from a page, a drag past 30% of the way turns to the next one.
+		[Fact]
+		public void DragOnAPageSnapsToTheNextPage()
+		{
+			using (var game = Returning())
+			{
+				var pages = Host.Session.Find("Menu/Pages").transform;
+				game.Run("press Collection", "drag Collection -500 0", "release Collection", "wait 1");
+				Assert.Equal(-720f, pages.localPosition.x);
+				Assert.Equal(CameraMover.ECameraMode.Menu, CameraMover.Instance.cameraMode);
+				game.Run("press Shop/ItemShop", "drag Shop/ItemShop -300 0", "release Shop/ItemShop", "wait 1");
+				Assert.Equal(-1440f, pages.localPosition.x);
+			}
+		}
+
 		// Menu locks after a load: the saved flags hold below the unlock length; a best length past it
 		// unlocks both pages.
 		[Theory]
