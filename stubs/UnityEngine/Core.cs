@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -214,7 +216,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get { return "device-" + Math.Abs(Application.persistentDataPath.GetHashCode()).ToString("x"); } }
+		/// <summary>The same for a device folder on every run (string.GetHashCode is not: it changes with each process).</summary>
+		public static string deviceUniqueIdentifier { get { return "device-" + Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Application.persistentDataPath)), 0, 4).ToLowerInvariant(); } }
 		public static string deviceModel { get { return "Stand-in Device"; } }
 		public static string deviceName { get { return "Stand-in"; } }
 		public static string operatingSystem { get { return "Android OS 4.4"; } }
