@@ -41,10 +41,11 @@ namespace Game.Tests
 			return Returning(tokens, new[] { "Body_Leaf01" }, ("Body_Leaf01", 0, "NORMAL"), ("Body_Leaf02", 0, "NORMAL"), ("Body_Root01", 0, "NORMAL"));
 		}
 
-		/// <summary>A swipe from x0 to x1 at the height y of the segments' screen positions (screen y plus the camera's).</summary>
+		/// <summary>A swipe from x0 to x1 at the height y of the segments' screen positions (screen y plus the camera's), on the screen.</summary>
 		static List<string> Swipe(Game game, float y, float x0 = 100, float x1 = 600, float dy = 0)
 		{
 			float at = y - TouchDetect.Instance.ControlCamera.transform.localPosition.y;
+			Assert.InRange(at, 0, UnityEngine.Screen.height);
 			return game.Run(string.Format(CultureInfo.InvariantCulture, "swipe {0} {1} {2} {3}", x0, at, x1, at + dy));
 		}
 
@@ -81,6 +82,17 @@ namespace Game.Tests
 				Assert.Equal(1, BodyController.Instance.bodyCount);
 				Assert.DoesNotContain(lines, l => l.StartsWith("ResultScreen/BG"));
 				Assert.Contains("HUD/TotalBodyScore/coinScoreLabel: 120", lines);
+			}
+		}
+
+		// E6 on the result screen: its money label follows the player's coins (here the cheat's 1000).
+		[Fact]
+		public void ResultMoneyLabelFollowsTheCoins()
+		{
+			using (var game = Mature())
+			{
+				CutAt(game, 1);
+				Assert.Contains("ResultScreen/BG/MoneyLabel: 1120", game.Run("tap CHEAT/MoneyPlus1000", "show ResultScreen/BG"));
 			}
 		}
 			// C2: the result screen's shares, with the best length plus one: Facebook posts when signed in (the
@@ -120,8 +132,17 @@ namespace Game.Tests
 				Assert.DoesNotContain(lines, l => l.StartsWith("ResultScreen/BG"));
 			}
 		}
+
+		// C3, F7: below the boosters' open length (3) their lock mask says the length they need.
+		[Fact]
+		public void LockedBoostersSayTheLengthTheyNeed()
+		{
+			using (var game = Returning(0, new[] { "Body_Leaf01" }, ("Body_Leaf01", 0, "NORMAL"), ("Body_Leaf02", 0, "NORMAL")))
+				Assert.Contains(Pot + "/SocialPanel/Boosters/Mask/Text: Reach length 3 to unlock.", CutAt(game, 1));
+		}
 			// Which segment a swipe hits: the first one, from the head down, whose screen height lies below the
-		// swipe, and only for a sideways swipe that crosses the body.
+		// swipe, and only for a sideways swipe that crosses the body (above the first one, with the camera
+		// dragged up from the soil view's top).
 		[Theory]
 		[InlineData(0, 100, 600, 0, 0)]
 		[InlineData(2, 600, 100, 0, 2)]
@@ -132,6 +153,7 @@ namespace Game.Tests
 		{
 			using (var game = Mature())
 			{
+				if (gap == 0) game.Run("press " + Touch, "drag " + Touch + " 0 -400", "wait 0.5", "release " + Touch, "wait 2");
 				float y = gap == 0 ? Segment(0).screenPos.y + 1 : gap == 3 ? Segment(2).screenPos.y - 1
 					: (Segment(gap - 1).screenPos.y + Segment(gap).screenPos.y) / 2;
 				var lines = Swipe(game, y, x0, x1, dy);
