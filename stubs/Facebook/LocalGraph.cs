@@ -46,18 +46,8 @@ namespace Facebook
 		/// <summary>The signed-in user's id, null while signed out.</summary>
 		public static string SignedInId { get; private set; }
 
-		/// <summary>STUBS_DATA_DIR (default ./StubsData): what the servers keep.</summary>
-		static string FilePath
-		{
-			get
-			{
-				var dir = Environment.GetEnvironmentVariable("STUBS_DATA_DIR");
-				if (string.IsNullOrEmpty(dir)) dir = "StubsData";
-				dir = Path.GetFullPath(dir);
-				Directory.CreateDirectory(dir);
-				return Path.Combine(dir, "facebook-graph.json");
-			}
-		}
+		/// <summary>In STUBS_DATA_DIR (default ./StubsData): what the servers keep.</summary>
+		static string FilePath { get { return Path.Combine(UnityEngine.DataFolder.Stubs, "facebook-graph.json"); } }
 
 		/// <summary>The whole graph, written first with two users who are friends when the file is missing.</summary>
 		public static Dictionary<string, object> Load()

@@ -19,18 +19,8 @@ namespace Parse
 		static readonly Random random = new Random();
 		const string IdChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 
-		/// <summary>STUBS_DATA_DIR (default ./StubsData): what the servers keep.</summary>
-		static string FilePath
-		{
-			get
-			{
-				var dir = Environment.GetEnvironmentVariable("STUBS_DATA_DIR");
-				if (string.IsNullOrEmpty(dir)) dir = "StubsData";
-				dir = Path.GetFullPath(dir);
-				Directory.CreateDirectory(dir);
-				return Path.Combine(dir, "parse.json");
-			}
-		}
+		/// <summary>In STUBS_DATA_DIR (default ./StubsData): what the servers keep.</summary>
+		static string FilePath { get { return Path.Combine(UnityEngine.DataFolder.Stubs, "parse.json"); } }
 
 		/// <summary>The class's stored objects, in the order they were first saved.</summary>
 		public static List<Dictionary<string, object>> Objects(string className)

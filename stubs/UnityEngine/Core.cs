@@ -82,17 +82,7 @@ namespace UnityEngine
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		/// <summary>GAME_DATA_DIR, default ./GameData: what the device keeps.</summary>
-		public static string persistentDataPath
-		{
-			get
-			{
-				var dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-				if (string.IsNullOrEmpty(dir)) dir = "GameData";
-				dir = Path.GetFullPath(dir);
-				Directory.CreateDirectory(dir);
-				return dir;
-			}
-		}
+		public static string persistentDataPath { get { return DataFolder.Of("GAME_DATA_DIR", "GameData"); } }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void LoadLevel(int index) { loadedLevel = index; Engine.LoadLevel(index); }
@@ -103,6 +93,22 @@ namespace UnityEngine
 			var path = Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename);
 			File.WriteAllBytes(path, new byte[0]);
 			Console.WriteLine("CaptureScreenshot: " + filename);
+		}
+	}
+
+	/// <summary>The data folders the settings name (not Unity's): made when missing, relative ones under the working folder.</summary>
+	public static class DataFolder
+	{
+		/// <summary>STUBS_DATA_DIR, default ./StubsData: what the stand-in servers keep, shared by every device on this machine.</summary>
+		public static string Stubs { get { return Of("STUBS_DATA_DIR", "StubsData"); } }
+
+		public static string Of(string variable, string fallback)
+		{
+			var dir = Environment.GetEnvironmentVariable(variable);
+			if (string.IsNullOrEmpty(dir)) dir = fallback;
+			dir = Path.GetFullPath(dir);
+			Directory.CreateDirectory(dir);
+			return dir;
 		}
 	}
 
