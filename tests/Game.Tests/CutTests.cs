@@ -23,16 +23,14 @@ namespace Game.Tests
 		/// </summary>
 		static Game Returning(int tokens, string[] collection, params (string id, int growing, string mold)[] bodies)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
 			var body = string.Join(",", bodies.Select((b, i) => "{'ID':'" + b.id + "','index':" + i + ",'growingTimeLeft':" + b.growing
 				+ ",'moldStatus':'" + b.mold + "','moldTimeLeft':1000,'rottenTimeLeft':2000}"));
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
+			var dir = Game.FolderWithSave("{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
 				+ "'Collection':['" + string.Join("','", collection.Where(c => c.Length > 0)) + "'],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann',"
 				+ "'totalCoin':100,'totalGem':25,'totalWormTokens':" + tokens + ",'totalLengthRecord':" + bodies.Length
 				+ ",'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
-			var game = new Game(dir);
-			game.Run("wait 1", "tap Opening", "wait 3", "press " + Touch, "drag " + Touch + " 0 400", "wait 0.5", "release " + Touch, "wait 2");
+			var game = Game.Restart(dir);
+			game.Run("press " + Touch, "drag " + Touch + " 0 400", "wait 0.5", "release " + Touch, "wait 2");
 			return game;
 		}
 

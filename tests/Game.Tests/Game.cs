@@ -21,7 +21,7 @@ namespace Game.Tests
 
 		public Game(string dataDir = null)
 		{
-			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			DataDir = dataDir ?? NewFolder();
 			Directory.CreateDirectory(DataDir);
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			if (Environment.GetEnvironmentVariable("STUBS_DATA_DIR") == null)
@@ -40,6 +40,28 @@ namespace Game.Tests
 			int from = Lines.Count;
 			foreach (var c in commands) session.Execute(c);
 			return Lines.Skip(from).ToList();
+		}
+
+		/// <summary>A new folder of its own for a test's data.</summary>
+		public static string NewFolder()
+		{
+			return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"))).FullName;
+		}
+
+		/// <summary>A new data folder holding the save (none when it is null).</summary>
+		public static string FolderWithSave(string save)
+		{
+			var dir = NewFolder();
+			if (save != null) File.WriteAllText(Path.Combine(dir, "Save.txt"), save);
+			return dir;
+		}
+
+		/// <summary>The game started again on a data folder with a save: the title's tap loads it.</summary>
+		public static Game Restart(string dir)
+		{
+			var game = new Game(dir);
+			game.Run("wait 1", "tap Opening", "wait 3");
+			return game;
 		}
 
 		/// <summary>The new-game path: title tap, intro skipped, naming page, a name submitted, the tap that enters the game.</summary>

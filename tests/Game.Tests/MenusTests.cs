@@ -19,25 +19,15 @@ namespace Game.Tests
 			var save = JObject.Parse(BaseSave);
 			save["TimeStamp"] = DateTime.Now;
 			if (edit != null) edit(save);
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), save.ToString());
-			return Restart(dir);
-		}
-
-		/// <summary>The game started again on a data folder with a save: the title's tap loads it.</summary>
-		internal static Game Restart(string dir)
-		{
-			var game = new Game(dir);
-			game.Run("wait 1", "tap Opening", "wait 3");
-			return game;
+			var dir = Game.FolderWithSave(save.ToString());
+			return Game.Restart(dir);
 		}
 
 		/// <summary>Runs the body with the services stand-in up on a free port (SERVICES_URL points at it).</summary>
 		internal static void WithServices(Action body)
 		{
 			var port = ServicesServer.FindFreePort();
-			using (var services = new ServicesServer(port, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), null))
+			using (var services = new ServicesServer(port, Game.NewFolder(), null))
 			{
 				services.Start();
 				Environment.SetEnvironmentVariable("SERVICES_URL", "http://127.0.0.1:" + port);
@@ -163,7 +153,7 @@ namespace Game.Tests
 				game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/Sound", "tap Option/Panel/Music", "quit");
 				dir = game.DataDir;
 			}
-			using (var game = Restart(dir))
+			using (var game = Game.Restart(dir))
 			{
 				Assert.True(AudioManager.Instance.isSoundMute);
 				Assert.True(AudioManager.Instance.isMusicMute);
@@ -187,7 +177,7 @@ namespace Game.Tests
 					game.Run("quit");
 					dir = game.DataDir;
 				}
-				using (var game = Restart(dir))
+				using (var game = Game.Restart(dir))
 				{
 					var lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/FacebookPage", "tap Option/Panel/TwitterPage",
 						"tap Option/Panel/Facebook", "wait 1", "show Popups/MessageBox", "tap Popups/MessageBox/TWO_BUTTONS/OKButton", "wait 3",
@@ -395,7 +385,7 @@ namespace Game.Tests
 				Assert.Equal(1f, UnityEngine.Time.timeScale);
 				dir = game.DataDir;
 			}
-			using (var game = Restart(dir))
+			using (var game = Game.Restart(dir))
 			{
 				Assert.Equal(rated, RateReminder.Instance.isRateusPressed);
 				Assert.Equal(!rated, game.Run(showGold).Contains("Popups/RateReminder/Root/Message: Do you like Bribelix? Please rate us!"));

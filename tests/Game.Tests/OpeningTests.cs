@@ -11,21 +11,13 @@ namespace Game.Tests
 	{
 		static string SaveFile(Game game) { return Path.Combine(game.DataDir, "Save.txt"); }
 
-		static string DataDirWithSave(string content)
-		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			if (content != null) File.WriteAllText(Path.Combine(dir, "Save.txt"), content);
-			return dir;
-		}
-
 		// A1, and GameData.Preload: only a save whose dynamic data holds a name is a returning player.
 		[Theory]
 		[InlineData("{\"BribelixDynamicData\":{\"Name\":\"\",\"totalLengthRecord\":41}}", "New game")]
 		[InlineData("{\"BribelixDynamicData\":{\"Name\":\"Ann\",\"totalLengthRecord\":41}}", "Best 42mm")]
 		public void StartShowsTheBestLengthOnlyForANamedSave(string save, string text)
 		{
-			using (var game = new Game(DataDirWithSave(save)))
+			using (var game = new Game(Game.FolderWithSave(save)))
 			{
 				var lines = game.Run("wait 1", "show Opening");
 				Assert.Contains("Opening/LengthLabel: " + text, lines);
@@ -118,7 +110,7 @@ namespace Game.Tests
 		[Fact]
 		public void NewGameButtonDeletesTheSaveAndRestarts()
 		{
-			using (var game = new Game(DataDirWithSave("{\"BribelixDynamicData\":{\"Name\":\"Ann\"}}")))
+			using (var game = new Game(Game.FolderWithSave("{\"BribelixDynamicData\":{\"Name\":\"Ann\"}}")))
 			{
 				var lines = game.Run("wait 1", "tap Opening/TitlePage/NewGameButton", "wait 1", "show Opening");
 				Assert.False(File.Exists(SaveFile(game)));

@@ -25,14 +25,11 @@ namespace Game.Tests
 		/// <summary>A returning player past the tutorial with 25 gems whose body holds the given segments, still growing; no spawns.</summary>
 		static Game Returning(params string[] bodies)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
 			var body = string.Join(",", bodies.Select((id, i) => "{'ID':'" + id + "','index':" + i + ",'growingTimeLeft':100,'moldTimeLeft':1000,'rottenTimeLeft':2000}"));
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
+			var dir = Game.FolderWithSave("{'Body':[" + body + "],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,"
 				+ "'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + bodies.Length
 				+ ",'totalGem':25,'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
-			var game = new Game(dir);
-			game.Run("wait 1", "tap Opening", "wait 3");
+			var game = Game.Restart(dir);
 			FeedSpawnController.Instance.Pause(); // no food but the test's own
 			foreach (var fly in Flying)
 			{

@@ -43,7 +43,7 @@ namespace Game.Tests
 				File.WriteAllText(file, saved.ToString());
 				dir = game.DataDir;
 			}
-			using (var game = MenusTests.Restart(dir))
+			using (var game = Game.Restart(dir))
 			{
 				Assert.True(Segment.IsGrowing);
 				Assert.InRange(Segment._growingTimeLeft, 40f, 50f);

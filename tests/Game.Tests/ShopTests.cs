@@ -19,7 +19,7 @@ namespace Game.Tests
 		/// </summary>
 		static void InGame(Action<Game> body, bool returning = false)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			var dir = Game.NewFolder();
 			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), null))
 			{
 				services.Start();
@@ -36,11 +36,7 @@ namespace Game.Tests
 					var save = Path.Combine(dir, "Save.txt");
 					File.WriteAllText(save, File.ReadAllText(save).Replace("\"TutorialProgress\":0", "\"TutorialProgress\":7")
 						.Replace("\"isResearchLocked\":true", "\"isResearchLocked\":false"));
-					using (var game = new Game(dir))
-					{
-						game.Run("wait 1", "tap Opening", "wait 3");
-						body(game);
-					}
+					using (var game = Game.Restart(dir)) body(game);
 				}
 				finally { Environment.SetEnvironmentVariable("SERVICES_URL", null); }
 			}
@@ -240,9 +236,9 @@ namespace Game.Tests
 			InGame(game =>
 			{
 				game.Run("tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1", "quit");
-				using (var again = new Game(game.DataDir))
+				using (var again = Game.Restart(game.DataDir))
 				{
-					var lines = again.Run("wait 1", "tap Opening", "wait 70", "tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1");
+					var lines = again.Run("wait 67", "tap Shop/NewShop/MainPage/Crystal", "wait 1", "tap " + Grid + "Crystal_Mold_G1", "wait 1");
 					Assert.Contains("Try to buy item #Crystal_Mold_G1: PAY_COIN", lines);
 				}
 			});

@@ -14,12 +14,11 @@ namespace Game.Tests
 	{
 		const string Alex = "100000000000001", Jamie = "100000000000002";
 		const string Mail = "Social/MailBox/Pivot/Content/Scroll/Grid/MailItem(Clone)";
-		readonly string stubs = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		readonly string stubs = Game.NewFolder();
 		readonly string oldStubs = Environment.GetEnvironmentVariable("STUBS_DATA_DIR");
 
 		public SocialTests()
 		{
-			Directory.CreateDirectory(stubs);
 			Environment.SetEnvironmentVariable("STUBS_DATA_DIR", stubs);
 		}
 
@@ -35,13 +34,9 @@ namespace Game.Tests
 		static Game Player(string fbUser, int best = 0)
 		{
 			Environment.SetEnvironmentVariable("FACEBOOK_USER", fbUser);
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':[],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o")
+			var dir = Game.FolderWithSave("{'Body':[],'isMusicMute':false,'isSoundMute':false,'RateUsPressed':false,'TutorialProgress':7,'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o")
 				+ "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best + ",'currentFeedPackID':'FoodPack_Basic'}}");
-			var game = new Game(dir);
-			game.Run("wait 1", "tap Opening", "wait 3");
-			return game;
+			return Game.Restart(dir);
 		}
 
 		static List<string> Login(Game game) { return game.Run("tap Social/Panel/Login", "wait 3"); }

@@ -16,7 +16,7 @@ namespace Game.Tests
 		/// <summary>The game with the spreadsheet service on a free port, answering from Resources/Data (or the given folder's Data).</summary>
 		static void WithSheets(Action<Game, ServicesServer> body, string resources = null)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			var dir = Game.NewFolder();
 			using (var services = new ServicesServer(ServicesServer.FindFreePort(), Path.Combine(dir, "stubs"), resources ?? UnityEngine.Resources.RootDirectory))
 			{
 				services.Start();
@@ -83,7 +83,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewFoodPackWithoutAShopRowSyncs()
 		{
-			var resources = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			var resources = Game.NewFolder();
 			Directory.CreateDirectory(Path.Combine(resources, "Data"));
 			var packs = File.ReadAllText(Path.Combine(UnityEngine.Resources.RootDirectory, "Data", "FoodPackData.prefab.json"));
 			File.WriteAllText(Path.Combine(resources, "Data", "FoodPackData.prefab.json"),
@@ -126,8 +126,7 @@ namespace Game.Tests
 				Toggle(game, "Managers/SaveDataCenter", "SaveDataCenter", "isTestingSave");
 				Assert.True(File.Exists(Path.Combine(game.DataDir, "Save.txt")));
 
-				var stubs = Directory.CreateDirectory(Environment.GetEnvironmentVariable("STUBS_DATA_DIR")).FullName;
-				File.WriteAllText(Path.Combine(stubs, "parse.json"),
+				File.WriteAllText(Path.Combine(DataFolder.Stubs, "parse.json"),
 					"{ \"Neu_User\": [ { \"objectId\": \"t1\", \"FacebookID\": \"900001\", \"GiftReqGet\": [\"900002\"] } ] }");
 				game.Run("set Social/ServerMessageManager ServerMessageManager testMyID 900001");
 				Toggle(game, "Social/ServerMessageManager", "ServerMessageManager", "isTestGetGiftList");

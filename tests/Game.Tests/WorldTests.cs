@@ -26,14 +26,10 @@ namespace Game.Tests
 		/// <summary>A returning player past the tutorial who has seen every body, loaded through the title: bodies and best length from the save.</summary>
 		static Game Returning(string bodies = "[]", int best = 0, bool musicMute = false, bool soundMute = false)
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "Save.txt"), "{'Body':" + bodies + ",'isMusicMute':" + musicMute.ToString().ToLower()
+			var dir = Game.FolderWithSave("{'Body':" + bodies + ",'isMusicMute':" + musicMute.ToString().ToLower()
 				+ ",'isSoundMute':" + soundMute.ToString().ToLower() + ",'RateUsPressed':false,'TutorialProgress':7,'Collection':" + AllBodies + ",'TimeStamp':'"
 				+ DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + best + ",'currentFeedPackID':'FoodPack_Basic'}}");
-			var game = new Game(dir);
-			game.Run("wait 1", "tap Opening", "wait 3");
-			return game;
+			return Game.Restart(dir);
 		}
 
 		/// <summary>A finger on the play field: down, moved dy pixels up, held, lifted; then time to settle.</summary>
@@ -156,8 +152,8 @@ namespace Game.Tests
 				game.EnterNewGame();
 				game.Run("tap Shop/ItemShop/Items/Grid/2ITEM_SLOT_UP_1", "wait 1", "tap Shop/ItemShop/DetailBox/BG/OK", "wait 1", "quit");
 			}
-			using (var game = new Game(dir))
-				Assert.Contains("Cameras/Camera/SlotLabel: 0/11", game.Run("wait 1", "tap Opening", "wait 3", "show Cameras/Camera/SlotLabel"));
+			using (var game = Game.Restart(dir))
+				Assert.Contains("Cameras/Camera/SlotLabel: 0/11", game.Run("show Cameras/Camera/SlotLabel"));
 		}
 
 		// D1: the head's cap hint scrolls to the bottom of the column; the one on the soil cap opens the
