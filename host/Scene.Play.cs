@@ -57,8 +57,10 @@ namespace Host
 			Add<ParticleSystem>(head + "/HeadSFX/ICE/Sfx_IceEffect");
 			Obj(head + "/HeadSFX/ICE/Ice_Feet");
 
+			// The body column starts at the surface (y -400, where Ground/Soil lays its tiles), so
+			// segment n lies on its own soil, GetSoilFromLength(n).
 			const string body = "Bribelix/BodyParts";
-			Add<BodyController>(body);
+			Add<BodyController>(body).transform.localPosition = new Vector3(0, -400, 0);
 			Obj(body + "/Body");
 			var removeTween = Add<TweenPosition>(body + "/BodyToBeRemoved");
 			removeTween.to = new Vector3(0, -500, 0);

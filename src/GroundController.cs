@@ -162,18 +162,11 @@ public class GroundController : MonoBehaviour
         // 증가 단위크기 만큼 땅을 추가해준다.
         int len = int.Parse(item.param);
 
-        float tailHeight = 0;
-
-        // Each bought length unit adds two tiles. item.param must parse as an int, or int.Parse
-        // throws.
-        for (int i = 0; i < len * BODY_TO_GROUND_UNIT_RATIO; i++)
-        {
-            tailHeight = TailGround();
-            CameraBound.height += (int)tailHeight;
-        }
-
-        // The stone follows the new last tile.
-        PutStone();
+        // Each bought length unit adds two tiles of the last level's soil, as growing past the
+        // last level does, so every segment finds its Soil. item.param must parse as an int, or
+        // int.Parse throws.
+        for (int i = 0; i < len; i++)
+            ExtendGround(GameDataCenter.Instance.BribelixData.bribelixLevel.levelDataList.Count - 1);
     }
 
     void PositionGround(GameObject targetGround, GameObject groundOnTop)

@@ -154,7 +154,8 @@ public class ShopController : MonoBehaviour {
 	{
 		EBuyResult result = EBuyResult.FAILED_UNKNOWN;
 		ShopItemData fakeItem = new ShopItemData();
-		fakeItem.price = GameDataCenter.Instance.NewShopData.GetShopItemData(feedpack.id).Coin;
+		NewShopData shopData = GameDataCenter.Instance.NewShopData.GetShopItemData(feedpack.id);
+		fakeItem.price = shopData == null ? 0 : shopData.Coin;
 		result = CheckMoney(fakeItem);
 		if (onFoodpackBought != null)
 			onFoodpackBought(feedpack, result);

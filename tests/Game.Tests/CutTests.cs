@@ -83,13 +83,15 @@ namespace Game.Tests
 			}
 		}
 
-		// E6 on the result screen: its money label follows the player's coins (here the cheat's 1000).
+		// E6 on the result screen: its money label counts up to the player's coins after the cut, then follows
+		// them (here the cheat's 1000).
 		[Fact]
 		public void ResultMoneyLabelFollowsTheCoins()
 		{
 			using (var game = Mature())
 			{
-				CutAt(game, 1);
+				var lines = CutAt(game, 1);
+				Assert.Contains("ResultScreen/BG/MoneyLabel: " + GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin, lines);
 				Assert.Contains("ResultScreen/BG/MoneyLabel: 1120", game.Run("tap CHEAT/MoneyPlus1000", "show ResultScreen/BG"));
 			}
 		}
@@ -140,7 +142,7 @@ namespace Game.Tests
 		}
 			// Which segment a swipe hits: the first one, from the head down, whose screen height lies below the
 		// swipe, and only for a sideways swipe that crosses the body (above the first one, with the camera
-		// dragged up from the soil view's top).
+		// dragged up from the soil view's top, and below the last one, with it dragged down).
 		[Theory]
 		[InlineData(0, 100, 600, 0, 0)]
 		[InlineData(2, 600, 100, 0, 2)]
@@ -151,7 +153,7 @@ namespace Game.Tests
 		{
 			using (var game = Mature())
 			{
-				if (gap == 0) game.Run("press " + Touch, "drag " + Touch + " 0 -400", "wait 0.5", "release " + Touch, "wait 2");
+				if (gap == 0 || gap == 3) game.Run("press " + Touch, "drag " + Touch + (gap == 0 ? " 0 -400" : " 0 400"), "wait 0.5", "release " + Touch, "wait 2");
 				float y = gap == 0 ? Segment(0).screenPos.y + 1 : gap == 3 ? Segment(2).screenPos.y - 1
 					: (Segment(gap - 1).screenPos.y + Segment(gap).screenPos.y) / 2;
 				var lines = Swipe(game, y, x0, x1, dy);

@@ -30,13 +30,19 @@ namespace Game.Tests
 				+ "'Collection':[],'TimeStamp':'" + DateTime.Now.ToString("o") + "','BribelixDynamicData':{'Name':'Ann','totalLengthRecord':" + bodies.Length
 				+ ",'totalGem':25,'currentFeedPackID':'FoodPack_Basic','currentFoodPatternID':'FoodPack_Basic1','isResearchLocked':false,'isCollectionLocked':false}}");
 			var game = Game.Restart(dir);
-			FeedSpawnController.Instance.Pause(); // no food but the test's own
+			StopSpawns();
+			return game;
+		}
+
+		/// <summary>No food but the test's own: the spawner paused, the flying foods finished.</summary>
+		static void StopSpawns()
+		{
+			FeedSpawnController.Instance.Pause();
 			foreach (var fly in Flying)
 			{
 				HOTween.Kill(fly.transform);
 				fly.Finish();
 			}
-			return game;
 		}
 
 		/// <summary>Sends one food of the table across the band at mid height, with the mouth held open, until it has passed.</summary>
@@ -143,7 +149,7 @@ namespace Game.Tests
 		}
 
 		// B3: enough food fills the level's grow bar: the first level's body grows with its effects, the
-		// record rises and the length label counts it once the camera is back at the head.
+		// record rises and the length label counts it once the camera is back at the head, which eats again.
 		[Fact]
 		public void EatenPointsGrowANewSegment()
 		{
@@ -154,11 +160,14 @@ namespace Game.Tests
 				Assert.Contains("Update length record: 1", lines);
 				Assert.Equal("Body_Leaf01", Segment(0).bodyData.id);
 				Assert.Equal(BodyController.Instance.bodyCount, Data.totalLengthRecord);
-				lines = game.Run("show Popups/NewBodyPage", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1",
-					"press Cameras/Camera/TouchDetect", "drag Cameras/Camera/TouchDetect 0 -800", "release Cameras/Camera/TouchDetect", "wait 3",
-					"show HUD/ScorePanel");
+				lines = game.Run("show Popups/NewBodyPage", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1");
 				Assert.Contains("Popups/NewBodyPage/NewBody/BodyName: Leaf part", lines);
+				// The camera rests on the new segment, on its soil, until the fast scroll takes it back to the head.
+				Assert.Equal(Segment(0).transform.position.y, Session.Find("Cameras/Camera").transform.position.y, 1);
+				lines = game.Run("tap Cameras/Camera/FastScroll/Root", "wait 3", "show HUD/ScorePanel", "press " + Mouth, "wait 1.5");
 				Assert.Contains("HUD/ScorePanel/LengthPanel/LengthLabel/Label: " + (BodyController.Instance.bodyCount + 1), lines);
+				Assert.Contains("Audio: 0 plays SFX_BribelixOpen", lines);
+				Assert.Contains("Audio: 1 plays SFX_BribelixEat", lines);
 			}
 		}
 
@@ -235,19 +244,26 @@ namespace Game.Tests
 			}
 		}
 
-		// Length cap: a body grown to maxBodyLength shows the CAP hint and the mouth refuses until "length up" is bought.
+		// Length cap: a body grown to maxBodyLength shows the CAP hint and the mouth refuses until "length up" is bought;
+		// then it grows on past the level table's six rows, the next segment on its own soil.
 		[Fact]
 		public void BodyAtItsMaxLengthShutsTheMouthUntilLengthUp()
 		{
-			using (var game = Returning())
+			using (var game = Returning(Enumerable.Repeat("Body_Leaf01", 6).ToArray()))
 			{
-				Data.maxBodyLength = 1;
+				Data.maxBodyLength = 7;
 				FeedOpenMouth(game, "FoodGrow_Small");
-				var lines = game.Run("wait 3", "press " + Mouth, "wait 1", "release " + Mouth, "show Bribelix/HeadParts/HeadHint");
+				game.Run("wait 6", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1", "tap Cameras/Camera/FastScroll/Root", "wait 3");
+				StopSpawns(); // the growing effect's end resumed them
+				var lines = game.Run("press " + Mouth, "wait 1", "release " + Mouth, "show Bribelix/HeadParts/HeadHint");
 				Assert.Contains("[Bribelix/HeadParts/HeadHint/CAP]", lines);
 				Assert.Equal(0f, HeadController.Instance.GetCurrentRatio());
 				lines = game.Run("tap Shop/ItemShop/Items/Grid/2ITEM_LENGTH_UP_5", "wait 1", "tap Shop/ItemShop/DetailBox/BG/OK", "wait 1", "show Bribelix/HeadParts/HeadHint");
 				Assert.DoesNotContain("[Bribelix/HeadParts/HeadHint/CAP]", lines);
+				FeedOpenMouth(game, "FoodGrow_Small");
+				game.Run("wait 3");
+				Assert.Equal(8, BodyController.Instance.bodyCount);
+				Assert.Same(GroundController.Instance.GetSoilFromLength(7), Segment(7).soil);
 			}
 		}
 

@@ -79,7 +79,7 @@ namespace Game.Tests
 			});
 		}
 
-		// H1: a FoodPack sheet holding a pack with no shop row syncs; the new pack shows as free.
+		// H1: a FoodPack sheet holding a pack with no shop row syncs; the new pack shows as free and is bought for nothing.
 		[Fact]
 		public void ANewFoodPackWithoutAShopRowSyncs()
 		{
@@ -94,6 +94,9 @@ namespace Game.Tests
 					"show Popups/MessageBox", "show Shop/ItemShop/FoodPacks");
 				Assert.Contains(lines, l => l.EndsWith("Message: Sync Successed!"));
 				Assert.Contains("Shop/ItemShop/FoodPacks/Grid/1FOODPACK_FoodPack_New/CoinPriceLabel: FREE", lines);
+				lines = game.Run("tap Popups/MessageBox/NORMAL/Button", "tap Shop/ItemShop/FoodPacks/Grid/1FOODPACK_FoodPack_New", "wait 1",
+					"tap Shop/ItemShop/DetailBox/BG/OK", "wait 3", "show Shop/ItemShop/FoodPacks");
+				Assert.Contains("Shop/ItemShop/FoodPacks/Grid/1FOODPACK_FoodPack_New/CoinPriceLabel: EQUIPPED", lines);
 			}, resources);
 		}
 
