@@ -154,7 +154,7 @@ public class Pot : MonoBehaviour {
 		_currentProfit ++;
 		// Each finished coin adds COIN_TO_EFFECT_RATIO, so with a ratio of 5, three coins show
 		// start plus 15, up to the coins the cut paid.
-		ResultScreenController.Instance.moneyLabel.text = string.Empty + Mathf.Min(_moneyAtStart + _currentProfit * PopupCutBody.COIN_TO_EFFECT_RATIO, _moneyAtStart + ResultScreenController.Instance.totalResult.money).ToString();
+		ResultScreenController.Instance.moneyLabel.text = string.Empty + (_moneyAtStart + Mathf.Min(_currentProfit * PopupCutBody.COIN_TO_EFFECT_RATIO, ResultScreenController.Instance.totalResult.money)).ToString();
 	}
 	
 	public void OnLiftOver () {
