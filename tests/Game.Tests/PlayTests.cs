@@ -164,8 +164,9 @@ namespace Game.Tests
 				Assert.Contains("Popups/NewBodyPage/NewBody/BodyName: Leaf part", lines);
 				// The camera rests on the new segment, on its soil, until the fast scroll takes it back to the head.
 				Assert.Equal(Segment(0).transform.position.y, Session.Find("Cameras/Camera").transform.position.y, 1);
+				int length = BodyController.Instance.bodyCount + 1;
 				lines = game.Run("tap Cameras/Camera/FastScroll/Root", "wait 3", "show HUD/ScorePanel", "press " + Mouth, "wait 1.5");
-				Assert.Contains("HUD/ScorePanel/LengthPanel/LengthLabel/Label: " + (BodyController.Instance.bodyCount + 1), lines);
+				Assert.Contains("HUD/ScorePanel/LengthPanel/LengthLabel/Label: " + length, lines);
 				Assert.Contains("Audio: 0 plays SFX_BribelixOpen", lines);
 				Assert.Contains("Audio: 1 plays SFX_BribelixEat", lines);
 			}
