@@ -261,6 +261,11 @@ public class CameraMover : MonoBehaviour {
 	}
 
 	public void ScrollToNextGrowingBody(){
+		if(BodyController.Instance.NextGrowUpBody.Value == null){
+			Debug.LogError("Error: try to scroll to next growing body failed.");
+			return;
+		}
+
 		isScrolling = true;
 
 		//disable all touch
@@ -268,12 +273,6 @@ public class CameraMover : MonoBehaviour {
 		InputController.Instance.touchController.canSwipe = false;
 
 		_cameraMode = ECameraMode.Soil;
-
-		// Returns with touch disabled and scrolling locked when there is no next body.
-		if(BodyController.Instance.NextGrowUpBody.Value == null){
-			Debug.LogError("Error: try to scroll to next growing body failed.");
-			return;
-		}
 		
 		Transform targetTransform = BodyController.Instance.NextGrowUpBody.Value.transform;
 		

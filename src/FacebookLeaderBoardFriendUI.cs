@@ -187,7 +187,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
             else if (_rowToBeRealign[i] == myDepth) {
                 Vector3 target = new Vector3(
                         (MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2f,
-                        (GroundController.Instance.GetGroundY(_rowToBeRealign[i]) - transform.position.y) / 0.001760563f + OBJECT_Y_OFFSET - (MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2f,
+                        (GroundController.Instance.GetGroundY(_rowToBeRealign[i]) - transform.position.y) / transform.lossyScale.y + OBJECT_Y_OFFSET - (MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2f,
                         rowObj[0].transform.localPosition.z);
                 HOTween.To(rowObj[0].transform, 1.0f, new TweenParms().Prop("localPosition", target));
                 rowObj[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.width = (int)MY_PIC_WIDTH;

@@ -153,8 +153,8 @@ public class Pot : MonoBehaviour {
 	public void OnCoinAnimationEnd (string coinName) {
 		_currentProfit ++;
 		// Each finished coin adds COIN_TO_EFFECT_RATIO, so with a ratio of 5, three coins show
-		// start plus 15, up to the coins the cut paid.
-		ResultScreenController.Instance.moneyLabel.text = string.Empty + (_moneyAtStart + Mathf.Min(_currentProfit * PopupCutBody.COIN_TO_EFFECT_RATIO, ResultScreenController.Instance.totalResult.money)).ToString();
+		// start plus 15, up to the coins the cut paid and never below the coins once paid.
+		ResultScreenController.Instance.moneyLabel.text = string.Empty + Mathf.Max(_moneyAtStart + Mathf.Min(_currentProfit * PopupCutBody.COIN_TO_EFFECT_RATIO, ResultScreenController.Instance.totalResult.money), GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin).ToString();
 	}
 	
 	public void OnLiftOver () {

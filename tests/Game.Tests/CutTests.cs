@@ -83,16 +83,19 @@ namespace Game.Tests
 			}
 		}
 
-		// E6 on the result screen: its money label counts up to the player's coins after the cut, then follows
-		// them (here the cheat's 1000).
-		[Fact]
-		public void ResultMoneyLabelFollowsTheCoins()
+		// E6 on the result screen: its money label counts up to the player's coins after the cut, whether the
+		// one coin (worth 50) is worth more or less than the cut pays, then follows them (here the cheat's 1000).
+		[Theory]
+		[InlineData("Body_Leaf02", 108)]
+		[InlineData("Body_Crystal", 180)]
+		public void ResultMoneyLabelFollowsTheCoins(string cut, int coins)
 		{
-			using (var game = Mature())
+			using (var game = Returning(0, new[] { "Body_Leaf01" }, ("Body_Leaf01", 0, "NORMAL"), (cut, 0, "NORMAL")))
 			{
 				var lines = CutAt(game, 1);
-				Assert.Contains("ResultScreen/BG/MoneyLabel: " + GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin, lines);
-				Assert.Contains("ResultScreen/BG/MoneyLabel: 1120", game.Run("tap CHEAT/MoneyPlus1000", "show ResultScreen/BG"));
+				Assert.Equal(coins, Dynamic.totalCoin);
+				Assert.Equal("ResultScreen/BG/MoneyLabel: " + coins, lines.Last(l => l.StartsWith("ResultScreen/BG/MoneyLabel: ")));
+				Assert.Contains("ResultScreen/BG/MoneyLabel: " + (coins + 1000), game.Run("tap CHEAT/MoneyPlus1000", "show ResultScreen/BG"));
 			}
 		}
 			// C2: the result screen's shares, with the best length plus one: Facebook posts when signed in (the

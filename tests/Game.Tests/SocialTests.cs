@@ -118,10 +118,12 @@ namespace Game.Tests
 		}
 
 		// G2: each login sends the player's best to Parse; the friend's comes back to the other player's
-		// panel and to the ground, at the depth of the friend's length (plus one).
+		// panel and to the ground, at the depth of the friend's length (plus one); from the second login on,
+		// the player's own picture sits at its own row.
 		[Fact]
 		public void TheFriendsScoreShowsOnThePanelAndInTheGround()
 		{
+			using (var jamie = Player(Jamie, 1)) Login(jamie);
 			using (var alex = Player(Alex, 4)) Login(alex);
 			using (var jamie = Player(Jamie, 1))
 			{
@@ -135,6 +137,8 @@ namespace Game.Tests
 				var depth = GroundController.Instance.GetGroundY(5);
 				Assert.True(depth < GroundController.Instance.GetGroundY(2));
 				Assert.Equal(depth - 106f, Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y, 0);
+				// The player's own, enlarged picture sits at its own row (length 1 plus one), 50 lower for its size.
+				Assert.Equal(GroundController.Instance.GetGroundY(2) - 106f - 50f, Session.Find("Ground/FacebookFriends/" + Jamie).transform.position.y, 0);
 			}
 		}
 

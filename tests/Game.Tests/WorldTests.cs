@@ -138,6 +138,14 @@ namespace Game.Tests
 				Assert.Contains("Cameras/Camera/SlotLabel: 9/10", lines);
 				Assert.DoesNotContain("[Cameras/Camera/Slots/9]", lines);
 				Assert.Equal(clock.from, clock.transform.localPosition);
+
+				// With the soonest body grown there is no next one: in the eating view the hint leaves the camera
+				// free, and a drag enters the soil.
+				Drag(game, -1000);
+				Assert.Equal(CameraMover.ECameraMode.Eating, Mode);
+				game.Run("tap Cameras/Camera/SlotHint", "wait 1");
+				Drag(game, 400);
+				Assert.Equal(-1040f, Camera.localPosition.y, 1);
 			}
 		}
 
