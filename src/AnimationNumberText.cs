@@ -36,6 +36,7 @@ public class AnimationNumberText : MonoBehaviour {
         _numberString = string.Empty + targetNumber;
         _fixedString = string.Empty;
         _fixedCount = -1;
+        _currentDigitMax = 10;
 
         _label.text = string.Empty;
 
@@ -78,6 +79,10 @@ public class AnimationNumberText : MonoBehaviour {
             if (_fixedCount == _numberString.Length - 1)
             {
                 _currentDigitMax = int.Parse(_total.ToString().Substring(0, 1));
+                if (_currentDigit >= _currentDigitMax)
+                {
+                    _currentDigit = 0;
+                }
             }
             else
             {
