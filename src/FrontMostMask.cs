@@ -46,10 +46,10 @@ public class FrontMostMask : MonoBehaviour
     public void FadeOut(float duration)
     {
         HOTween.Kill(_maskSprite);
+        _totalDuration = duration;
         _maskSprite.enabled = true;
         _maskSprite.alpha = 0;
-        // Completion chains into the flash fade-back, which uses the last Flash duration rather
-        // than this one.
+        // Completion chains into the flash fade-back, which takes two thirds of this duration.
         HOTween.To((Component)_maskSprite, duration, new TweenParms().Prop("alpha", 1f).OnComplete(FadeInComplete));
     }
 
