@@ -34,6 +34,8 @@ public class gaugeUI : MonoBehaviour
 
     public void FlashBar()
     {
+        HOTween.Kill(_sprite);
+        _sprite.color = _originalColor;
         _sprite.fillAmount = 1;
         // 100 yoyo loops of 0.2 s run for about 20 seconds unless StopFlash ends it.
         HOTween.To(_sprite, TWEEN_TIME,
