@@ -161,7 +161,8 @@ public class ScreenShotController : MonoBehaviour
         rh = HEIGHT;
         Debug.Log("rw: rh: " + rw + ", " + rh);
 
-        // A new RenderTexture is made on every call and kept alive as the preview texture.
+        // A new RenderTexture is made on every call and kept alive as the preview texture; the
+        // previous shot's is released below.
         RenderTexture renderTexture = new RenderTexture(rw, rh, 24);
         targetCamera.targetTexture = renderTexture;
         Texture2D shot = new Texture2D(rw, rh, TextureFormat.RGB24, false);
@@ -172,9 +173,14 @@ public class ScreenShotController : MonoBehaviour
         // Detaching restores normal screen rendering for the camera.
         targetCamera.targetTexture = null;
         RenderTexture.active = null;
+        if (preview.mainTexture is RenderTexture)
+        {
+            Destroy(preview.mainTexture);
+        }
         preview.mainTexture = renderTexture;
 
         byte[] pngBytes = shot.EncodeToPNG();
+        Destroy(shot);
         string fileName = picName;
         File.WriteAllBytes(Application.persistentDataPath + "/" + fileName, pngBytes);
         Debug.Log(string.Format("Took screenshot to: {0}", fileName));
