@@ -195,7 +195,10 @@ public class MoneyRewardPanel : MonoBehaviour {
 
 	public void HideAllChildren() {
 		for(int i = 0; i < _poolRoot.childCount; i++) {
-            _poolRoot.GetChild(i).localScale = Vector3.zero;
+            // A coin of a later burst still in flight keeps its size; its own end hides it.
+            if(_poolItemStatusDict[int.Parse(_poolRoot.GetChild(i).name)]) {
+                _poolRoot.GetChild(i).localScale = Vector3.zero;
+            }
         }
 	}
 	#endregion
