@@ -31,6 +31,8 @@ public class NewItemHint : MonoBehaviour {
 	
 	void OnDestroy() {
 		GameDataCenter.Instance.BribelixData.bribelixDynamic.onCoinChanged -= RefreshWithCoin;
+		LengthLabelLevelUpTween.Instance.onTweenFinish -= OnTweenFinished;
+		PressMenuController.Instance.onMenuTypeChanged -= OnMenuTypeChanged;
 	}
 	
 	public void Refresh() {
