@@ -94,14 +94,14 @@ public class EatGauge : MonoBehaviour, IPauseable
 
 	public void UpdateGauge()
 	{
-		// Nothing to recover, so _lastUpdateTime is left alone; the remaining-time estimate then
-		// measures from the last tick that did work.
+		// Every tick is recorded, even one with nothing to recover, so the remaining-time estimate
+		// measures from the last tick.
+		_lastUpdateTime = Time.realtimeSinceStartup;
+		
 		if (currentEatingCount == 0)
 		{
 			return;
 		}
-		
-		_lastUpdateTime = Time.realtimeSinceStartup;
 		
 		currentEatingCount -= GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount;
 		if (currentEatingCount < 0)
@@ -170,9 +170,10 @@ public class EatGauge : MonoBehaviour, IPauseable
 			_gaugePic.fillAmount = ((float)(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount)) / ((float)GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity);
 			
 			// With the example numbers, 13-2-10 = 1s has already passed into the current interval,
-			// so the next tick is scheduled 1s in.
-			InvokeRepeating ("UpdateGauge", pauseDuration - _timeToNextUpdate - skippedCycleCount *
-			                 GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval,
+			// so the last tick was 1s ago and the next tick is scheduled 10-1 = 9s in.
+			float passedTime = pauseDuration - _timeToNextUpdate - skippedCycleCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval;
+			_lastUpdateTime = Time.realtimeSinceStartup - passedTime;
+			InvokeRepeating ("UpdateGauge", GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - passedTime,
 			                 GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
 		}
 	}
@@ -183,11 +184,11 @@ public class EatGauge : MonoBehaviour, IPauseable
 		if (currentEatingCount == 0)
 			return 0; // all done
 
-		// Time left in the current interval, then one interval per remaining recovery step: 7
-		// eaten, amount 3, interval 5 gives 3 steps, 15s plus the leftover.
+		// The first recovery step comes when the current interval ends, then one interval per
+		// further step: 7 eaten, amount 3, interval 5 gives 3 steps, 10s plus the leftover.
 		float firstTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - (Time.realtimeSinceStartup - _lastUpdateTime);
-		float totalTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * Mathf.CeilToInt((float)(currentEatingCount) / 
-			(float)GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) + firstTime;
+		float totalTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * (Mathf.CeilToInt((float)(currentEatingCount) / 
+			(float)GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) - 1) + firstTime;
 	
 		return totalTime;
 	}

@@ -127,6 +127,29 @@ namespace Game.Tests
 			}
 		}
 
+		// Eat gauge in real time: ticks with nothing to recover still count, the full-recovery estimate
+		// counts the time to the next tick once, and a pause recovers its ticks and keeps the next one on time.
+		[Fact]
+		public void EatGaugeRecoversOnTimeThroughAPause()
+		{
+			using (var game = Returning())
+			{
+				var gauge = HudController.Instance.eatGauge;
+				float interval = Data.foodRecoveryInterval;
+				game.Run("wait " + 2.5f * interval);
+				for (int i = 0; i < 3; i++) gauge.OnFoodEaten(null);
+				float left = gauge.GetEatGaugeAllRecoverTime();
+				Assert.InRange(left, 2 * interval, 3 * interval);
+				game.Run("pause", "wait " + 1.3f * interval, "resume");
+				left -= 1.3f * interval + 2 * Engine.FrameStep;
+				Assert.InRange(gauge.GetEatGaugeAllRecoverTime(), left - 0.1f, left + 0.1f);
+				game.Run("wait " + (left - 0.2f));
+				Assert.Equal(1, gauge.currentEatingCount);
+				game.Run("wait 0.4");
+				Assert.Equal(0, gauge.currentEatingCount);
+			}
+		}
+
 		// Resting: a mouth held open maxOpenDuration (5 s) closes and refuses to open for
 		// restingTimeForOpeningOverMax (2 s), then opens again.
 		[Fact]
