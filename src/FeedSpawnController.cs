@@ -209,12 +209,10 @@ public class FeedSpawnController : MonoBehaviour {
         {
             isRunning = true;
         }
-        // Keeps a fetch made during pause from starting a special. Only spawnSP is paused, so the
-        // main stream and the first special (when both exist) are not paused.
+        // Keeps a fetch made during pause from starting any of the new streams.
         if (isPausing)
         {
-            if (spawnSP != null)
-                spawnSP.Pause();
+            Pause();
         }
 
         if (onFoodPackFetch != null)

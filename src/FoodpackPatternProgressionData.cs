@@ -19,6 +19,7 @@ public class FoodpackPatternProgressionData
 	int _patternCount = -1;
 	int _patternProbSum = -1;				// The sum of all prob in _patternProbList.
 	List<int> _patternProbList = new List<int>();
+	List<string> _patternNameList = new List<string>();	// The valid pattern names, in the order of _patternProbList.
 	#endregion
 
 	// Raw data
@@ -62,12 +63,14 @@ public class FoodpackPatternProgressionData
 		int count = 0;
 		_patternProbSum = 0;
 		_patternProbList.Clear();
+		_patternNameList.Clear();
 
 		// An empty pattern contributes neither to the count nor to the weight sum.
 		if (!String.IsNullOrEmpty(Pattern1))
 		{
 			count++;
 			_patternProbList.Add(int.Parse(Pattern1Prob));
+			_patternNameList.Add(Pattern1);
 			_patternProbSum += _patternProbList[_patternProbList.Count - 1];
 		}
 
@@ -75,6 +78,7 @@ public class FoodpackPatternProgressionData
 		{
 			count++;
 			_patternProbList.Add(int.Parse(Pattern2Prob));
+			_patternNameList.Add(Pattern2);
 			_patternProbSum += _patternProbList[_patternProbList.Count - 1];
 		}
 
@@ -82,6 +86,7 @@ public class FoodpackPatternProgressionData
 		{
 			count++;
 			_patternProbList.Add(int.Parse(Pattern3Prob));
+			_patternNameList.Add(Pattern3);
 			_patternProbSum += _patternProbList[_patternProbList.Count - 1];
 		}
 
@@ -89,6 +94,7 @@ public class FoodpackPatternProgressionData
 		{
 			count++;
 			_patternProbList.Add(int.Parse(Pattern4Prob));
+			_patternNameList.Add(Pattern4);
 			_patternProbSum += _patternProbList[_patternProbList.Count - 1];
 		}
 
@@ -142,7 +148,7 @@ public class FoodpackPatternProgressionData
 			boundary += _patternProbList[i];
 
 			if (dice < boundary)
-				return GetPatternByIndex(i);
+				return _patternNameList[i];
 		}
 
 		return string.Empty;

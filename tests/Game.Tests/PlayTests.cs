@@ -74,6 +74,28 @@ namespace Game.Tests
 			}
 		}
 
+		// B1: a pattern fetched while the spawner is paused (a body grown or cut meanwhile) waits for the
+		// resume, every stream of it; the pattern dice reads the filled columns, skipping an empty one.
+		[Fact]
+		public void PatternFetchedWhilePausedWaitsForTheResume()
+		{
+			using (var game = Returning())
+			{
+				var spawner = FeedSpawnController.Instance;
+				spawner.OnBodyCountChange(null);
+				game.Run("wait 3");
+				Assert.Empty(Flying);
+				spawner.FetchLevelPattern(new FoodpackPatternProgressionData { FoodPack = "FoodPack_Basic1", BasicFood = "FoodRegular_Small", Level = 1,
+					Pattern2 = "P_Zigzag", Pattern2Prob = "100", SpawnRate = 0.5f, SpeedMultiplier = 1, Special1 = "SP_Power", Special1Spawn = 1 });
+				Assert.Equal("P_Zigzag", spawner.transform.Find("0").GetComponent<FeedSpawn>().subPatternName);
+				game.Run("wait 3");
+				Assert.Empty(Flying);
+				spawner.Resume();
+				game.Run("wait 3");
+				Assert.NotEmpty(Flying);
+			}
+		}
+
 		// PathSpeed: a food with a named path goes node by node, each leg taking its element's time.
 		[Fact]
 		public void PathFoodGoesNodeByNodeOnItsSpeeds()
