@@ -305,13 +305,13 @@ public class FeedSpawn : MonoBehaviour {
     void CalculateSpawnByFoodPack() {
         float dice = UnityEngine.Random.Range(0.0f, 1.0f);
 
-        // With no staticData the spawn always happens, but the next line then reads staticData
-        // anyway.
+        // With no staticData the spawn always happens, and the next wait comes from the raw
+        // columns that staticData copies.
         if (feedToSpawn.staticData == null || dice <= feedToSpawn.staticData.Probability) {
             Spawn();
         }
 
-        CheckNextSpawnTime(feedToSpawn.staticData.SpawnInterval, feedToSpawn.staticData.SpawnVariation);
+        CheckNextSpawnTime(feedToSpawn.spawnInterval, feedToSpawn.spawnVariation);
     }
 
     /// <summary>
@@ -319,10 +319,9 @@ public class FeedSpawn : MonoBehaviour {
     /// </summary>
     void CalculateSpawnByLevel()
     {
-        // Dice is in 0..lastKey inclusive (integer Random.Range excludes the max). A dice equal to
-        // lastKey matches no entry and falls back to the preset last entry. This assumes the table
-        // is not empty, or the index is -1.
-        int maxRange = _foodLevelPackDataList[_foodLevelPackDataList.Count - 1].Key + 1;
+        // Dice is in 0..lastKey-1 (integer Random.Range excludes the max), so each entry gets as
+        // many values as its weight. This assumes the table is not empty, or the index is -1.
+        int maxRange = _foodLevelPackDataList[_foodLevelPackDataList.Count - 1].Key;
         int dice = UnityEngine.Random.Range(0, maxRange);
 
         string picked = _foodLevelPackDataList[_foodLevelPackDataList.Count - 1].Value;
@@ -364,10 +363,6 @@ public class FeedSpawn : MonoBehaviour {
 		float random = UnityEngine.Random.Range(-variation, variation) / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFoodSpeedFactor;
 		float t = interval / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFoodSpeedFactor + random;
 
-		// Set before clamping, so Pause can compute a remaining time that differs from the clamped
-		// delay.
-		_nextCheckTime = Time.realtimeSinceStartup + t;
-
 		if(_controller.MAX_SPAWN_INTERVAL >= 0 && t > _controller.MAX_SPAWN_INTERVAL) {
 			t = _controller.MAX_SPAWN_INTERVAL;
 		}
@@ -375,6 +370,8 @@ public class FeedSpawn : MonoBehaviour {
 			t = _controller.MIN_SPAWN_INTERVAL;
 		}
 		
+		_nextCheckTime = Time.realtimeSinceStartup + t;
+
 		Invoke("CheckFeedSpawn", t);
 
         // A special stream pauses the main stream for the same delay t, so the main stream is

@@ -66,6 +66,8 @@ public class FoodPoolController : MonoBehaviour {
 			}
 		}
 		
+		// The name marks a default fly, so PutBackFly files it back in the default list.
+		flyItem.name = DEFAULT_FOOD_TYPE;
 		_availableItemList.Remove(flyItem);
 		flyItem.transform.localScale = Vector3.one;
 		// FlyCount counts flies handed out, not flies that exist. It goes up here and down in
@@ -117,13 +119,17 @@ public class FoodPoolController : MonoBehaviour {
 	
 	public void PutBackFly (GameObject targetFly)
 	{		
-		// Flies are always returned to the dictionary keyed by their current name, even when they
-		// came from the default list.
-		if(!_availableItemDict.ContainsKey(targetFly.name)){
-			_availableItemDict[targetFly.name] = new List<GameObject>();
+		// Default flies go back to the default list; the others to the dictionary keyed by their
+		// current name.
+		if(targetFly.name == DEFAULT_FOOD_TYPE){
+			_availableItemList.Add(targetFly);
+		}else{
+			if(!_availableItemDict.ContainsKey(targetFly.name)){
+				_availableItemDict[targetFly.name] = new List<GameObject>();
+			}
+			
+			_availableItemDict[targetFly.name].Add(targetFly);
 		}
-		
-		_availableItemDict[targetFly.name].Add(targetFly);
 		
 		// ResetFly renames the fly after it has been filed, so the dictionary key keeps the old
 		// name.
@@ -207,7 +213,15 @@ public class FoodPoolController : MonoBehaviour {
 	public void ResetAll ()
 	{
 		for(int i=transform.childCount;i>0;i--){
-			PutBackFly(transform.GetChild(i-1).gameObject);
+			// Flies already idle in the pool stay filed once and uncounted.
+			GameObject fly = transform.GetChild(i-1).gameObject;
+			bool isIdle = _availableItemList.Contains(fly);
+			foreach(List<GameObject> list in _availableItemDict.Values){
+				isIdle = isIdle || list.Contains(fly);
+			}
+			if(!isIdle){
+				PutBackFly(fly);
+			}
 		}
 	}
 	#endregion

@@ -96,6 +96,36 @@ namespace Game.Tests
 			}
 		}
 
+		// B1: a level table spawns each food by its weight; the pool's ResetAll takes back the flies out
+		// and leaves the idle ones filed once.
+		[Fact]
+		public void LevelTableSpawnsByWeightAndPoolResetTakesBackTheFliesOut()
+		{
+			using (var game = Returning())
+			{
+				var level = new GameObject("Level").AddComponent<FeedSpawn>();
+				level.transform.parent = FeedSpawnController.Instance.transform;
+				level.SetFeedSpawnByFoodPackLevelData(FeedSpawnController.Instance, new FoodPackProgressionData { SpawnRate = 100, FoodRegular_Small = 1, FoodRegular_Medium = 1 });
+				UnityEngine.Random.seed = 5;
+				int small = 0;
+				for (int i = 0; i < 200; i++)
+				{
+					level.CheckFeedSpawn();
+					if (level.feedToSpawn.id == "FoodRegular_Small") small++;
+				}
+				Assert.InRange(small, 80, 120);
+				var pool = FoodPoolController.Instance;
+				foreach (var fly in Flying.Take(10))
+				{
+					HOTween.Kill(fly.transform);
+					fly.Finish();
+				}
+				pool.ResetAll();
+				Assert.Equal(0, pool.FlyCount);
+				Assert.Equal(pool.transform.childCount, pool._availableItemDict.Values.Sum(l => l.Count));
+			}
+		}
+
 		// PathSpeed: a food with a named path goes node by node, each leg taking its element's time.
 		[Fact]
 		public void PathFoodGoesNodeByNodeOnItsSpeeds()
