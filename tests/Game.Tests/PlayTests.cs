@@ -74,6 +74,58 @@ namespace Game.Tests
 			}
 		}
 
+		// B1: a pattern fetched while the spawner is paused (a body grown or cut meanwhile) waits for the
+		// resume, every stream of it; the pattern dice reads the filled columns, skipping an empty one.
+		[Fact]
+		public void PatternFetchedWhilePausedWaitsForTheResume()
+		{
+			using (var game = Returning())
+			{
+				var spawner = FeedSpawnController.Instance;
+				spawner.OnBodyCountChange(null);
+				game.Run("wait 3");
+				Assert.Empty(Flying);
+				spawner.FetchLevelPattern(new FoodpackPatternProgressionData { FoodPack = "FoodPack_Basic1", BasicFood = "FoodRegular_Small", Level = 1,
+					Pattern2 = "P_Zigzag", Pattern2Prob = "100", SpawnRate = 0.5f, SpeedMultiplier = 1, Special1 = "SP_Power", Special1Spawn = 1 });
+				Assert.Equal("P_Zigzag", spawner.transform.Find("0").GetComponent<FeedSpawn>().subPatternName);
+				game.Run("wait 3");
+				Assert.Empty(Flying);
+				spawner.Resume();
+				game.Run("wait 3");
+				Assert.NotEmpty(Flying);
+			}
+		}
+
+		// B1: a level table spawns each food by its weight; the pool's ResetAll takes back the flies out
+		// and leaves the idle ones filed once.
+		[Fact]
+		public void LevelTableSpawnsByWeightAndPoolResetTakesBackTheFliesOut()
+		{
+			using (var game = Returning())
+			{
+				var level = new GameObject("Level").AddComponent<FeedSpawn>();
+				level.transform.parent = FeedSpawnController.Instance.transform;
+				level.SetFeedSpawnByFoodPackLevelData(FeedSpawnController.Instance, new FoodPackProgressionData { SpawnRate = 100, FoodRegular_Small = 1, FoodRegular_Medium = 1 });
+				UnityEngine.Random.seed = 5;
+				int small = 0;
+				for (int i = 0; i < 200; i++)
+				{
+					level.CheckFeedSpawn();
+					if (level.feedToSpawn.id == "FoodRegular_Small") small++;
+				}
+				Assert.InRange(small, 80, 120);
+				var pool = FoodPoolController.Instance;
+				foreach (var fly in Flying.Take(10))
+				{
+					HOTween.Kill(fly.transform);
+					fly.Finish();
+				}
+				pool.ResetAll();
+				Assert.Equal(0, pool.FlyCount);
+				Assert.Equal(pool.transform.childCount, pool._availableItemDict.Values.Sum(l => l.Count));
+			}
+		}
+
 		// PathSpeed: a food with a named path goes node by node, each leg taking its element's time.
 		[Fact]
 		public void PathFoodGoesNodeByNodeOnItsSpeeds()
@@ -124,6 +176,29 @@ namespace Game.Tests
 				Assert.False(HeadController.Instance.IsEatGaugeFull);
 				game.Run("press " + Mouth, "wait 1");
 				Assert.Equal(0.8f, HeadController.Instance.GetCurrentRatio(), 2);
+			}
+		}
+
+		// Eat gauge in real time: ticks with nothing to recover still count, the full-recovery estimate
+		// counts the time to the next tick once, and a pause recovers its ticks and keeps the next one on time.
+		[Fact]
+		public void EatGaugeRecoversOnTimeThroughAPause()
+		{
+			using (var game = Returning())
+			{
+				var gauge = HudController.Instance.eatGauge;
+				float interval = Data.foodRecoveryInterval;
+				game.Run("wait " + 2.5f * interval);
+				for (int i = 0; i < 3; i++) gauge.OnFoodEaten(null);
+				float left = gauge.GetEatGaugeAllRecoverTime();
+				Assert.InRange(left, 2 * interval, 3 * interval);
+				game.Run("pause", "wait " + 1.3f * interval, "resume");
+				left -= 1.3f * interval + 2 * Engine.FrameStep;
+				Assert.InRange(gauge.GetEatGaugeAllRecoverTime(), left - 0.1f, left + 0.1f);
+				game.Run("wait " + (left - 0.2f));
+				Assert.Equal(1, gauge.currentEatingCount);
+				game.Run("wait 0.4");
+				Assert.Equal(0, gauge.currentEatingCount);
 			}
 		}
 
