@@ -127,7 +127,7 @@ public class ParseManager : Singleton<ParseManager> {
 		if (fbIDs.Count > MAX_USER_PER_QUERY){
 			Debug.Log ("Request id list too large. Split request then combine.");
 			_tableNameToRequest = tableName;
-			_fbIDLeftList = fbIDs;
+			_fbIDLeftList = new List<string>(fbIDs);
 			_scoreNameToRequest = scoreNameList;
 			_allResult.Clear ();
 			_completeCallback = callback;
@@ -377,12 +377,13 @@ public class ParseManager : Singleton<ParseManager> {
 		var query = ParseObject.GetQuery(tableName)
 			.WhereEqualTo(FACEBOOK_ID_COLUMN, myID);
 		query.FirstAsync().ContinueWith(t => {
-			ParseObject myData = t.Result;
+			ParseObject myData = t.IsFaulted || t.IsCanceled ? null : t.Result;
 		
 			if (myData != null) {
 				Debug.Log("Parse Record Found on Server!");
 				List<object> giftGetList;
 				myData.TryGetValue(GIFT_GET_COLUMN, out giftGetList);	
+				bool isGot = false;
 				
 				if (giftGetList == null || giftGetList.Count == 0){
 					Debug.LogError ("Error: empty gift list");
@@ -395,12 +396,13 @@ public class ParseManager : Singleton<ParseManager> {
 						giftGetList.RemoveAt(fromIndex);
 						myData[GIFT_GET_COLUMN] = giftGetList;
 						myData.SaveAsync();
+						isGot = true;
 					}
 				}
 				
 				
 				if (callback != null){
-					callback(true);
+					callback(isGot);
 				}
 				
 			} else {
@@ -423,7 +425,7 @@ public class ParseManager : Singleton<ParseManager> {
 		var query = ParseObject.GetQuery(tableName)
 			.WhereEqualTo(FACEBOOK_ID_COLUMN, myID);
 		query.FirstAsync().ContinueWith(t => {
-			ParseObject _parseObj = t.Result;
+			ParseObject _parseObj = t.IsFaulted || t.IsCanceled ? null : t.Result;
 		
 			if (_parseObj != null) {
 				Debug.Log("Parse Record Found on Server!");
@@ -444,7 +446,7 @@ public class ParseManager : Singleton<ParseManager> {
 						var query2 = ParseObject.GetQuery(tableName)
 							.WhereEqualTo(FACEBOOK_ID_COLUMN, receiverID);
 						query2.FirstAsync().ContinueWith(t3 => {
-							_receiverObj = t3.Result;
+							_receiverObj = t3.IsFaulted || t3.IsCanceled ? null : t3.Result;
 							if (_receiverObj != null){
 								Debug.Log ("Writing receiving record");
 								_receiverObj.AddToList(GIFT_GET_COLUMN, myID);
@@ -492,7 +494,7 @@ public class ParseManager : Singleton<ParseManager> {
 		var query = ParseObject.GetQuery(tableName)
 			.WhereEqualTo(FACEBOOK_ID_COLUMN, myID);
 		query.FirstAsync().ContinueWith(t => {
-			ParseObject _parseObj = t.Result;
+			ParseObject _parseObj = t.IsFaulted || t.IsCanceled ? null : t.Result;
 			
 			if (_parseObj != null) {
 				Debug.Log("Parse Record Found on Server!");
@@ -512,7 +514,7 @@ public class ParseManager : Singleton<ParseManager> {
 						var query2 = ParseObject.GetQuery(tableName)
 							.WhereEqualTo(FACEBOOK_ID_COLUMN, targetID);
 						query2.FirstAsync().ContinueWith(t3 => {
-							_receiverObj = t3.Result;
+							_receiverObj = t3.IsFaulted || t3.IsCanceled ? null : t3.Result;
 							if (_receiverObj != null){
 								Debug.Log ("Writing receiving record");
 								foreach (KeyValuePair<string, string> pair in setColumn){

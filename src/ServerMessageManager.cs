@@ -49,6 +49,11 @@ public class ServerMessageManager : MonoBehaviour {
 		if(_instance == null) {
 			_instance = this;
 		}
+
+		// Each list exists, empty, until the first fetch fills it.
+		for(EMessageType type = EMessageType.GIFT_GET; type < EMessageType.MAX; type++) {
+			messageIDDictionary[type] = new List<string>();
+		}
 	}
 
 	void Start() {

@@ -139,6 +139,13 @@ namespace Game.Tests
 				Assert.Equal(depth - 106f, Session.Find("Ground/FacebookFriends/" + Alex).transform.position.y, 0);
 				// The player's own, enlarged picture sits at its own row (length 1 plus one), 50 lower for its size.
 				Assert.Equal(GroundController.Instance.GetGroundY(2) - 106f - 50f, Session.Find("Ground/FacebookFriends/" + Jamie).transform.position.y, 0);
+				// More ids than one query takes are asked for in parts, and the caller's list stays whole.
+				var ids = Enumerable.Range(0, 101).Select(i => "9" + i).Concat(new[] { Alex }).ToList();
+				List<LeaderboardRecord> scores = null;
+				MainThread.Run(() => Singleton<ParseManager>.Instance.RetreiveAllLeaderBoard("Neu", ids, LeaderboardSync.LeaderboardNameSet, r => scores = r));
+				jamie.Run("wait 2");
+				Assert.Equal(102, ids.Count);
+				Assert.Single(scores, r => r.FacebookID == Alex);
 			}
 		}
 
@@ -253,6 +260,20 @@ namespace Game.Tests
 				var lines = jamie.Run("tap Social/Panel/Functions/Mail", "wait 1", "show Social/MailBox");
 				Assert.Contains(Mail + "/UserName: Alex Kim", lines);
 				Assert.Contains(Mail + "/Description: [FF0000]Poke! 9999", lines);
+			}
+		}
+
+		// A poke to a friend who has no message record yet comes back failed.
+		[Fact]
+		public void APokeToAFriendWithoutARecordFails()
+		{
+			File.WriteAllText(Path.Combine(stubs, "parse.json"), "{ \"Neu\": [ { \"objectId\": \"j1\", \"FacebookID\": \"" + Jamie + "\", \"MAX_LENGTH\": 5 } ],"
+				+ "\"Neu_User\": [ { \"objectId\": \"a2\", \"FacebookID\": \"" + Alex + "\" } ] }");
+			using (var alex = Player(Alex))
+			{
+				Login(alex);
+				var lines = alex.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
+				Assert.Contains("On poke done: False", lines);
 			}
 		}
 

@@ -131,11 +131,20 @@ namespace Game.Tests
 
 				File.WriteAllText(Path.Combine(DataFolder.Stubs, "parse.json"),
 					"{ \"Neu_User\": [ { \"objectId\": \"t1\", \"FacebookID\": \"900001\", \"GiftReqGet\": [\"900002\"] } ] }");
-				game.Run("set Social/ServerMessageManager ServerMessageManager testMyID 900001");
+				game.Run("set Social/ServerMessageManager ServerMessageManager testMyID 900001", "set Social/ServerMessageManager ServerMessageManager testTargetID 900002");
+				// Before any message list: claiming a gift that isn't there fails; a gift to a player with no record fails quietly.
+				int superballs = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalSuperball;
+				var lines = Toggle(game, "Social/ServerMessageManager", "ServerMessageManager", "isTestGetGift");
+				Assert.Contains("get gift. success? False", lines);
+				Assert.DoesNotContain(lines, l => l.Contains("Exception"));
+				Assert.Equal(superballs, GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalSuperball);
+				lines = Toggle(game, "Social/ServerMessageManager", "ServerMessageManager", "isTestSendingGift");
+				Assert.Contains(lines, l => l.EndsWith("receiver 900002 not found!"));
+				Assert.DoesNotContain(lines, l => l.Contains("Exception"));
 				Toggle(game, "Social/ServerMessageManager", "ServerMessageManager", "isTestGetGiftList");
 				Assert.Equal(new[] { "900002" }, ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET]);
 
-				var lines = Toggle(game, "Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend");
+				lines = Toggle(game, "Social/WebService", "FacebookLeaderBoardAndroid", "isTestSend");
 				Assert.Single(lines, l => l.StartsWith("Facebook dialog stream.publish"));
 			}
 		}
