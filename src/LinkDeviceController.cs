@@ -147,7 +147,7 @@ public class LinkDeviceController : MonoBehaviour
                     var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                     Debug.Log("[LINK LOGIN1] Code: " + firebase.firebaseError.Code + ", Message: " + firebase.firebaseError.Message);
-                    ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+                    ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
                 }
             });
         }
@@ -168,7 +168,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK LOGIN2] Code: " + code + ", Message: " + error);
-                ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
             });
         }
         // Link
@@ -183,7 +183,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK LOGIN3] Data: " + data);
-                ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
             }
             else
             {
@@ -309,7 +309,7 @@ public class LinkDeviceController : MonoBehaviour
             var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
             Debug.Log("[LINK OLD1] Error: " + www.error);
-            ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+            ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
 
             // ANALYTIC: 옵션 - 이전할 단말(API 실패)
             analyticManager.LogEvent("Option_OldDevice", "Error", www.error);
@@ -325,7 +325,7 @@ public class LinkDeviceController : MonoBehaviour
                     var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                     Debug.Log("[LINK OLD2] Code: " + response.ErrorCode + ", Message: " + response.ErrorMessage);
-                    ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+                    ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
 
                     // ANALYTIC: 옵션 - 이전할 단말(API 실패)
                     analyticManager.LogEvent("Option_OldDevice", "Error", response.ErrorMessage);
@@ -339,7 +339,8 @@ public class LinkDeviceController : MonoBehaviour
                     // Expired is treated as a number of seconds, which Countdown then ticks down.
                     generateTimer.text = string.Format(expiredFormat, response.Data.Expired);
 
-                    StartCoroutine(Countdown(response.Data.Expired));
+                    StopCoroutine("Countdown");
+                    StartCoroutine("Countdown", response.Data.Expired);
 
                     generate.SetActive(true);
 
@@ -355,7 +356,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK OLD#] Exception: " + e.Message);
-                ShowConfirm(title, message, string.Empty, OnOldDeviceClick);
+                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
 
                 // ANALYTIC: 옵션 - 이전할 단말(API 실패)
                 analyticManager.LogEvent("Option_OldDevice", "Error", e.Message);

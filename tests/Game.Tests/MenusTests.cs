@@ -248,6 +248,29 @@ namespace Game.Tests
 					}
 			});
 		}
+
+		// The old device's error dialog retries: its OK runs the old-device flow again once the service answers.
+		[Fact]
+		public void DeviceLinkOldDeviceRetriesAfterAnError()
+		{
+			var port = ServicesServer.FindFreePort();
+			Environment.SetEnvironmentVariable("SERVICES_URL", "http://127.0.0.1:" + port);
+			try
+			{
+				using (var game = Returning())
+				{
+					var lines = game.Run("tap Menu/Option", "wait 1", "tap Option/Panel/LinkDevice", "wait 1", "tap Option/LinkDevice/Choose/Old", "wait 3", "show Option/LinkDevice");
+					Assert.Contains("Option/LinkDevice/Confirm/Message: Something went wrong. Please try again.", lines);
+					using (var services = new ServicesServer(port, Game.NewFolder(), null))
+					{
+						services.Start();
+						lines = game.Run("tap Option/LinkDevice/Confirm/Ok", "wait 3", "show Option/LinkDevice");
+						Assert.Contains(lines, l => l.StartsWith("Option/LinkDevice/Generate/Code: "));
+					}
+				}
+			}
+			finally { Environment.SetEnvironmentVariable("SERVICES_URL", null); }
+		}
 	
 		static BribelixDynamicData Data { get { return GameDataCenter.Instance.BribelixData.bribelixDynamic.data; } }
 
