@@ -220,6 +220,7 @@ public class GoogleDocFetcher : MonoBehaviour {
 			}
 			GetData();
 		}else{
+			onGetDataFinished -= GetNextData;
 			if(onGetAllDataFinished != null){
 				onGetAllDataFinished(true);	
 			}

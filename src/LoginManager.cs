@@ -126,6 +126,7 @@ public class LoginManager : MonoBehaviour
         }
 
         var statusCode = getResponseCode(www);
+        var succeeded = false;
 
         try
         {
@@ -136,22 +137,27 @@ public class LoginManager : MonoBehaviour
             else
             {
                 var response = JsonConvert.DeserializeObject<BaseResponse<LoginResponse>>(www.text);
-                if (response == null || response.Data == null || response.Data.Me == null || response.Data.Me.Id == null || response.Data.Me.Id == PlayerId.Invalid)
-                {
-                    OnLoginFailed(statusCode, NullError, "Response Null", onFailed);
-                }
-                else if (response.ErrorCode != 0)
+                if (response != null && response.ErrorCode != 0)
                 {
                     OnLoginFailed(statusCode, response.ErrorCode, response.ErrorMessage, onFailed);
                 }
+                else if (response == null || response.Data == null || response.Data.Me == null || response.Data.Me.Id == null || response.Data.Me.Id == PlayerId.Invalid)
+                {
+                    OnLoginFailed(statusCode, NullError, "Response Null", onFailed);
+                }
                 else
                 {
+                    succeeded = true;
                     OnLoginSuccess(statusCode, response.Data, onSuccess);
                 }
             }
         }
         catch (Exception e)
         {
+            if (succeeded)
+            {
+                throw;
+            }
             OnLoginFailed(statusCode, ExceptionError, e.Message, onFailed);
         }
         finally
@@ -192,6 +198,7 @@ public class LoginManager : MonoBehaviour
         }
 
         var statusCode = getResponseCode(www);
+        var succeeded = false;
 
         try
         {
@@ -216,12 +223,17 @@ public class LoginManager : MonoBehaviour
                 }
                 else
                 {
+                    succeeded = true;
                     OnConnectSuccess(statusCode, response.Data, onSuccess);
                 }
             }
         }
         catch (Exception e)
         {
+            if (succeeded)
+            {
+                throw;
+            }
             OnConnectFailed(statusCode, ExceptionError, e.Message, onFailed);
         }
         finally
