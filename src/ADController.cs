@@ -176,7 +176,7 @@ public class ADController : MonoBehaviour
 	
 	public void OnUnityADVideoCompleted( ShowResult result )
 	{
-		// Reports true for every ShowResult, skipped or failed included.
+		// Only a finished video reports success; a skipped or failed one reports false.
 		if (!_isMusicMutedBeforeVideo)
 		{
 			AudioManager.Instance.MuteMusic(false);
@@ -188,7 +188,7 @@ public class ADController : MonoBehaviour
 		Debug.Log ("OnUnityADVideoCompleted");
 		if (onVideoCompleted != null) 
 		{
-			onVideoCompleted(true);
+			onVideoCompleted(result == ShowResult.Finished);
 		}
 	}
 

@@ -120,14 +120,21 @@ namespace Game.Tests
 			});
 		}
 
-		// E4: in the lab's coin page (a redirect button opens it) a video pays its reward once a day;
-		// banners show at the start.
+		// E4: in the lab's coin page (a redirect button opens it) a video pays its reward once a day, a
+		// skipped or failed one pays nothing; banners show at the start.
 		[Fact]
 		public void VideoRewardPaysOnceADay()
 		{
 			InGame(game =>
 			{
-				var lines = game.Run("tap Shop/Redirect/IAP", "wait 1", "tap " + Grid + "IAP_Gem_Ad_G1", "wait 4", "show " + Grid + "IAP_Gem_Ad_G1");
+				game.Run("tap Shop/Redirect/IAP", "wait 1");
+				foreach (var result in new[] { UnityEngine.Advertisements.ShowResult.Skipped, UnityEngine.Advertisements.ShowResult.Failed })
+				{
+					ADController.Instance.onVideoCompleted += NewShopController.Instance.OnVideoADCompleted;
+					ADController.Instance.OnUnityADVideoCompleted(result);
+					Assert.Equal(100, Money.totalCoin);
+				}
+				var lines = game.Run("tap " + Grid + "IAP_Gem_Ad_G1", "wait 4", "show " + Grid + "IAP_Gem_Ad_G1");
 				Assert.Equal(PressMenuController.EMenuType.Research, PressMenuController.Instance.menuType);
 				Assert.Contains("Unity Ads: video finished", lines);
 				Assert.Equal(120, Money.totalCoin);
