@@ -1,7 +1,6 @@
 // The scene's menus and the rest of the game: bottom menu, collection board, options and device link,
 // tutorial panels, message box and modal mask, new body page, rate-us, screenshot, notifications,
 // titles, Twitter and the cheat panel.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -36,10 +35,12 @@ namespace Host
 			hint.tweenScale = Add<TweenScale>("Menu/UIGeneralMain_Collection/NewHint/Number");
 			hint.tweenScale.enabled = false;
 			var pages = Add<MenuController>("Menu/Pages");
-			pages.tempDock = new List<float> { 0, -720, -1440 }; // the play screen, then the lab and the collection a screen apart
 			Add<UIPanel>("Menu/Pages");
 			Add<UIDragObject>("Menu/Pages");
 			Obj("Menu/Pages/Grid");
+			// The grid's pages, whose places give the docks: the play screen, then the lab and the collection a screen apart.
+			Obj("Menu/Pages/Grid/Research").transform.localPosition = new Vector3(720, 0, 0);
+			Obj("Menu/Pages/Grid/Collection").transform.localPosition = new Vector3(1440, 0, 0);
 			pages.pageIndicator = Add<MenuPageIndicator>("Menu/Pages/Indicator");
 			foreach (var n in new[] { "1", "2", "3" }) Add<SpriteRenderer>("Menu/Pages/Indicator/Root/" + n);
 			// The pages a finger swipes: a drag on one moves the pages sideways, its release snaps them to a dock.

@@ -84,6 +84,7 @@ public class MenuController : MonoBehaviour {
 	}
 
 	void Start () {
+		BuildDock();
 		RegisterMenu(EMenuType.OUT_OF_MENU, transform);
 	}
 
