@@ -181,6 +181,7 @@ public class NewBodyPage : MonoBehaviour
         // and drawn one order above the panel.
         if (newBody.Image != null)
         {
+            _bodySprite.enabled = true;
             _bodySprite.sprite2D = newBody.Image;
             _oldBodyPartRest.SetActive(true);
         }

@@ -91,13 +91,13 @@ namespace Game.Tests
 		}
 
 		// F2: the board lists every body, collected ones with their new mark; a body's page shows its
-		// info, clears the mark and the badge, and shares the body.
+		// info (its picture, after an animated body's page), clears the mark and the badge, and shares the body.
 		[Fact]
 		public void CollectionBoardMarksNewBodiesAndOpensTheirPage()
 		{
 			using (var game = Returning(s =>
 			{
-				s["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Leaf01", "Body_Root01");
+				s["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Common02_Bad", "Body_Leaf01", "Body_Root01");
 				Dynamic(s)["newCollectionID"] = new JArray("Body_Leaf01", "Body_Root01");
 			}))
 			{
@@ -109,7 +109,10 @@ namespace Game.Tests
 				Assert.Equal(2, lines.Count(l => l.EndsWith("NewLabel: NEW")));
 				Assert.Contains("Collection/Board/MaxPage: 2", lines);
 
-				lines = game.Run("tap Collection/Board/Grid/003", "wait 1", "show Popups/NewBodyPage", "show Menu/UIGeneralMain_Collection/NewHint");
+				GameDataCenter.Instance.BodyData.BodyDataList.First(b => b.id == "Body_Common02_Bad").Image = null; // an animated body
+				lines = game.Run("tap Collection/Board/Grid/001", "wait 1", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1",
+					"tap Collection/Board/Grid/003", "wait 1", "show Popups/NewBodyPage", "show Menu/UIGeneralMain_Collection/NewHint");
+				Assert.True(Host.Session.Find("Popups/NewBodyPage/NewBody/Body/BodySprite").GetComponent<UI2DSprite>().enabled);
 				Assert.Contains("Popups/NewBodyPage/NewBody/BodyName: Leaf part", lines);
 				Assert.Contains("Popups/NewBodyPage/NewBody/Depth: Grass soil", lines);
 				Assert.Contains("Popups/NewBodyPage/NewBody/NewTag: NEW", lines);
