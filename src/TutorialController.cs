@@ -396,7 +396,7 @@ public class TutorialController : MonoBehaviour
 		}
 	
 		//Check text
-		if(currentTextContent.Count > 0)
+		if(currentTextContent.Count > 0 && _popupContent.text != null)
 		{
 			//Just change the content
 			SetPopupText();
@@ -517,7 +517,7 @@ public class TutorialController : MonoBehaviour
 			return;
 		}
 		clickMaskPanel.SetActive(false);
-		Progress();
+		CallNextCompleteFunction();
 	}
 	
 	/// <summary>

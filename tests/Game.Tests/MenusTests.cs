@@ -327,17 +327,19 @@ namespace Game.Tests
 		}
 
 		// Tutorial triggers: a step with a length condition waits for its trigger with a length at least
-		// its own; a step naming ShowSmallCanvas / ShowFullCanvas goes on to its next function.
+		// its own; a step naming ShowSmallCanvas / ShowFullCanvas goes on to its next function; the probed
+		// click of a step goes on to the functions queued after its click mask.
 		[Theory]
 		[InlineData("ShowSmallCanvas", "PopupBGTextOnly")]
 		[InlineData("ShowFullCanvas", "PopupBG")]
 		public void TutorialStepsWaitForTheirTriggerAndRunTheirFunctions(string canvas, string bg)
 		{
-			using (var game = Returning(s => { s["TutorialProgress"] = 3; Dynamic(s)["isResearchLocked"] = true; }))
+			using (var game = Returning(s => { s["TutorialProgress"] = 3; Dynamic(s)["isResearchLocked"] = true; Dynamic(s)["isCollectionLocked"] = false; }))
 			{
 				var tutorial = TutorialController.Instance;
 				var step = GameDataCenter.Instance.TutorialData.tutorialList[3];
 				step.completeFunction = new List<string> { canvas, "UnlockShop" };
+				GameDataCenter.Instance.TutorialData.tutorialList[4].completeFunction = new List<string> { "ShowClickMask", "LockCollection" };
 				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.GROWING_EFFECT_FINISHED, new Dictionary<string, string> { { "Length", "3" } });
 				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.NEW_BODY_PAGE_CLOSE, new Dictionary<string, string> { { "Length", "4" } });
 				game.Run("wait 1");
@@ -347,6 +349,9 @@ namespace Game.Tests
 				Assert.Equal(bg, Host.Session.Find("Tutorial/PopupPanel/BG").GetComponent<UI2DSprite>().sprite2D.name);
 				Assert.False(Data.isResearchLocked);
 				Assert.Equal(4, tutorial.tutorialProgress);
+				game.Run("tap Menu/UIGeneralMain_Research", "wait 1");
+				Assert.True(Data.isCollectionLocked);
+				Assert.Equal(5, tutorial.tutorialProgress);
 			}
 		}
 	
