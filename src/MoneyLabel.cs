@@ -8,6 +8,11 @@ public class MoneyLabel : MonoBehaviour
 		RegisterDelegate();
 	}
 
+	void OnDestroy ()
+	{
+		GameDataCenter.Instance.BribelixData.bribelixDynamic.onCoinChanged -= RefreshMoney;
+	}
+
     public void RegisterDelegate()
     {
         GameDataCenter.Instance.BribelixData.bribelixDynamic.onCoinChanged -= RefreshMoney;

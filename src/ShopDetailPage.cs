@@ -320,7 +320,7 @@ public class ShopDetailPage : MonoBehaviour
         _buttonUpgrade.SetActive(false);
         _buttonUse.SetActive(false);
         _itemInCD.SetActive(false);
-        _buttonUse.transform.position = _buttonCenterDock.position;
+        _buttonBuy.transform.position = _buttonCenterDock.position;
         _buttonBuy.SetActive(true);
 
         // Costumes and prog packs that were already bought are labelled for re-equipping instead

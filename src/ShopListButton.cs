@@ -156,9 +156,9 @@ public class ShopListButton : MonoBehaviour
 		{
 			// The indexer throws if this id has no common item entry.
 			ItemData itemData2 = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
-			// For ad rewards, only the day of the month is compared with the last ad click; a
-			// match shows the wait button instead.
-			if (string.Compare(itemData2.Function, "WatchAd") == 0 && DateTime.Now.Day == GameDataCenter.Instance.BribelixData.bribelixDynamic.data.lastClickedADTime.Day)
+			// For ad rewards, today's date is compared with the last ad click's; a match shows the
+			// wait button instead.
+			if (string.Compare(itemData2.Function, "WatchAd") == 0 && DateTime.Now.Date == GameDataCenter.Instance.BribelixData.bribelixDynamic.data.lastClickedADTime.Date)
 			{
 				this._buttonStatus = ShopListButton.EButtonStatus.WAIT_CD;
 			}
@@ -187,7 +187,7 @@ public class ShopListButton : MonoBehaviour
 			this._targetButton = this._waitCDButton;
 			break;
 		}
-		// Only the other buttons are hidden; the target button's active state is left as it is.
+		// The other buttons are hidden and the target button is shown.
 		for (int i = 0; i < this._buttonRoot.childCount; i++)
 		{
 			if (this._buttonRoot.GetChild(i).gameObject != this._targetButton)
@@ -195,6 +195,7 @@ public class ShopListButton : MonoBehaviour
 				this._buttonRoot.GetChild(i).gameObject.SetActive(false);
 			}
 		}
+		this._targetButton.SetActive(true);
 	}
 
 	public void SetCommonItem(string itemID)

@@ -89,6 +89,12 @@ public class ShopScrollViewController : MonoBehaviour
         Debug.Log("Grid offset: " + _gridOffsetY);
 
         SetCategory(_currentCategory);
+
+        // With no old buttons docked, no relative move is pending, so the next Refresh captures again.
+        if (!IsInvoking("KillTempDockChildren"))
+        {
+            _isRelativeMoveDone = true;
+        }
     }
 
     public void ResetPosition()
