@@ -91,13 +91,13 @@ namespace Game.Tests
 		}
 
 		// F2: the board lists every body, collected ones with their new mark; a body's page shows its
-		// info, clears the mark and the badge, and shares the body.
+		// info (its picture, after an animated body's page), clears the mark and the badge, and shares the body.
 		[Fact]
 		public void CollectionBoardMarksNewBodiesAndOpensTheirPage()
 		{
 			using (var game = Returning(s =>
 			{
-				s["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Leaf01", "Body_Root01");
+				s["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Common02_Bad", "Body_Leaf01", "Body_Root01");
 				Dynamic(s)["newCollectionID"] = new JArray("Body_Leaf01", "Body_Root01");
 			}))
 			{
@@ -109,7 +109,10 @@ namespace Game.Tests
 				Assert.Equal(2, lines.Count(l => l.EndsWith("NewLabel: NEW")));
 				Assert.Contains("Collection/Board/MaxPage: 2", lines);
 
-				lines = game.Run("tap Collection/Board/Grid/003", "wait 1", "show Popups/NewBodyPage", "show Menu/UIGeneralMain_Collection/NewHint");
+				GameDataCenter.Instance.BodyData.BodyDataList.First(b => b.id == "Body_Common02_Bad").Image = null; // an animated body
+				lines = game.Run("tap Collection/Board/Grid/001", "wait 1", "tap Popups/NewBodyPage/NewBody/CloseButton", "wait 1",
+					"tap Collection/Board/Grid/003", "wait 1", "show Popups/NewBodyPage", "show Menu/UIGeneralMain_Collection/NewHint");
+				Assert.True(Host.Session.Find("Popups/NewBodyPage/NewBody/Body/BodySprite").GetComponent<UI2DSprite>().enabled);
 				Assert.Contains("Popups/NewBodyPage/NewBody/BodyName: Leaf part", lines);
 				Assert.Contains("Popups/NewBodyPage/NewBody/Depth: Grass soil", lines);
 				Assert.Contains("Popups/NewBodyPage/NewBody/NewTag: NEW", lines);
@@ -347,17 +350,19 @@ namespace Game.Tests
 		}
 
 		// Tutorial triggers: a step with a length condition waits for its trigger with a length at least
-		// its own; a step naming ShowSmallCanvas / ShowFullCanvas goes on to its next function.
+		// its own; a step naming ShowSmallCanvas / ShowFullCanvas goes on to its next function; the probed
+		// click of a step goes on to the functions queued after its click mask.
 		[Theory]
 		[InlineData("ShowSmallCanvas", "PopupBGTextOnly")]
 		[InlineData("ShowFullCanvas", "PopupBG")]
 		public void TutorialStepsWaitForTheirTriggerAndRunTheirFunctions(string canvas, string bg)
 		{
-			using (var game = Returning(s => { s["TutorialProgress"] = 3; Dynamic(s)["isResearchLocked"] = true; }))
+			using (var game = Returning(s => { s["TutorialProgress"] = 3; Dynamic(s)["isResearchLocked"] = true; Dynamic(s)["isCollectionLocked"] = false; }))
 			{
 				var tutorial = TutorialController.Instance;
 				var step = GameDataCenter.Instance.TutorialData.tutorialList[3];
 				step.completeFunction = new List<string> { canvas, "UnlockShop" };
+				GameDataCenter.Instance.TutorialData.tutorialList[4].completeFunction = new List<string> { "ShowClickMask", "LockCollection" };
 				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.GROWING_EFFECT_FINISHED, new Dictionary<string, string> { { "Length", "3" } });
 				tutorial.Trigger(TutorialController.ETutorialTriggerTiming.NEW_BODY_PAGE_CLOSE, new Dictionary<string, string> { { "Length", "4" } });
 				game.Run("wait 1");
@@ -367,6 +372,9 @@ namespace Game.Tests
 				Assert.Equal(bg, Host.Session.Find("Tutorial/PopupPanel/BG").GetComponent<UI2DSprite>().sprite2D.name);
 				Assert.False(Data.isResearchLocked);
 				Assert.Equal(4, tutorial.tutorialProgress);
+				game.Run("tap Menu/UIGeneralMain_Research", "wait 1");
+				Assert.True(Data.isCollectionLocked);
+				Assert.Equal(5, tutorial.tutorialProgress);
 			}
 		}
 	
