@@ -54,10 +54,15 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 	public void Show(string id, UITexture picTexture)
 	{
 		pivot.SetActive(true);
+		// Users missing from the score cache get their id alone and blank labels.
+		userData = new FacebookLeaderboardUser();
+		userData.userData = new FacebookFriend();
+		userData.userData.id = id;
+		lengthRecordLabel.text = string.Empty;
+		collectionTitleLabel.text = string.Empty;
+		userNameLabel.text = string.Empty;
 		if(LeaderboardSync.Instance._scoreResultCache != null)
 		{
-			// Users missing from the score cache keep the previous user's labels and userData,
-			// though the picture and buttons update.
 			if(LeaderboardSync.Instance._scoreResultCache.ContainsKey(id))
 			{
 				userData = LeaderboardSync.Instance._scoreResultCache[id];
@@ -120,8 +125,8 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 		
 		ServerMessageManager.Instance.PokeUser(LeaderboardSync.Instance.myFacebookResult.id, userData.userData.id);
 		
-		// Only the sprite changes here; isPoked stays false until the panel is shown again.
 		PokeButtonSprite.sprite2D = disabledSprite;
+		isPoked = true;
 	}
 	
 	public void OnPokeDone()
@@ -139,6 +144,7 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 		ServerMessageManager.Instance.SendGiftToUser(LeaderboardSync.Instance.myFacebookResult.id, userData.userData.id);
 		
 		GiftButtonSprite.sprite2D = disabledSprite;
+		isGiveGift = true;
 	}
 	
 	public void OnGiveDone()

@@ -184,8 +184,9 @@ namespace Game.Tests
 			}
 		}
 
-		// G3: a gift sent from the friend's detail panel comes to the other player's mailbox; its picture
-		// opens the sender's panel; taking the gift adds a superball and the superball button spends it.
+		// G3: a gift sent from the friend's detail panel (once, however often pressed) comes to the other
+		// player's mailbox; its picture opens the sender's panel; taking the gift adds a superball and the
+		// superball button spends it.
 		[Fact]
 		public void AGiftBecomesASuperballThatIsSpent()
 		{
@@ -193,8 +194,9 @@ namespace Game.Tests
 			using (var jamie = Player(Jamie))
 			{
 				Login(jamie);
-				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Gift", "wait 1");
+				var lines = jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Gift", "wait 1", "tap Social/Detail/BG/Gift", "wait 1");
 				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.GiftButtonSprite.sprite2D.name);
+				Assert.Single(lines, l => l == "SendGiftToUser: " + Jamie + " -> " + Alex);
 			}
 			using (var alex = Player(Alex))
 			{
@@ -229,8 +231,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A poke from the detail panel shows as sent; the other player's mailbox pokes back, and the poke
-		// comes back to the first player's mailbox.
+		// A poke from the detail panel shows as sent and goes once, however often pressed; the other
+		// player's mailbox pokes back, and the poke comes back to the first player's mailbox.
 		[Fact]
 		public void APokeShowsAsSentAndComesBack()
 		{
@@ -238,8 +240,9 @@ namespace Game.Tests
 			using (var jamie = Player(Jamie))
 			{
 				Login(jamie);
-				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
+				var lines = jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Poke", "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
 				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.PokeButtonSprite.sprite2D.name);
+				Assert.Single(lines, l => l == "Poke User: " + Jamie + " -> " + Alex);
 			}
 			using (var alex = Player(Alex))
 			{
