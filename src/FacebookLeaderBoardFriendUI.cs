@@ -41,6 +41,12 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
         LeaderboardSync.Instance.onLeaderBoardGetFinished += OnLeaderboardResult;
     }
 
+    // The leaderboard's delegate outlives this component: its handler is removed when destroyed.
+    void OnDestroy()
+    {
+        LeaderboardSync.Instance.onLeaderBoardGetFinished -= OnLeaderboardResult;
+    }
+
     public void OnLeaderboardResult(string error, Dictionary<string, FacebookLeaderboardUser> result)
     {
         Debug.Log("OnLeaderboardResult");
@@ -170,7 +176,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
             // The row the player's picture is leaving: pictures slide from the shifted position
             // back to the normal spacing. Example: with widths w and margin m, picture j moves to
             // j*(w+m).
-            if (_rowToBeRealign[i] == myObjectScore) {
+            if (_rowToBeRealign[i] == myObjectScore && myObjectScore != myDepth) {
                 for (int j = 0; j < rowObj.Count; ++j) {
                     rowObj[j].transform.localPosition =
                                    new Vector3(

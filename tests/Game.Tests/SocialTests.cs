@@ -142,6 +142,36 @@ namespace Game.Tests
 			}
 		}
 
+		// G2 in the ground: the player's own, enlarged picture heads its row and pushes the friends there
+		// right; a new record moves it a row down; when the leaderboard is read again (as the panel's login
+		// does) before the new record was sent, it goes back to its uploaded row, enlarged again.
+		[Fact]
+		public void ThePlayersPictureHeadsItsRow()
+		{
+			File.WriteAllText(Path.Combine(stubs, "parse.json"), "{ \"Neu\": ["
+				+ "{ \"objectId\": \"a1\", \"FacebookID\": \"" + Alex + "\", \"MAX_LENGTH\": 1, \"COLLECTION\": 0 },"
+				+ "{ \"objectId\": \"j1\", \"FacebookID\": \"" + Jamie + "\", \"MAX_LENGTH\": 1, \"COLLECTION\": 0 } ] }");
+			using (var jamie = Player(Jamie, 1))
+			{
+				Login(jamie);
+				jamie.Run("wait 10");
+				var me = Session.Find("Ground/FacebookFriends/" + Jamie).transform;
+				var friend = Session.Find("Ground/FacebookFriends/" + Alex).transform;
+				Assert.Equal(50f, me.localPosition.x, 0);
+				Assert.Equal(250f, friend.localPosition.x, 0);
+				GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord = 2;
+				FacebookLeaderBoardFriendUI.Instance.UpdateMyScore();
+				jamie.Run("wait 10");
+				Assert.Equal(GroundController.Instance.GetGroundY(3) - 106f - 50f, me.position.y, 0);
+				Assert.Equal(0f, friend.localPosition.x, 0);
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				jamie.Run("wait 3");
+				Assert.Equal(GroundController.Instance.GetGroundY(2) - 106f - 50f, me.position.y, 0);
+				Assert.Equal(50f, me.localPosition.x, 0);
+				Assert.Equal(250f, friend.localPosition.x, 0);
+			}
+		}
+
 		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
 		// and a new record still runs the whole growth (the level-up sound comes after the record).
 		[Fact]
