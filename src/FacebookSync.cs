@@ -134,7 +134,8 @@ public class FacebookSync : MonoBehaviour
 	{
 		myFacebookResult = result;
 		
-		GetFriendList();
+		if(error == null || error.Length == 0) GetFriendList();
+		else if(LeaderboardSync.Instance.onLeaderBoardGetFinished != null) LeaderboardSync.Instance.onLeaderBoardGetFinished("fb get me failed", null);
 	}
 
 	public void GetFriendList()
@@ -150,7 +151,7 @@ public class FacebookSync : MonoBehaviour
 		}
 
 		// Friends can only be requested once this class holds the player's profile; the getMe
-		// callback re-enters this method.
+		// callback re-enters this method when the profile came, else reports the failure.
 		if(myFacebookResult == null)
 		{
 			FacebookHelper.instance.getMe(GetFriendList_AfterGetMe);
@@ -173,6 +174,7 @@ public class FacebookSync : MonoBehaviour
 
 		// Retries start 4 s after the request and repeat every 2 s; a completed friend-list
 		// response cancels them.
+		_friendListRetryCount = 0;
 		InvokeRepeating("GetFriendList_retry", 4.0f, FRIENDLIST_RETRY_INTERVAL);
 	}
 
@@ -202,7 +204,7 @@ public class FacebookSync : MonoBehaviour
 
 	public void LoginAndReauthFacebook()
 	{
-		if(!isReauthed && !FacebookAndroid.isSessionValid())
+		if(!FacebookAndroid.isSessionValid())
 		{
 			FacebookAndroid.setSessionLoginBehavior(FacebookSessionLoginBehavior.SSOAndFallback);
 			FacebookAndroid.login();
@@ -216,7 +218,7 @@ public class FacebookSync : MonoBehaviour
 
 		Debug.Log("Set Android Leaderboard");
 
-		if(!isReauthed && !FacebookAndroid.isSessionValid())
+		if(!FacebookAndroid.isSessionValid())
 		{
 			Debug.Log("FB session invalid");
 
@@ -246,7 +248,8 @@ public class FacebookSync : MonoBehaviour
 	{
 		myFacebookResult = result;
 		
-		ParseSendScore();
+		if(error == null || error.Length == 0) ParseSendScore();
+		else Debug.Log("get me failed");
 	}
 
 	public void ReSendSetLeaderBoard(bool isSuccessed)
@@ -516,7 +519,7 @@ public class FacebookSync : MonoBehaviour
 		if(LeaderboardSync.Instance.onReauthComplete != null)
 		{
 			Debug.Log("call LeaderboardSync delegate");
-			LeaderboardSync.Instance.onReauthComplete(true);
+			LeaderboardSync.Instance.onReauthComplete(error == null || error.Length == 0);
 		}
 	}
 	

@@ -172,6 +172,24 @@ namespace Game.Tests
 			}
 		}
 
+		// G2 after Facebook was disconnected (as the options' button does): a friend-list load that gets no
+		// answer retries for 12 s, then gives up; a later load gets its own retries.
+		[Fact]
+		public void EachFriendListLoadGetsItsRetries()
+		{
+			using (var game = Player(Alex))
+			{
+				Login(game);
+				FacebookHelper.instance.Logout();
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				const string gaveUp = "Error: Get friendlist failed: retry count exceeded.";
+				Assert.Contains(gaveUp, game.Run("wait 13"));
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				Assert.DoesNotContain(gaveUp, game.Run("wait 11"));
+				Assert.Contains(gaveUp, game.Run("wait 2"));
+			}
+		}
+
 		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
 		// and a new record still runs the whole growth (the level-up sound comes after the record).
 		[Fact]
