@@ -38,8 +38,8 @@ public class FacebookLeaderBoard : MonoBehaviour {
 
     /// <summary>
     /// Only one sync runs at a time; a second call while _isSyncing is set returns at once. A
-    /// failure message is scheduled for MAX_RETRY_TIME seconds and is cancelled only by
-    /// OnGetFinished.
+    /// failure message is scheduled for MAX_RETRY_TIME seconds and is cancelled by OnGetFinished
+    /// or by an earlier failure; then the score is sent.
     /// </summary>
     public void SyncLeaderboard()
     {
@@ -51,6 +51,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
         _currentRetryCount = 0;
 
         Invoke("SyncFailedPostProcess", MAX_RETRY_TIME);
+        SendMaxLength();
     }
 
     /// <summary>
@@ -71,6 +72,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
     /// run out.
     /// </summary>
     public void SyncFailedPostProcess() {
+        CancelInvoke("SyncFailedPostProcess");
         _isSyncing = false;
         MessageBoxSetting setting = new MessageBoxSetting();
         setting.message = SYNC_FAILED_MESSAGE;

@@ -190,6 +190,18 @@ namespace Game.Tests
 			}
 		}
 
+		// G2: a leaderboard sync sends the score first.
+		[Fact]
+		public void ALeaderboardSyncSendsTheScore()
+		{
+			using (var game = Player(Alex))
+			{
+				int from = game.Lines.Count;
+				Session.Find("Social/WebService").GetComponent<FacebookLeaderBoard>().SyncLeaderboard();
+				Assert.Contains(game.Lines.Skip(from), l => l.StartsWith("Facebook dialog stream.publish"));
+			}
+		}
+
 		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
 		// and a new record still runs the whole growth (the level-up sound comes after the record).
 		[Fact]
