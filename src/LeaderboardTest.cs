@@ -108,10 +108,11 @@ public class LeaderboardTest : MonoBehaviour {
 			return null;
 		}
 
-		data.maxLength = score;
 		// Converts the 1-based UI number to the enum: "1" gives MAX_LENGTH, "2" gives COLLECTION.
 		// Out-of-range digits still cast without error.
 		data.type = (LeaderboardSync.ELeaderboardType)(boardNum-1);
+		if (data.type == LeaderboardSync.ELeaderboardType.COLLECTION) data.collection = score;
+		else data.maxLength = score;
 		return data;
 	}
 	private void RegisterDelegates()

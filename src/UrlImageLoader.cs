@@ -15,8 +15,6 @@ public class UrlImageLoader : MonoBehaviour {
 	public delegate void OnImageLoadFinish( Texture2D tex );
 	public OnImageLoadFinish	onImageLoadFinish;
 
-	private WWW				www;
-
 	/// <summary>
 	/// RequestImage only sets a flag. The fetch starts here, so several requests before a step
 	/// start only one download.
@@ -49,11 +47,15 @@ public class UrlImageLoader : MonoBehaviour {
 	public IEnumerator fetchImageAtUrl() 
 	{
 		// Start a download of the given URL
-		www = new WWW( picUrl );
+		string url = picUrl;
+		WWW www = new WWW( url );
 		
 		// wait until the download has completed
 		yield return www;
 		
+		// A newer request replaced this one while it downloaded: its result is dropped.
+		if( url != picUrl ) yield break;
+
 		// check for errors
 		if( !string.IsNullOrEmpty( www.error ) ) {
 			Debug.Log( "Error attempting to load profile image: " + www.error );
