@@ -319,6 +319,25 @@ namespace Game.Tests
 			}
 		}
 
+		// G3 after a friend left the friend list: the leaderboard read again (as the panel's login does)
+		// leaves his ground picture, which opens a panel of his own and pokes him, not the user shown before.
+		[Fact]
+		public void AFormerFriendsPictureOpensHisOwnPanel()
+		{
+			Seed();
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				jamie.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Close", "wait 1");
+				File.WriteAllText(Path.Combine(stubs, "facebook-graph.json"), "{ \"users\": [ { \"id\": \"" + Alex + "\", \"name\": \"Alex Kim\", \"friends\": [] }, "
+					+ "{ \"id\": \"" + Jamie + "\", \"name\": \"Jamie Lee\", \"friends\": [] } ] }");
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				var lines = jamie.Run("wait 3", "tap Ground/FacebookFriends/" + Alex, "wait 1", "show Social/Detail", "tap Social/Detail/BG/Poke", "wait 1");
+				Assert.DoesNotContain("Social/Detail/BG/Name: Jamie Lee", lines);
+				Assert.Contains("Poke User: " + Jamie + " -> " + Alex, lines);
+			}
+		}
+
 		// The mailbox rows' done marks: a request is done once a gift went to the sender, a poke once it
 		// was poked back; an untaken gift and the others keep their button.
 		[Theory]
