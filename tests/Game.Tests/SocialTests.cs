@@ -149,6 +149,66 @@ namespace Game.Tests
 			}
 		}
 
+		// G2 in the ground: the player's own, enlarged picture heads its row and pushes the friends there
+		// right; a new record moves it a row down; when the leaderboard is read again (as the panel's login
+		// does) before the new record was sent, it goes back to its uploaded row, enlarged again.
+		[Fact]
+		public void ThePlayersPictureHeadsItsRow()
+		{
+			File.WriteAllText(Path.Combine(stubs, "parse.json"), "{ \"Neu\": ["
+				+ "{ \"objectId\": \"a1\", \"FacebookID\": \"" + Alex + "\", \"MAX_LENGTH\": 1, \"COLLECTION\": 0 },"
+				+ "{ \"objectId\": \"j1\", \"FacebookID\": \"" + Jamie + "\", \"MAX_LENGTH\": 1, \"COLLECTION\": 0 } ] }");
+			using (var jamie = Player(Jamie, 1))
+			{
+				Login(jamie);
+				jamie.Run("wait 10");
+				var me = Session.Find("Ground/FacebookFriends/" + Jamie).transform;
+				var friend = Session.Find("Ground/FacebookFriends/" + Alex).transform;
+				Assert.Equal(50f, me.localPosition.x, 0);
+				Assert.Equal(250f, friend.localPosition.x, 0);
+				GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord = 2;
+				FacebookLeaderBoardFriendUI.Instance.UpdateMyScore();
+				jamie.Run("wait 10");
+				Assert.Equal(GroundController.Instance.GetGroundY(3) - 106f - 50f, me.position.y, 0);
+				Assert.Equal(0f, friend.localPosition.x, 0);
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				jamie.Run("wait 3");
+				Assert.Equal(GroundController.Instance.GetGroundY(2) - 106f - 50f, me.position.y, 0);
+				Assert.Equal(50f, me.localPosition.x, 0);
+				Assert.Equal(250f, friend.localPosition.x, 0);
+			}
+		}
+
+		// G2 after Facebook was disconnected (as the options' button does): a friend-list load that gets no
+		// answer retries for 12 s, then gives up; a later load gets its own retries.
+		[Fact]
+		public void EachFriendListLoadGetsItsRetries()
+		{
+			using (var game = Player(Alex))
+			{
+				Login(game);
+				FacebookHelper.instance.Logout();
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				const string gaveUp = "Error: Get friendlist failed: retry count exceeded.";
+				Assert.Contains(gaveUp, game.Run("wait 13"));
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				Assert.DoesNotContain(gaveUp, game.Run("wait 11"));
+				Assert.Contains(gaveUp, game.Run("wait 2"));
+			}
+		}
+
+		// G2: a leaderboard sync sends the score first.
+		[Fact]
+		public void ALeaderboardSyncSendsTheScore()
+		{
+			using (var game = Player(Alex))
+			{
+				int from = game.Lines.Count;
+				Session.Find("Social/WebService").GetComponent<FacebookLeaderBoard>().SyncLeaderboard();
+				Assert.Contains(game.Lines.Skip(from), l => l.StartsWith("Facebook dialog stream.publish"));
+			}
+		}
+
 		// B3 after a first-ever login: the friends' scores were read before the player's own row was made,
 		// and a new record still runs the whole growth (the level-up sound comes after the record).
 		[Fact]
@@ -191,8 +251,9 @@ namespace Game.Tests
 			}
 		}
 
-		// G3: a gift sent from the friend's detail panel comes to the other player's mailbox; its picture
-		// opens the sender's panel; taking the gift adds a superball and the superball button spends it.
+		// G3: a gift sent from the friend's detail panel (once, however often pressed) comes to the other
+		// player's mailbox; its picture opens the sender's panel; taking the gift adds a superball and the
+		// superball button spends it.
 		[Fact]
 		public void AGiftBecomesASuperballThatIsSpent()
 		{
@@ -200,8 +261,9 @@ namespace Game.Tests
 			using (var jamie = Player(Jamie))
 			{
 				Login(jamie);
-				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Gift", "wait 1");
+				var lines = jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Gift", "wait 1", "tap Social/Detail/BG/Gift", "wait 1");
 				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.GiftButtonSprite.sprite2D.name);
+				Assert.Single(lines, l => l == "SendGiftToUser: " + Jamie + " -> " + Alex);
 			}
 			using (var alex = Player(Alex))
 			{
@@ -236,8 +298,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A poke from the detail panel shows as sent; the other player's mailbox pokes back, and the poke
-		// comes back to the first player's mailbox.
+		// A poke from the detail panel shows as sent and goes once, however often pressed; the other
+		// player's mailbox pokes back, and the poke comes back to the first player's mailbox.
 		[Fact]
 		public void APokeShowsAsSentAndComesBack()
 		{
@@ -245,8 +307,9 @@ namespace Game.Tests
 			using (var jamie = Player(Jamie))
 			{
 				Login(jamie);
-				jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
+				var lines = jamie.Run("tap Ground/FacebookFriends/" + Alex, "wait 1", "tap Social/Detail/BG/Poke", "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
 				Assert.Equal("Disabled", FacebookUserInfoDetailPanel.Instance.PokeButtonSprite.sprite2D.name);
+				Assert.Single(lines, l => l == "Poke User: " + Jamie + " -> " + Alex);
 			}
 			using (var alex = Player(Alex))
 			{
@@ -274,6 +337,25 @@ namespace Game.Tests
 				Login(alex);
 				var lines = alex.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Poke", "wait 1");
 				Assert.Contains("On poke done: False", lines);
+			}
+		}
+
+		// G3 after a friend left the friend list: the leaderboard read again (as the panel's login does)
+		// leaves his ground picture, which opens a panel of his own and pokes him, not the user shown before.
+		[Fact]
+		public void AFormerFriendsPictureOpensHisOwnPanel()
+		{
+			Seed();
+			using (var jamie = Player(Jamie))
+			{
+				Login(jamie);
+				jamie.Run("tap Ground/FacebookFriends/" + Jamie, "wait 1", "tap Social/Detail/BG/Close", "wait 1");
+				File.WriteAllText(Path.Combine(stubs, "facebook-graph.json"), "{ \"users\": [ { \"id\": \"" + Alex + "\", \"name\": \"Alex Kim\", \"friends\": [] }, "
+					+ "{ \"id\": \"" + Jamie + "\", \"name\": \"Jamie Lee\", \"friends\": [] } ] }");
+				LeaderboardSync.Instance.GetFacebookFriendList();
+				var lines = jamie.Run("wait 3", "tap Ground/FacebookFriends/" + Alex, "wait 1", "show Social/Detail", "tap Social/Detail/BG/Poke", "wait 1");
+				Assert.DoesNotContain("Social/Detail/BG/Name: Jamie Lee", lines);
+				Assert.Contains("Poke User: " + Jamie + " -> " + Alex, lines);
 			}
 		}
 
