@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// HUD for coin and gem totals; animates the coin reward for a sold segment and credits it when the
@@ -32,6 +33,7 @@ public class TotalBodyScore : MonoBehaviour
     private int _currentProfit;
     private int _moneyAtStart;
     private int _tailPriceGained;
+    private Queue<int> _tailPricesToCredit = new Queue<int>();
     /// <summary>
     /// Each flying coin stands for this many coins. A price of 12 gives ceil(12 / 5) = 3 coins, and
     /// the label counts up by 5 per coin landed.
@@ -125,6 +127,7 @@ public class TotalBodyScore : MonoBehaviour
         _moneyAtStart = _totalCoinScore;
         Body newBody = newBodyObj.GetComponent<Body>();
         _tailPriceGained = newBody.bodyData.sellingPrice;
+        _tailPricesToCredit.Enqueue(_tailPriceGained);
 
         crystalGainAnimationPanel.PrepareCoinAnimation(Mathf.CeilToInt(_tailPriceGained / COIN_TO_EFFECT_RATIO));
         crystalGainAnimationPanel.SetFlyNumber(_tailPriceGained);
@@ -150,8 +153,9 @@ public class TotalBodyScore : MonoBehaviour
     public void HideCoinAnimation()
     {
         // Assigning the total is expected to raise onCoinChanged, which calls RefreshMoney and
-        // replaces the counted-up label with the exact total.
-        GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin += _tailPriceGained;
+        // replaces the counted-up label with the exact total. Each call credits the oldest price
+        // still waiting, so segments tailed within one window are each paid once.
+        GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin += _tailPricesToCredit.Dequeue();
     }
 
     public void OnBodyCut(GameObject newBodyObj)

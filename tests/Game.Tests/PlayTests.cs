@@ -245,6 +245,21 @@ namespace Game.Tests
 			}
 		}
 
+		// B3: segments tailed within one coin animation each pay their own price (TotalBodyScore).
+		[Fact]
+		public void TailedSegmentsEachPayTheirPrice()
+		{
+			using (var game = Returning("Body_Leaf01", "Body_Root01"))
+			{
+				int coins = Data.totalCoin;
+				TotalBodyScore.Instance.PlayTailBodyScore(Segment(0).gameObject);
+				game.Run("wait 0.5");
+				TotalBodyScore.Instance.PlayTailBodyScore(Segment(1).gameObject);
+				game.Run("wait 2");
+				Assert.Equal(coins + 5 + 12, Data.totalCoin);
+			}
+		}
+
 		// Length cap: a body grown to maxBodyLength shows the CAP hint and the mouth refuses until "length up" is bought;
 		// then it grows on past the level table's six rows, the next segment on its own soil.
 		[Fact]
