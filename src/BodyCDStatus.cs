@@ -54,10 +54,12 @@ public class BodyCDStatus : MonoBehaviour
   public void SetMaxCDSlot(int maxSlot)
   {
     for(int i = transform.childCount - 1; i >= 0; i--) {
-      Destroy(transform.GetChild(i).gameObject);
+      DestroyImmediate(transform.GetChild(i).gameObject);
     }
     _slotList.Clear();
     _emptySlotList.Clear();
+    _slotNameToObjDict.Clear();
+    _currentLowestOccupiedSlotIndex = -1;
     AddMaxCDSlot (maxSlot);
   }
 
@@ -81,7 +83,7 @@ public class BodyCDStatus : MonoBehaviour
 
   public void SetSlotState(int index, bool isOn)
   {
-    if(_slotList == null || index < 0) {
+    if(_slotList == null || index < 0 || (isOn && _emptySlotList.Count == 0)) {
       Debug.LogError("Set slot #" + index + " failed!");
       return;
     }

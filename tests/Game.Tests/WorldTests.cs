@@ -124,6 +124,7 @@ namespace Game.Tests
 				var lines = game.Run("show Cameras");
 				Assert.Contains("Cameras/Camera/SlotLabel: 10/10", lines);
 				Assert.Contains("[Cameras/Camera/Slots/9]", lines);
+				Assert.Equal(0f, Session.Find("Cameras/Camera/Slots/0").transform.localPosition.x);
 				var clock = Session.Find("Cameras/Camera/Clock").GetComponent<TweenPosition>();
 				Assert.Equal(clock.to, clock.transform.localPosition);
 				Assert.NotEmpty(Session.Find("Cameras/Camera/Clock/Time").GetComponent<UILabel>().text);
@@ -146,6 +147,10 @@ namespace Game.Tests
 				game.Run("tap Cameras/Camera/SlotHint", "wait 1");
 				Drag(game, 400);
 				Assert.Equal(-1040f, Camera.localPosition.y, 1);
+				// A device link's load (LoadFromString, as LinkDeviceController calls it) lays the slots out anew.
+				SaveDataCenter.Instance.LoadFromString(SaveDataCenter.Instance.SaveToString());
+				Assert.Contains("Cameras/Camera/SlotLabel: 9/10", game.Run("wait 1", "show Cameras/Camera/SlotLabel"));
+				Assert.Equal(450f, Session.Find("Cameras/Camera/Slots/9").transform.localPosition.x);
 			}
 		}
 
