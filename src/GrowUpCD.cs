@@ -29,9 +29,11 @@ public class GrowUpCD : MonoBehaviour
 		for (i = transform.childCount - 1; i >= 0; i--)
 		{
 			// Destroy is deferred to the end of the frame, so children still count until then; the
-			// label list itself is never cleared here.
+			// label collections are cleared below so no destroyed label is used again.
 			Destroy(transform.GetChild(i).gameObject);
 		}
+		_availableCDLabelList.Clear();
+		_countingCDLabelDict.Clear();
 		
 		Vector3 nextSlotPos = Vector3.zero;
 		GameObject slot = InstantiateSlot();
@@ -57,6 +59,8 @@ public class GrowUpCD : MonoBehaviour
 	
 	public void PushCD(int index, float CDTime)
 	{
+		// An index already counting gives its label back before it takes one again.
+		RemoveCD(index);
 		if (_availableCDLabelList.Count == 0)
 		{
 			Debug.LogError("Try to push CD while no slot available!");
@@ -67,14 +71,14 @@ public class GrowUpCD : MonoBehaviour
 		float CD = CDTime - Time.realtimeSinceStartup;
 
 		_availableCDLabelList[0].text = CD.ToString("0.0");
-		// An index already counting takes a second label, and its old label is left out of both
-		// collections.
 		_countingCDLabelDict[index] = _availableCDLabelList[0];
 		_availableCDLabelList.RemoveAt(0);
 		
-		// Only the first active countdown starts the repeat, so it never runs twice.
+		// Only the first active countdown starts the repeat; one still running from a removed
+		// countdown is cancelled first, so it never runs twice.
 		if (_countingCDLabelDict.Count == 1)
 		{	//the first CD will trigger update
+			CancelInvoke("CheckCD");
 			InvokeRepeating("CheckCD", 0.0f, CHECK_CD_INTERVAL);
 		}
 	}
