@@ -77,7 +77,7 @@ public class BodyGrowHint : MonoBehaviour {
       newBodyCountItem.transform.localPosition = Vector3.zero;
     } else {            
       // Each new row sits below the previous one by the offset plus half the new image's height.
-      newBodyCountItem.transform.localPosition = _lowerestGroupItem.transform.localPosition + new Vector3(0, -ITEM_OFFSET_Y - bodyData.Image.bounds.size.y/2, 0);
+      newBodyCountItem.transform.localPosition = _lowerestGroupItem.transform.localPosition + new Vector3(0, ITEM_OFFSET_Y - bodyData.Image.bounds.size.y/2, 0);
     }
     _lowerestGroupItem = newBodyCountItem.transform;
 
