@@ -72,9 +72,8 @@ public class CutController : MonoBehaviour {
     _cutSFX.GetComponent<Animator> ().SetBool ("play", true);
     _cutSFX.GetComponent<Animator> ().Play ("Base Layer.Anim_Sfx_Cut", -1, 0);
 
-    // This adds closeUpOffset to the current local x and z, so repeated slashes keep shifting the
-    // close-up sideways.
-    _closeUpSfx.transform.localPosition = new Vector3(_closeUpSfx.transform.localPosition.x + closeUpOffset.x, TouchDetect.Instance.ControlCamera.transform.localPosition.y + FeedController.Instance.actualResolution.y / 2 + closeUpOffset.y, _closeUpSfx.transform.localPosition.z + closeUpOffset.z);
+    // The close-up sits at closeUpOffset's x and z, at the top of the screen plus its y.
+    _closeUpSfx.transform.localPosition = new Vector3(closeUpOffset.x, TouchDetect.Instance.ControlCamera.transform.localPosition.y + FeedController.Instance.actualResolution.y / 2 + closeUpOffset.y, closeUpOffset.z);
     
     _closeUpSfx.SetActive (true);
 

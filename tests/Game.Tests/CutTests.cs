@@ -65,6 +65,7 @@ namespace Game.Tests
 		{
 			using (var game = Mature())
 			{
+				Session.Find("ResultScreen/Cutter").GetComponent<CutController>().closeUpOffset = new UnityEngine.Vector3(40, 0, 0);
 				var lines = CutAt(game, 1);
 				Assert.Contains("ShowSlash: 1", lines);
 				Assert.Contains("ResultScreen/BG/PopupBody/ScoreHintLabel(Clone): +8", lines);
@@ -80,6 +81,11 @@ namespace Game.Tests
 				Assert.Equal(1, BodyController.Instance.bodyCount);
 				Assert.DoesNotContain(lines, l => l.StartsWith("ResultScreen/BG"));
 				Assert.Contains("HUD/TotalBodyScore/coinScoreLabel: 120", lines);
+
+				// The next slash shows the close-up at the same offset, not shifted once more.
+				foreach (var dy in new[] { " 0 400", " 0 -400" }) game.Run("press " + Touch, "drag " + Touch + dy, "wait 0.5", "release " + Touch, "wait 2");
+				Assert.Contains("ShowSlash: 0", Swipe(game, Segment(0).screenPos.y + 1));
+				Assert.Equal(40f, Session.Find("ResultScreen/Cutter/Sfx_CloseUp(Clone)").transform.localPosition.x);
 			}
 		}
 
