@@ -223,15 +223,15 @@ public class CameraMover : MonoBehaviour {
 	
 	//change the screen's focus to the designated growing body, with growingOrder as offset of serial growing queue.
 	public void ScrollToGrowingBody(int growingOrder){
-		isScrolling = true;
-		_cameraMode = ECameraMode.Soil;
-
 		//check the offset.
 		if(BodyController.Instance.GrowingBodyList == null || growingOrder >= BodyController.Instance.GrowingBodyList.Count 
 		   || growingOrder < 0){
 			Debug.LogError("Invalid growing body order: " + growingOrder);
 			return;
 		}
+
+		isScrolling = true;
+		_cameraMode = ECameraMode.Soil;
 
 		Transform targetTransform = BodyController.Instance.GrowingBodyList[growingOrder].transform;
 
