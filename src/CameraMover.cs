@@ -353,7 +353,7 @@ public class CameraMover : MonoBehaviour {
 		//camera will be still when mouse is down. cause the snapping won't work unless release the mouse, relase the drag. refer to UnityNGUI
 		this.Invoke("UnlockScrolling", CAMERA_UNLOCK_DELAY_AFTER_SCROLLING);
 
-		_dragCamera.draggableCamera.Press(true);
+		_dragCamera.draggableCamera.Press(false);
 
 		InputController.Instance.touchController.canPress = true;
 	}
