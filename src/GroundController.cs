@@ -502,6 +502,10 @@ public class GroundController : MonoBehaviour
     // 모든 지형을 초기화 하는 메서드
     public void ClearGround()
     {
+        // The cut lines left their tiles for CutlineRoot, so they go with the ground here.
+        for (int i = CutlineRoot.transform.childCount - 1; i >= 0; i--)
+            DestroyImmediate(CutlineRoot.transform.GetChild(i).gameObject);
+
         if (_groundObjList == null || _groundObjList.Count == 0)
             return;
 

@@ -186,7 +186,7 @@ namespace Game.Tests
 			using (var game = Returning(SixBodies, 6))
 			{
 				var lines = game.Run("show Ground");
-				Assert.Contains("Ground/CutlineRoot/12/DepthLabel: 60mm", lines);
+				Assert.Single(lines, l => l == "Ground/CutlineRoot/12/DepthLabel: 60mm"); // the start lays the column more than once
 				Assert.DoesNotContain(lines, l => l.Contains("70mm"));
 				int bound = GroundController.Instance.CameraBound.height;
 
