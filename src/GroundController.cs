@@ -415,18 +415,18 @@ public class GroundController : MonoBehaviour
 
     public void SetKnifeVisible(int index, bool isVisible)
     {
-        // This uses the same 2n+1 mapping as GetSoilFromLength, so index 2 looks for the cut line
-        // named "5". Cut lines are found by name under CutlineRoot, and a missing name returns
-        // quietly.
+        // This uses the same 2n+1 mapping as GetSoilFromLength, and names are 1-based, so index 2
+        // looks for the cut line named "6". Cut lines are found by name under CutlineRoot, and a
+        // missing name returns quietly.
         int groundIndex = (index+1) * 2 - 1;
 
         if (_groundObjList == null || groundIndex >= _groundObjList.Count)
             return;
 
-        if (CutlineRoot.transform.FindChild(groundIndex.ToString()) == null)
+        if (CutlineRoot.transform.FindChild((groundIndex + 1).ToString()) == null)
             return;
 
-        GameObject CutLineObj = CutlineRoot.transform.FindChild(groundIndex.ToString()).gameObject;
+        GameObject CutLineObj = CutlineRoot.transform.FindChild((groundIndex + 1).ToString()).gameObject;
         CutLineObj.transform.FindChild("Knife").gameObject.SetActive(isVisible);
     }
 
