@@ -306,7 +306,7 @@ public class BodyController : MonoBehaviour
             // sprite. For example, a previous height of 2 and a new height of 1 move this one down
             // by 1.5.
             newBody.transform.localPosition = _bodyList[_bodyList.Count - 1].transform.localPosition
-                + new Vector3(0, -(_oldTailSize.y + sprite.sprite.bounds.size.y) / 2, 0);
+                + new Vector3(0, -(lastBody.sprite.sprite.bounds.size.y + sprite.sprite.bounds.size.y) / 2, 0);
         }
         _oldTailSize = newBody.GetComponent<Body>().sprite.sprite.bounds.size;
 
