@@ -8,6 +8,7 @@ public class HeadAnimationTriggers : MonoBehaviour {
   public float bombDuration = 0.4f;
   public int loopTimes = 6;
   public EaseType easeType = EaseType.EaseInElastic;
+  private float _totalY;
 
   public static HeadAnimationTriggers Instance {
     get {
@@ -24,11 +25,13 @@ public class HeadAnimationTriggers : MonoBehaviour {
   /// </summary>
   public void OnBombShake() {
     AudioManager.Instance.Play (AudioManager.ESFXType.BombHead, false);
-    float _totalY = TouchDetect.Instance.ControlCamera.transform.localPosition.y;
+    // A shake still bouncing keeps the height it started from.
+    if (!HOTween.IsTweening (TouchDetect.Instance.ControlCamera.transform)) _totalY = TouchDetect.Instance.ControlCamera.transform.localPosition.y;
     Debug.Log ("_totalY: " + _totalY);
-    // Killing running tweens first stops overlapping shakes from drifting the camera; x and z are
-    // reset to 0.
+    // Killing running tweens and putting the camera back first stops overlapping shakes from
+    // drifting the camera; x and z are reset to 0.
     HOTween.Kill (TouchDetect.Instance.ControlCamera.transform);
+    TouchDetect.Instance.ControlCamera.transform.localPosition = new Vector3 (0, _totalY, 0);
     HOTween.To (TouchDetect.Instance.ControlCamera.transform, bombDuration, 
                 new TweenParms ().Prop ("localPosition", new Vector3 (0, _totalY+YAmount, 0)).Loops (loopTimes, LoopType.Yoyo).Ease (easeType));
     }

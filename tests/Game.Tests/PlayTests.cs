@@ -343,6 +343,15 @@ namespace Game.Tests
 				Assert.Equal(1, BodyController.Instance.bodyCount);
 				Assert.Equal("", Data.isWaitingBombDecisionOfParam);
 				Assert.True(TouchDetect.Instance.canPress);
+
+				// A second shake (another bomb or ice) started while one bounces leaves the camera where it was.
+				var camera = TouchDetect.Instance.ControlCamera.transform;
+				float y = camera.localPosition.y;
+				HeadAnimationTriggers.Instance.OnBombShake();
+				game.Run("wait 0.5");
+				HeadAnimationTriggers.Instance.OnBombShake();
+				game.Run("wait 3");
+				Assert.Equal(y, camera.localPosition.y, 2);
 			}
 		}
 
