@@ -229,6 +229,8 @@ public class TouchDetect : MonoBehaviour {
             return;
         }
         
+        // Brings back the hint that DisableIdleHint put away.
+        IdleHint.SetActive(true);
         Invoke("ShowIdleHint", IdleHintTime);
     }
     

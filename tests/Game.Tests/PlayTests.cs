@@ -352,6 +352,12 @@ namespace Game.Tests
 				HeadAnimationTriggers.Instance.OnBombShake();
 				game.Run("wait 3");
 				Assert.Equal(y, camera.localPosition.y, 2);
+
+				// The bomb put the idle hint away; the next touch brings it back, and it shows after a rest in the soil.
+				const string touch = "Cameras/Camera/TouchDetect";
+				game.Run("press " + touch, "drag " + touch + " 0 400", "wait 0.5", "release " + touch, "wait 11");
+				Assert.Equal(CameraMover.ECameraMode.Soil, CameraMover.Instance.cameraMode);
+				Assert.True(TouchDetect.Instance.IdleHint.activeSelf);
 			}
 		}
 
