@@ -12,7 +12,7 @@ public class SoilModeMask : MonoBehaviour {
     get {
       return _isEnabled;
     }
-    // Setting before Start only records the flag; the panel is not toggled until it exists.
+    // Setting before Start only records the flag; Start applies it to the panel.
     set {
 
       if(_maskPanel != null ) {
@@ -25,6 +25,7 @@ public class SoilModeMask : MonoBehaviour {
   void Start()
   {
     _maskPanel = gameObject.GetComponent<UIPanel>();
+    _maskPanel.enabled = _isEnabled;
     // The lowest camera height allows for drag momentum carrying it below the ground top.
     _minCameraY = CameraMover.Instance.cameraGroundTop.localPosition.y 
       - TouchDetect.Instance.ControlCamera.gameObject.GetComponent<UIDraggableCamera>().momentumAmount;
