@@ -116,10 +116,10 @@ public class Body : MonoBehaviour, IPauseable {
             comboBonus.ComboNumber = 1;
         }
 
-        if (comboBonus.ComboNumber < bodyData.ComboBonusRatio.Count)
+        if (comboBonus.ComboNumber <= bodyData.ComboBonusRatio.Count)
         {
             comboBonus.ExtraBonus = (int)(bodyData.sellingPrice * bodyData.ComboBonusRatio[comboBonus.ComboNumber - 1]);
-            if (comboBonus.ComboNumber == bodyData.ComboBonusRatio.Count - 1)
+            if (comboBonus.ComboNumber == bodyData.ComboBonusRatio.Count)
             {
                 comboBonus.IsMaxCombo = true;
             }
