@@ -433,6 +433,21 @@ namespace Game.Tests
 				Assert.Equal(1, BodyController.Instance.bodyCount);
 				Assert.Equal("", Data.isWaitingBombDecisionOfParam);
 				Assert.True(TouchDetect.Instance.canPress);
+
+				// A second shake (another bomb or ice) started while one bounces leaves the camera where it was.
+				var camera = TouchDetect.Instance.ControlCamera.transform;
+				float y = camera.localPosition.y;
+				HeadAnimationTriggers.Instance.OnBombShake();
+				game.Run("wait 0.5");
+				HeadAnimationTriggers.Instance.OnBombShake();
+				game.Run("wait 3");
+				Assert.Equal(y, camera.localPosition.y, 2);
+
+				// The bomb put the idle hint away; the next touch brings it back, and it shows after a rest in the soil.
+				const string touch = "Cameras/Camera/TouchDetect";
+				game.Run("press " + touch, "drag " + touch + " 0 400", "wait 0.5", "release " + touch, "wait 11");
+				Assert.Equal(CameraMover.ECameraMode.Soil, CameraMover.Instance.cameraMode);
+				Assert.True(TouchDetect.Instance.IdleHint.activeSelf);
 			}
 		}
 
