@@ -147,7 +147,7 @@ public class LinkDeviceController : MonoBehaviour
                     var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                     Debug.Log("[LINK LOGIN1] Code: " + firebase.firebaseError.Code + ", Message: " + firebase.firebaseError.Message);
-                    ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+                    ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
                 }
             });
         }
@@ -168,7 +168,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK LOGIN2] Code: " + code + ", Message: " + error);
-                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+                ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
             });
         }
         // Link
@@ -183,7 +183,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK LOGIN3] Data: " + data);
-                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+                ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
             }
             else
             {
@@ -217,6 +217,13 @@ public class LinkDeviceController : MonoBehaviour
 
         // ANALYTIC: 옵션 - 새로운 기기로 이전(인증코드 입력 창)
         analyticManager.LogEvent("Option_NewDevice", "Click");
+    }
+
+    // The retry dialog's callback: OnConfirmOkClick has cleared enableClick, so it is set back first.
+    private void OnOldDeviceRetry()
+    {
+        enableClick = true;
+        OnOldDeviceClick();
     }
 
     /// <summary>
@@ -309,7 +316,7 @@ public class LinkDeviceController : MonoBehaviour
             var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
             Debug.Log("[LINK OLD1] Error: " + www.error);
-            ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+            ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
 
             // ANALYTIC: 옵션 - 이전할 단말(API 실패)
             analyticManager.LogEvent("Option_OldDevice", "Error", www.error);
@@ -325,7 +332,7 @@ public class LinkDeviceController : MonoBehaviour
                     var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                     Debug.Log("[LINK OLD2] Code: " + response.ErrorCode + ", Message: " + response.ErrorMessage);
-                    ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+                    ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
 
                     // ANALYTIC: 옵션 - 이전할 단말(API 실패)
                     analyticManager.LogEvent("Option_OldDevice", "Error", response.ErrorMessage);
@@ -356,7 +363,7 @@ public class LinkDeviceController : MonoBehaviour
                 var message = LocalizationManager.Instance.GetText(ErrorRetryLocalKey);
 
                 Debug.Log("[LINK OLD#] Exception: " + e.Message);
-                ShowConfirm(title, message, string.Empty, () => { enableClick = true; OnOldDeviceClick(); });
+                ShowConfirm(title, message, string.Empty, OnOldDeviceRetry);
 
                 // ANALYTIC: 옵션 - 이전할 단말(API 실패)
                 analyticManager.LogEvent("Option_OldDevice", "Error", e.Message);
