@@ -39,7 +39,8 @@ public class FacebookLeaderBoard : MonoBehaviour {
     /// <summary>
     /// Only one sync runs at a time; a second call while _isSyncing is set returns at once. A
     /// failure message is scheduled for MAX_RETRY_TIME seconds and is cancelled by OnGetFinished
-    /// or by an earlier failure; then the score is sent.
+    /// or by an earlier failure; then the score is sent and the friends' scores are fetched, and
+    /// OnGetFinished hears the leaderboard's result until the sync ends.
     /// </summary>
     public void SyncLeaderboard()
     {
@@ -51,7 +52,9 @@ public class FacebookLeaderBoard : MonoBehaviour {
         _currentRetryCount = 0;
 
         Invoke("SyncFailedPostProcess", MAX_RETRY_TIME);
+        LeaderboardSync.Instance.onLeaderBoardGetFinished += OnGetFinished;
         SendMaxLength();
+        GetMaxLengthBoard();
     }
 
     /// <summary>
@@ -73,6 +76,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
     /// </summary>
     public void SyncFailedPostProcess() {
         CancelInvoke("SyncFailedPostProcess");
+        LeaderboardSync.Instance.onLeaderBoardGetFinished -= OnGetFinished;
         _isSyncing = false;
         MessageBoxSetting setting = new MessageBoxSetting();
         setting.message = SYNC_FAILED_MESSAGE;
@@ -93,6 +97,7 @@ public class FacebookLeaderBoard : MonoBehaviour {
     /// </summary>
     public void OnGetFinished(string error, Dictionary<string, FacebookLeaderboardUser> result) {
         CancelInvoke("SyncFailedPostProcess");
+        LeaderboardSync.Instance.onLeaderBoardGetFinished -= OnGetFinished;
         DebugLabel.Instance.Append("OnGetFinished");
         MessageBoxSetting setting = new MessageBoxSetting();
         if (error != null && error.Length > 0) {

@@ -197,15 +197,19 @@ namespace Game.Tests
 			}
 		}
 
-		// G2: a leaderboard sync sends the score first.
+		// G2: a leaderboard sync sends the score, fetches the friends' scores and shows one success box, and
+		// no failure box comes 30 s later.
 		[Fact]
 		public void ALeaderboardSyncSendsTheScore()
 		{
 			using (var game = Player(Alex))
 			{
+				Login(game);
 				int from = game.Lines.Count;
 				Session.Find("Social/WebService").GetComponent<FacebookLeaderBoard>().SyncLeaderboard();
 				Assert.Contains(game.Lines.Skip(from), l => l.StartsWith("Facebook dialog stream.publish"));
+				var lines = game.Run("wait 3", "show Popups/MessageBox", "tap Popups/MessageBox/NORMAL/Button", "wait 31", "show Popups/MessageBox");
+				Assert.Equal(new[] { "Popups/MessageBox/NORMAL/Message: Sync Successed!" }, lines.Where(l => l.StartsWith("Popups/MessageBox/")));
 			}
 		}
 
