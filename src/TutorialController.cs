@@ -286,7 +286,7 @@ public class TutorialController : MonoBehaviour
 	{
 		// Presses are ignored for one second after the popup opens.
 		_isClickLocked = true;
-		Invoke("UnlockInput", 1f);
+		Invoke("UnlockInput", LOCK_INPUT_DURATION);
 		if(FastScrollPanel.Instance != null)
 		{
 			FastScrollPanel.Instance.isShown = false;
@@ -537,7 +537,7 @@ public class TutorialController : MonoBehaviour
 		BribelixUtil.DeleteAllChildren(popupPanel.transform.FindChild("ContentDock"));
 	
 		_isClickLocked = true;
-		Invoke("UnlockInput", 1f);
+		Invoke("UnlockInput", LOCK_INPUT_DURATION);
 		
 		currentTextContent = new List<string>();
 		currentTextContent.Add(LocalizationManager.Instance.GetText("OptionHint_" + _currentOptionHintPage));
@@ -573,7 +573,7 @@ public class TutorialController : MonoBehaviour
 		currentTextContent.Add(LocalizationManager.Instance.GetText("OptionHint_" + _currentOptionHintPage));
 		//Bug caused by tween
 		_isClickLocked = true;
-		Invoke("UnlockInput", 1f);
+		Invoke("UnlockInput", LOCK_INPUT_DURATION);
 		SetPopupContent(optionHintList[_currentOptionHintPage]);
 		
 	}
