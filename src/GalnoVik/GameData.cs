@@ -20,10 +20,8 @@ public class GameData : MonoBehaviour
 		}
 		
 		// A save counts as existing only if it holds a non-empty Name.
-		bool exist = (this.preloadData != null && this.preloadData.dynamicData != null && 
-			!string.IsNullOrEmpty(this.preloadData.dynamicData.Name)) ? true : false;
-		
-		return exist;
+		return this.preloadData != null && this.preloadData.dynamicData != null && 
+			!string.IsNullOrEmpty(this.preloadData.dynamicData.Name);
 	}
 }
 }
