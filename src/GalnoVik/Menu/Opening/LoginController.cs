@@ -16,7 +16,7 @@ namespace GalnoVik.Menu.Opening
 		{
 			// The Unity object bool conversion skips logging when the manager is unassigned or
 			// destroyed.
-			if ((bool)analyticManager)
+			if (analyticManager)
 			{
 				var status = Application.internetReachability;
 				Debug.Log("ConnectStatus: " + status);
