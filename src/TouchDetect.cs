@@ -142,8 +142,8 @@ public class TouchDetect : MonoBehaviour {
         BoxCollider collider = (BoxCollider)this.collider;
         // Converts screen pixels to UIRoot units. With activeHeight 720 and a 1440x2560 screen,
         // the ratio is 0.28125, so the collider is 405 by 720.
-        float pixelRatio = (float)_uiRoot.activeHeight / (float)Screen.height;
-        collider.size = new Vector3((float)Screen.width * pixelRatio, (float)_uiRoot.activeHeight, 0.0f);
+        float pixelRatio = (float)_uiRoot.activeHeight / Screen.height;
+        collider.size = new Vector3(Screen.width * pixelRatio, _uiRoot.activeHeight, 0.0f);
     }
 	
 	private void AdjustSwipeRecognizer()
