@@ -19,14 +19,14 @@ namespace GalnoVik.Menu.Opening
 
 		void Awake()
 		{
-			State = GalnoVik.Menu.Opening.NamingState.None;
+			State = NamingState.None;
 
 			tweener = gameObject.GetComponent<TweenPosition>();
 		}
 
 		public void Show()
 		{
-			State = GalnoVik.Menu.Opening.NamingState.Naming;
+			State = NamingState.Naming;
 
 			gameObject.SetActive(true);
 			gameObject.transform.localPosition = tweener.from;
@@ -71,7 +71,7 @@ namespace GalnoVik.Menu.Opening
 			
 			gameObject.SetActive(false);
 
-			State = GalnoVik.Menu.Opening.NamingState.Named;
+			State = NamingState.Named;
 
 			opening.OnNamed();
 		}
