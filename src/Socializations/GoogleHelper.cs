@@ -10,7 +10,7 @@ namespace Socializations
 		/// <summary>
 		/// Starts with an empty handler so it can be invoked even when no listener has subscribed.
 		/// </summary>
-		private System.Action<bool> _loginCallback = (bool a) => {};
+		private System.Action<bool> _loginCallback = (bool success) => {};
 		public event System.Action<bool> LoginCallback
 		{
 			add
