@@ -44,8 +44,8 @@ public class FeedController : MonoBehaviour {
 		actualResolution.x = width;
 		actualResolution.y = mRoot.activeHeight;
 		
-		_leftX = (float)(-width)/2;
-		_rightX = (float)(width)/2;
+		_leftX = -width/2;
+		_rightX = width/2;
 		
 	}
 
