@@ -68,8 +68,8 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 				userData = LeaderboardSync.Instance._scoreResultCache[id];
 				
 				// Both score keys must exist in the record, or the dictionary lookup throws.
-				float bodyLength = (float)userData.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()];
-				float collectionCount = (float)userData.record.scoreRecord[LeaderboardSync.ELeaderboardType.COLLECTION.ToString()];
+				float bodyLength = userData.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()];
+				float collectionCount = userData.record.scoreRecord[LeaderboardSync.ELeaderboardType.COLLECTION.ToString()];
 				
 				lengthRecordLabel.text = string.Empty + ((int)bodyLength) + " " + GameDataCenter.Instance.BribelixData.bribelixData.defaultBodyLengthMeasure;
 				collectionTitleLabel.text = GameDataCenter.Instance.TitleData.GetTitleStringFromCollectionNumber((int)collectionCount);
