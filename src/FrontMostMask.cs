@@ -36,11 +36,11 @@ public class FrontMostMask : MonoBehaviour
         _totalDuration = duration;
         _maskSprite.enabled = true;
         _maskSprite.alpha = 0;
-		HOTween.To( (Component)_maskSprite, _totalDuration/3, new TweenParms().Prop("alpha", 0.5f).OnComplete(FadeInComplete) );
+		HOTween.To( _maskSprite, _totalDuration/3, new TweenParms().Prop("alpha", 0.5f).OnComplete(FadeInComplete) );
 	}
 	public void FadeInComplete() 
 	{
-        HOTween.To((Component)_maskSprite, _totalDuration*2/3, new TweenParms().Prop("alpha", 0).OnComplete(OnComplete));
+        HOTween.To(_maskSprite, _totalDuration*2/3, new TweenParms().Prop("alpha", 0).OnComplete(OnComplete));
 	}
 
     public void FadeOut(float duration)
@@ -50,7 +50,7 @@ public class FrontMostMask : MonoBehaviour
         _maskSprite.enabled = true;
         _maskSprite.alpha = 0;
         // Completion chains into the flash fade-back, which takes two thirds of this duration.
-        HOTween.To((Component)_maskSprite, duration, new TweenParms().Prop("alpha", 1f).OnComplete(FadeInComplete));
+        HOTween.To(_maskSprite, duration, new TweenParms().Prop("alpha", 1f).OnComplete(FadeInComplete));
     }
 
     /// <summary>
