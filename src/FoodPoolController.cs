@@ -113,8 +113,7 @@ public class FoodPoolController : MonoBehaviour {
 	
 	public GameObject GetNonManagedFly ()
 	{
-		GameObject instantiatedFly = InstantiateSingleFly(false);
-		return instantiatedFly;
+		return InstantiateSingleFly(false);
 	}
 	
 	public void PutBackFly (GameObject targetFly)
