@@ -131,12 +131,12 @@ public class FoodFly: MonoBehaviour {
 
         AudioManager.Instance.Play(AudioManager.ESFXType.FoodHitBody, false);
 
-        HeadController.EMoveState m = HeadController.Instance.moveState;
+        HeadController.EMoveState moveState = HeadController.Instance.moveState;
 
         Vector3 tarVec3 = Vector3.zero;
         // Moving up or down knocks the food to the upper or lower left, otherwise straight left.
         // Any other state leaves a zero relative move.
-        switch (m) {
+        switch (moveState) {
             case HeadController.EMoveState.UP:
                 tarVec3 = new Vector3(-500, 500, 0);
                 break;
