@@ -112,10 +112,10 @@ public class FacebookLeaderBoardAndroid : MonoBehaviour {
 		ArrayList arrayList = hashTable ["data"] as ArrayList;
 		DebugLabel.Instance.Append ("Count: " + arrayList.Count);
 		for (int i = 0; i < arrayList.Count; ++i) {
-			Hashtable value = arrayList[i] as Hashtable;
-			Hashtable value2 = value ["user"] as Hashtable;
-			DebugLabel.Instance.Append ("ID: " + value2["name"]);
-			DebugLabel.Instance.Append ("Score: " + (double)value["score"]);
+			Hashtable entry = arrayList[i] as Hashtable;
+			Hashtable user = entry ["user"] as Hashtable;
+			DebugLabel.Instance.Append ("ID: " + user["name"]);
+			DebugLabel.Instance.Append ("Score: " + (double)entry["score"]);
 		}
 	}
 
