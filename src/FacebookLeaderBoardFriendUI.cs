@@ -262,9 +262,9 @@ public class FacebookUserData {
     public string userName;
     public int score;
     public FacebookUserData(Dictionary<string, object> userDataDict) {
-        Dictionary<string, object>  _tmpUserData = userDataDict["user"] as Dictionary<string, object>;
-        userName = (string)_tmpUserData["name"];
-        userID = (string)_tmpUserData["id"];
+        Dictionary<string, object>  user = userDataDict["user"] as Dictionary<string, object>;
+        userName = (string)user["name"];
+        userID = (string)user["id"];
         // The score is read through ToString, so a numeric value of any boxed type parses, but a
         // fractional value throws.
         score = int.Parse(userDataDict["score"].ToString());
