@@ -98,19 +98,19 @@ public class FoodPackItemButton : MonoBehaviour
         SetPrice(data);
 
         feedDataList.Clear();
-        FeedData tmpFeedData = null;
+        FeedData feedData = null;
         for (int i = 0; i < data.feedDataIDList.Count; i++)
         {
-            tmpFeedData = GameDataCenter.Instance.FeedData.GetFeedDataByID(data.feedDataIDList[i]);
+            feedData = GameDataCenter.Instance.FeedData.GetFeedDataByID(data.feedDataIDList[i]);
 
-            if (tmpFeedData == null)
+            if (feedData == null)
             {
                 Debug.LogWarning("Null feed data for ID: " + data.feedDataIDList[i] + " in pack: " + data.TEXT_Name);
             }
 
             // Missing feed entries are kept as nulls so the list stays aligned with
             // feedDataIDList.
-            feedDataList.Add(tmpFeedData);
+            feedDataList.Add(feedData);
         }
     }
 
