@@ -73,21 +73,21 @@ public class FoodPathData : MonoBehaviour
 	/// </summary>
 	void ScanPath()
 	{
-		iTweenPath[] tempPath = gameObject.GetComponentsInChildren<iTweenPath>();
+		iTweenPath[] paths = gameObject.GetComponentsInChildren<iTweenPath>();
 		
 		pathEaseTypeList = new List<FoodPath>();
 		_pathSpeedDict.Clear();
 
-		if (tempPath != null)
+		if (paths != null)
 		{
-			for(int i = 0 ; i < tempPath.Length ; i++)
+			for(int i = 0 ; i < paths.Length ; i++)
 			{
 				FoodPath path = new FoodPath();
-				path.Name = tempPath[i].pathName;
+				path.Name = paths[i].pathName;
 				path.easeType = Holoville.HOTween.EaseType.Linear;
 				pathEaseTypeList.Add(path);
 
-				PathSpeed speed = tempPath[i].gameObject.GetComponent<PathSpeed>();
+				PathSpeed speed = paths[i].gameObject.GetComponent<PathSpeed>();
 				if (speed != null)
 				{
 					pathSpeedList.Add(speed);
