@@ -100,7 +100,7 @@ public class FeedSpawn : MonoBehaviour {
 
         // Reads food types 0..7 only. Types with zero or negative weight are left out of the
         // table. Example: weights 3,0,5 give keys 3 and 8.
-        for (int iFood = 0; iFood < 8; iFood++)
+        for (int iFood = 0; iFood < (int)FoodPackProgressionData.EFoodType.Max; iFood++)
         {
             int weight = FoodPackProgressionDataCenter.GetFoodWeightByEnum(data, (FoodPackProgressionData.EFoodType)iFood);
 
