@@ -6,7 +6,7 @@ public class EatGauge : MonoBehaviour, IPauseable
 	public delegate void OnEatGaugeFull();
 	public delegate void OnEatGaugeRecover();
 	public OnEatGaugeFull onEatGaugeFull;
-	public OnEatGaugeFull onEatGaugeRecover;
+	public OnEatGaugeRecover onEatGaugeRecover;
 	
 	private const float UI_TWEEN_DURATION = 0.2f;
 	
