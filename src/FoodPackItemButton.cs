@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class FoodPackItemButton : MonoBehaviour
 {
-    private const string FERR_STRING = "FREE";
+    private const string FREE_STRING = "FREE";
 
     public FeedPackData packData;
     public List<FeedData> feedDataList = new List<FeedData>();
@@ -120,7 +120,7 @@ public class FoodPackItemButton : MonoBehaviour
         int price = shopData == null ? 0 : shopData.Coin;
         _coinPriceLabel.gameObject.SetActive(true);
         _gemPriceLabel.gameObject.SetActive(false);
-        _coinPriceLabel.text = price == 0 ? FERR_STRING : string.Empty + price;
+        _coinPriceLabel.text = price == 0 ? FREE_STRING : string.Empty + price;
     }
 
     #endregion
