@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class FoodPackItemButton : MonoBehaviour
 {
-    private const string FERR_STRING = "FREE";
+    private const string FREE_STRING = "FREE";
 
     public FeedPackData packData;
     public List<FeedData> feedDataList = new List<FeedData>();
@@ -98,19 +98,19 @@ public class FoodPackItemButton : MonoBehaviour
         SetPrice(data);
 
         feedDataList.Clear();
-        FeedData tmpFeedData = null;
+        FeedData feedData = null;
         for (int i = 0; i < data.feedDataIDList.Count; i++)
         {
-            tmpFeedData = GameDataCenter.Instance.FeedData.GetFeedDataByID(data.feedDataIDList[i]);
+            feedData = GameDataCenter.Instance.FeedData.GetFeedDataByID(data.feedDataIDList[i]);
 
-            if (tmpFeedData == null)
+            if (feedData == null)
             {
                 Debug.LogWarning("Null feed data for ID: " + data.feedDataIDList[i] + " in pack: " + data.TEXT_Name);
             }
 
             // Missing feed entries are kept as nulls so the list stays aligned with
             // feedDataIDList.
-            feedDataList.Add(tmpFeedData);
+            feedDataList.Add(feedData);
         }
     }
 
@@ -120,7 +120,7 @@ public class FoodPackItemButton : MonoBehaviour
         int price = shopData == null ? 0 : shopData.Coin;
         _coinPriceLabel.gameObject.SetActive(true);
         _gemPriceLabel.gameObject.SetActive(false);
-        _coinPriceLabel.text = price == 0 ? FERR_STRING : string.Empty + price;
+        _coinPriceLabel.text = price == 0 ? FREE_STRING : string.Empty + price;
     }
 
     #endregion
