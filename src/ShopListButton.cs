@@ -249,7 +249,7 @@ public class ShopListButton : MonoBehaviour
 			// and nothing is bought.
 			this.delta = base.transform.parent.localPosition.y - this.delta;
 			Debug.Log("Press delta y = " + this.delta);
-			if (this.delta > 50f || this.delta < -50f)
+			if (this.delta > DRAG_THRESHOLD || this.delta < -DRAG_THRESHOLD)
 			{
 				return;
 			}
