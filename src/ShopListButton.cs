@@ -318,7 +318,7 @@ public class ShopListButton : MonoBehaviour
 			{
 				AnalyticManager.Instance.LogEvent("Shop_Buy_Wating", "Length", (BodyController.Instance.bodyCount + 1).ToString());
 				MessageBoxSetting messageBoxSetting = new MessageBoxSetting();
-				messageBoxSetting.message = LocalizationManager.Instance.GetText("Shop_Msg_WaitLater");
+				messageBoxSetting.message = LocalizationManager.Instance.GetText(WAIT_LAGER_STRING);
 				MessageBox.Instance.Show(messageBoxSetting);
 				break;
 			}
