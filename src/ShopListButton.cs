@@ -155,10 +155,10 @@ public class ShopListButton : MonoBehaviour
 		else if (forceSetStatus == ShopListButton.EButtonStatus.FREE)
 		{
 			// The indexer throws if this id has no common item entry.
-			ItemData itemData2 = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
+			ItemData commonItemData = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
 			// For ad rewards, today's date is compared with the last ad click's; a match shows the
 			// wait button instead.
-			if (string.Compare(itemData2.Function, "WatchAd") == 0 && DateTime.Now.Date == GameDataCenter.Instance.BribelixData.bribelixDynamic.data.lastClickedADTime.Date)
+			if (string.Compare(commonItemData.Function, "WatchAd") == 0 && DateTime.Now.Date == GameDataCenter.Instance.BribelixData.bribelixDynamic.data.lastClickedADTime.Date)
 			{
 				this._buttonStatus = ShopListButton.EButtonStatus.WAIT_CD;
 			}
@@ -208,10 +208,10 @@ public class ShopListButton : MonoBehaviour
 
 	public void SetFoodpack(string itemID)
 	{
-		FeedPackData feedPackByID = GameDataCenter.Instance.FeedPackData.GetFeedPackByID(itemID);
-		this._iconSprite.sprite2D = feedPackByID.Image;
-		this._nameLabel.text = feedPackByID.TEXT_Name;
-		this._descriptionLabel.text = feedPackByID.TEXT_Description;
+		FeedPackData feedPack = GameDataCenter.Instance.FeedPackData.GetFeedPackByID(itemID);
+		this._iconSprite.sprite2D = feedPack.Image;
+		this._nameLabel.text = feedPack.TEXT_Name;
+		this._descriptionLabel.text = feedPack.TEXT_Description;
 	}
 
 	public void SetIAPItem(string itemID)
@@ -274,23 +274,23 @@ public class ShopListButton : MonoBehaviour
 			case ShopListButton.EButtonStatus.BUY_IAP:
 				if (!ADController.Instance.isInternetAvailable())
 				{
-					MessageBoxSetting messageBoxSetting3 = new MessageBoxSetting();
-					messageBoxSetting3.message = LocalizationManager.Instance.GetText("Shop_NoConnection");
-					MessageBox.Instance.Show(messageBoxSetting3);
+					MessageBoxSetting messageBoxSetting = new MessageBoxSetting();
+					messageBoxSetting.message = LocalizationManager.Instance.GetText("Shop_NoConnection");
+					MessageBox.Instance.Show(messageBoxSetting);
 				}
 				else
 				{
-					ItemData itemData2 = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
-					IAPManager.Instance.TryToBuyIAP(itemData2.IAP_ID);
+					ItemData itemData = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
+					IAPManager.Instance.TryToBuyIAP(itemData.IAP_ID);
 				}
 				break;
 			case ShopListButton.EButtonStatus.FREE:
 			{
 				if (!ADController.Instance.isInternetAvailable())
 				{
-					MessageBoxSetting messageBoxSetting2 = new MessageBoxSetting();
-					messageBoxSetting2.message = LocalizationManager.Instance.GetText("Shop_NoConnection");
-					MessageBox.Instance.Show(messageBoxSetting2);
+					MessageBoxSetting messageBoxSetting = new MessageBoxSetting();
+					messageBoxSetting.message = LocalizationManager.Instance.GetText("Shop_NoConnection");
+					MessageBox.Instance.Show(messageBoxSetting);
 					break;
 				}
 				ItemData itemData = GameDataCenter.Instance.CommonItemData.itemDataDict[this.data.id];
