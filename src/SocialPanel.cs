@@ -277,7 +277,7 @@ public class SocialPanel : MonoBehaviour
 			// ranked below 4 goes into slot 4 but keeps the true rank. Example: player ranked 7
 			// gives slots 1–3 to friends ranked 1–3, skips ranks 4–6, and shows the player in slot
 			// 4 as rank 7.
-			if(includesMy && pickThreshold > 4)
+			if(includesMy && pickThreshold > RESULT_COUNT)
 			{
 				// if we already find our user, stop here
 				break;
@@ -291,7 +291,7 @@ public class SocialPanel : MonoBehaviour
 
 				includesMy = true;
 				
-				if(pickThreshold > 4)
+				if(pickThreshold > RESULT_COUNT)
 				{
 					ui = friendUI.transform.FindChild(FACEBOOK_FRIEND_RESULT_PREFAB + RESULT_COUNT).gameObject.GetComponent<FacebookFriendUI>();
 				}
