@@ -28,7 +28,7 @@ public class RuntimeSyncDataController : MonoBehaviour
     public void SyncData()
     {
         // Parse ESheetType
-        GoogleDocFetcher.Instance.type = (GoogleDocFetcher.ESheetType)(int)Enum.Parse(typeof(GoogleDocFetcher.ESheetType), _popupList.value);
+        GoogleDocFetcher.Instance.type = (GoogleDocFetcher.ESheetType)Enum.Parse(typeof(GoogleDocFetcher.ESheetType), _popupList.value);
         if (GoogleDocFetcher.Instance.type != GoogleDocFetcher.ESheetType.All)
         {
             GoogleDocFetcher.Instance.GetData();
