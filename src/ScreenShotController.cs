@@ -181,9 +181,8 @@ public class ScreenShotController : MonoBehaviour
 
         byte[] pngBytes = shot.EncodeToPNG();
         Destroy(shot);
-        string fileName = picName;
-        File.WriteAllBytes(Application.persistentDataPath + "/" + fileName, pngBytes);
-        Debug.Log(string.Format("Took screenshot to: {0}", fileName));
+        File.WriteAllBytes(Application.persistentDataPath + "/" + picName, pngBytes);
+        Debug.Log(string.Format("Took screenshot to: {0}", picName));
 
         for (int i = 0; i < _objToBeReDisplayed.Count; i++)
         {
