@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ShopItemButton : MonoBehaviour
 {
-	private const string FERR_STRING = "FREE";
+	private const string FREE_STRING = "FREE";
 	
 	public ShopItemData itemData = null;
 	
@@ -99,7 +99,7 @@ public class ShopItemButton : MonoBehaviour
 		{
 			_coinPriceLabel.gameObject.SetActive(true);
 			_gemPriceLabel.gameObject.SetActive(false);
-			_coinPriceLabel.text = FERR_STRING;
+			_coinPriceLabel.text = FREE_STRING;
 			return;
 		}
 		
