@@ -100,7 +100,7 @@ public class FacebookSync : MonoBehaviour
 	{
 		isReauthed = true;
 
-		string[] readPermissions = new string[] {
+		string[] publishPermissions = new string[] {
 			"publish_actions", 
 			"user_friends", 
 			"email",
@@ -108,7 +108,7 @@ public class FacebookSync : MonoBehaviour
 
 		// The permissions are requested through the publish-permission reauthorization call with a
 		// friends-only default audience.
-		FacebookAndroid.reauthorizeWithPublishPermissions(readPermissions, FacebookSessionDefaultAudience.Friends);
+		FacebookAndroid.reauthorizeWithPublishPermissions(publishPermissions, FacebookSessionDefaultAudience.Friends);
 	}
 
 	void ShareStatus()
