@@ -207,11 +207,11 @@ public class GameDataCenter : MonoBehaviour {
     /// </summary>
     private void CheckDataObj<T>(string dataName, ref T targetCenter) where T:Component
     {
-        Transform foodTransform = null;
+        Transform dataTransform = null;
 
-        foodTransform = transform.FindChild(dataName);
+        dataTransform = transform.FindChild(dataName);
 
-        if (foodTransform == null)
+        if (dataTransform == null)
         {
             // A prefab that is not found under Resources leaves nothing to instantiate, so the
             // next line fails.
@@ -223,10 +223,10 @@ public class GameDataCenter : MonoBehaviour {
             // GetComponent below returns one of them.
             go.AddComponent<T>();
 
-            foodTransform = go.transform;
+            dataTransform = go.transform;
         }
 
-        targetCenter = foodTransform.gameObject.GetComponent<T>();
+        targetCenter = dataTransform.gameObject.GetComponent<T>();
         if (targetCenter == null)
         {
             targetCenter = this.gameObject.AddComponent<T>();
