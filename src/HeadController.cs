@@ -727,7 +727,7 @@ public class HeadController : MonoBehaviour {
 				NewBodyPage.Instance.ShowInfo(targetBody.bodyData, 1f);
 				InputController.Instance.UnlockInput();
 			} else {
-				Invoke("GrowingEffectEnd", 0.5f);
+				Invoke("GrowingEffectEnd", DELAY_BETWEEN_CONTINUOUS_GROW);
 			}
 		} else {
 			if (CollectionController.Instance.CheckIsNewCollection(targetBody)) {
