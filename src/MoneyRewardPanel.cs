@@ -103,7 +103,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 		
 		List<GameObject> coinList = new List<GameObject>();
         for(int i = 1; i <= _poolRoot.childCount; i++) {
-			if(SetItemAnimation(i)) {
+			if(IsItemFree(i)) {
                 coinList.Add(_poolRoot.FindChild(string.Empty + i).gameObject);
 			}
             if(coinList.Count == actuallCoinCounts) {
@@ -113,7 +113,7 @@ public class MoneyRewardPanel : MonoBehaviour {
         if(coinList.Count < actuallCoinCounts) {
             for(int i = coinList.Count; i < actuallCoinCounts; i++) {
                 int itemIndex = InstantiateItem();
-                if(SetItemAnimation(itemIndex)) {
+                if(IsItemFree(itemIndex)) {
                     coinList.Add(_poolRoot.FindChild(string.Empty + itemIndex).gameObject);
                 }
             }
@@ -163,7 +163,7 @@ public class MoneyRewardPanel : MonoBehaviour {
     /// <summary>
     /// True when item i is free; i must already be a dictionary key.
     /// </summary>
-    private bool SetItemAnimation(int i) {
+    private bool IsItemFree(int i) {
         if(_poolItemStatusDict[i] == false) {
 			return false;
 		}
