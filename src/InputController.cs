@@ -28,7 +28,7 @@ public class InputController : MonoBehaviour {
     public float DRAG_EAT_TO_SOIL_EXTRA_THRESHOLD;
     
     private bool _canBribelixEats = true;
-    public bool cahBribelixEats
+    public bool canBribelixEats
     {
         set
         {
