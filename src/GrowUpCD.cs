@@ -99,7 +99,6 @@ public class GrowUpCD : MonoBehaviour
 	private void CheckCD()
 	{
 		float CD = 0.0f;
-		int cd_token_count = _availableCDLabelList.Count;
 		_expiredIndexList.Clear();
 		foreach (KeyValuePair<int, UILabel> kv in _countingCDLabelDict)
 		{
