@@ -10,7 +10,7 @@ public class LengthLabelLevelUpTween : MonoBehaviour
 	public delegate void OnLengthLabelTweenFinish();
 	public delegate void OnLengthLabelTweenStart();
 	public OnLengthLabelTweenFinish onTweenFinish;
-	public OnLengthLabelTweenFinish onTweenStart;
+	public OnLengthLabelTweenStart onTweenStart;
 	
 	public TweenPosition _parentTweener;
 	private UILabel _uiLabel;
