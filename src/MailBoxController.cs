@@ -78,7 +78,7 @@ public class MailBoxController : MonoBehaviour {
 			GameObject mailItemGameObject = Instantiate(Resources.Load(MAIL_ITEM_PREFAB)) as GameObject;
 			mailItemGameObject.transform.parent = mailItemGrid.transform;
 			mailItemGameObject.transform.localScale = Vector3.one;
-			mailItemGameObject.transform.transform.localPosition = Vector3.zero;
+			mailItemGameObject.transform.localPosition = Vector3.zero;
 			
 			MailItemController mailItem = mailItemGameObject.GetComponent<MailItemController>();
 			mailItem.SetItem(inMailList[i]);
