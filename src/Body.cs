@@ -400,10 +400,10 @@ public class Body : MonoBehaviour, IPauseable {
             {
                 Invoke("FinishGrowing", _growingTimeLeft);
 				
-                int ceiledGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
-                float reststImerForFirstUpdate = _growingTimeLeft - ceiledGrowingTimeLeft;
-                _growingTimeLeft = ceiledGrowingTimeLeft + UPDATE_GROWING_TIME_INTERVAL;
-                InvokeRepeating("UpdateGrowingTime", reststImerForFirstUpdate, UPDATE_GROWING_TIME_INTERVAL);
+                int flooredGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
+                float restTimeForFirstUpdate = _growingTimeLeft - flooredGrowingTimeLeft;
+                _growingTimeLeft = flooredGrowingTimeLeft + UPDATE_GROWING_TIME_INTERVAL;
+                InvokeRepeating("UpdateGrowingTime", restTimeForFirstUpdate, UPDATE_GROWING_TIME_INTERVAL);
             }
         }
     }
