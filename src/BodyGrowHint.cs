@@ -63,8 +63,8 @@ public class BodyGrowHint : MonoBehaviour {
       InstantiateBodyCountListItem(bodyData);
     } else {
       GameObject bodyCountItem = _groupItemDict[bodyData.id];
-      int tmp = int.Parse(bodyCountItem.GetComponent<BodyCountListItemController>().countLabel.text) + 1;
-      bodyCountItem.GetComponent<BodyCountListItemController>().countLabel.text = string.Empty + tmp;
+      int newCount = int.Parse(bodyCountItem.GetComponent<BodyCountListItemController>().countLabel.text) + 1;
+      bodyCountItem.GetComponent<BodyCountListItemController>().countLabel.text = string.Empty + newCount;
     }
   }
 
