@@ -45,7 +45,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 			}
 			else
 			{
-				StartRecordPposition();
+				StartRecordPosition();
 			}
 		}
 		else
@@ -54,7 +54,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 		}			
 	}
 	
-	public void StartRecordPposition()
+	public void StartRecordPosition()
 	{
 		// Recording only starts in soil mode when no scripted scroll is running.
 		if(CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Soil ||
