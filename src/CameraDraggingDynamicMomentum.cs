@@ -41,7 +41,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 				
 				Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 				CameraMover.Instance.isScrolling = false;
-				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+				CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			}
 			else
 			{
@@ -128,7 +128,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 			
 			Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 			CameraMover.Instance.isScrolling = false;
-			CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+			CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			_positionQueue.Clear();
 			
 			// Spring must be off or it would pull against the tween.
