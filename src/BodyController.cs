@@ -92,22 +92,22 @@ public class BodyController : MonoBehaviour
     /// The argument is a list index. It returns null when the index is out of range or the list has
     /// not been built yet.
     /// </summary>
-    public Transform GetBodyPosition(int bodyName)
+    public Transform GetBodyPosition(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName >= _bodyList.Count)
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex >= _bodyList.Count)
         {
             return null;
         }
-        return _bodyList[bodyName].transform;
+        return _bodyList[bodyIndex].transform;
     }
 
-    public Vector3 GetBodyPicSize(int bodyName)
+    public Vector3 GetBodyPicSize(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName >= _bodyList.Count)
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex >= _bodyList.Count)
         {
             return Vector3.zero;
         }
-        return _bodyList[bodyName].GetComponent<Body>().sprite.sprite.bounds.size;
+        return _bodyList[bodyIndex].GetComponent<Body>().sprite.sprite.bounds.size;
     }
 
     /// <summary>
