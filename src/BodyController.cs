@@ -12,7 +12,7 @@ public class BodyController : MonoBehaviour
     public const string DEFAULT_BODY_TYPE = "BodyBase";
 
     public delegate void OnBodyTailedDelegate(GameObject newTailedObj);
-    public delegate void OnBodyCutDelegate(GameObject newTailedObj);
+    public delegate void OnBodyCutDelegate(GameObject cutObj);
     public delegate void OnBodyGrownUp(GameObject bodyObj);
     public delegate void OnBodyGrowBoost(GameObject bodyObj);
     public delegate void OnBodyReset();
