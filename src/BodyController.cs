@@ -641,7 +641,7 @@ public class BodyController : MonoBehaviour
         return shortestTime;
     }
 
-    public Body GetLongestGrowingTime()
+    public Body GetLongestGrowingBody()
     {
         if (GrowingBodyList == null || GrowingBodyList.Count == 0)
         {
@@ -666,7 +666,7 @@ public class BodyController : MonoBehaviour
     /// Skips rotten segments and segments whose soil is already molding. It only takes mold start
     /// times that are still in the future, and returns null if none qualify.
     /// </summary>
-    public Soil GetNearestStartMoldingTime()
+    public Soil GetNearestStartMoldingSoil()
     {
         if (_bodyList == null)
         {
