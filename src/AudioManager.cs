@@ -138,16 +138,16 @@ public class AudioManager : MonoBehaviour {
 	}
 
 
-	private CameraMover.ECameraMode _lastCamerMode;
+	private CameraMover.ECameraMode _lastCameraMode;
 
 	public void OnCameraModeChange(CameraMover.ECameraMode mode) {
 		// Before Initialize, and on the first change after the menu, the mode is only remembered
 		// and no theme fades.
-		if(!isInitialized || _lastCamerMode == CameraMover.ECameraMode.Menu) {
-			_lastCamerMode = mode;
+		if(!isInitialized || _lastCameraMode == CameraMover.ECameraMode.Menu) {
+			_lastCameraMode = mode;
 			return;
 		} 
-		_lastCamerMode = mode;
+		_lastCameraMode = mode;
 		if(mode == CameraMover.ECameraMode.Eating) {
 			FadeToSurfaceTheme();
 		}
