@@ -59,7 +59,7 @@ public class ADController : MonoBehaviour
 		
 	}
 
-	public void ShowIterstitial()
+	public void ShowInterstitial()
 	{
 	}
 	
