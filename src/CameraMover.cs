@@ -202,7 +202,7 @@ public class CameraMover : MonoBehaviour {
 		isScrolling = true;
 
 		//Put a fake mouse down on camera, set dragging state for smooth scrolling animation.
-		_dragCamera.draggableCamera.GetComponent<UIDraggableCamera>().Press(true);
+		_dragCamera.draggableCamera.Press(true);
 		InputController.Instance.touchController.dragDirection = TouchDetect.EDragDirection.VERTICAL_LARGER_THERSHOLD;
 		InputController.Instance.touchController.canSwipe = false;
 
