@@ -55,13 +55,13 @@ public class CutController : MonoBehaviour {
     _currentBodyName = bodyName;
 
     // bodyName must parse as an int, or int.Parse throws before anything is shown.
-    Transform t = BodyController.Instance.GetBodyPosition (int.Parse(bodyName));
+    Transform bodyTransform = BodyController.Instance.GetBodyPosition (int.Parse(bodyName));
 
-    if (t != null) {
+    if (bodyTransform != null) {
 
       // World x and z are zeroed; the local y is then raised by half the body picture height so
       // the slash sits above the part's pivot.
-      _cutSFX.transform.position = new Vector3(0, t.position.y, 0);
+      _cutSFX.transform.position = new Vector3(0, bodyTransform.position.y, 0);
       _cutSFX.transform.localPosition = new Vector3(_cutSFX.transform.localPosition.x, _cutSFX.transform.localPosition.y + BodyController.Instance.GetBodyPicSize(int.Parse(bodyName)).y/2, _cutSFX.transform.localPosition.z);
     }
     _cutSFX.SetActive (true);
