@@ -12,7 +12,7 @@ public class BodyController : MonoBehaviour
     public const string DEFAULT_BODY_TYPE = "BodyBase";
 
     public delegate void OnBodyTailedDelegate(GameObject newTailedObj);
-    public delegate void OnBodyCutDelegate(GameObject newTailedObj);
+    public delegate void OnBodyCutDelegate(GameObject cutObj);
     public delegate void OnBodyGrownUp(GameObject bodyObj);
     public delegate void OnBodyGrowBoost(GameObject bodyObj);
     public delegate void OnBodyReset();
@@ -92,22 +92,22 @@ public class BodyController : MonoBehaviour
     /// The argument is a list index. It returns null when the index is out of range or the list has
     /// not been built yet.
     /// </summary>
-    public Transform GetBodyPosition(int bodyName)
+    public Transform GetBodyPosition(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName >= _bodyList.Count)
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex >= _bodyList.Count)
         {
             return null;
         }
-        return _bodyList[bodyName].transform;
+        return _bodyList[bodyIndex].transform;
     }
 
-    public Vector3 GetBodyPicSize(int bodyName)
+    public Vector3 GetBodyPicSize(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName >= _bodyList.Count)
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex >= _bodyList.Count)
         {
             return Vector3.zero;
         }
-        return _bodyList[bodyName].GetComponent<Body>().sprite.sprite.bounds.size;
+        return _bodyList[bodyIndex].GetComponent<Body>().sprite.sprite.bounds.size;
     }
 
     /// <summary>
@@ -641,7 +641,7 @@ public class BodyController : MonoBehaviour
         return shortestTime;
     }
 
-    public Body GetLongestGrowingTime()
+    public Body GetLongestGrowingBody()
     {
         if (GrowingBodyList == null || GrowingBodyList.Count == 0)
         {
@@ -666,7 +666,7 @@ public class BodyController : MonoBehaviour
     /// Skips rotten segments and segments whose soil is already molding. It only takes mold start
     /// times that are still in the future, and returns null if none qualify.
     /// </summary>
-    public Soil GetNearestStartMoldingTime()
+    public Soil GetNearestStartMoldingSoil()
     {
         if (_bodyList == null)
         {

@@ -41,11 +41,11 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 				
 				Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 				CameraMover.Instance.isScrolling = false;
-				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+				CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			}
 			else
 			{
-				StartRecordPposition();
+				StartRecordPosition();
 			}
 		}
 		else
@@ -54,7 +54,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 		}			
 	}
 	
-	public void StartRecordPposition()
+	public void StartRecordPosition()
 	{
 		// Recording only starts in soil mode when no scripted scroll is running.
 		if(CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Soil ||
@@ -128,7 +128,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour {
 			
 			Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 			CameraMover.Instance.isScrolling = false;
-			CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+			CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			_positionQueue.Clear();
 			
 			// Spring must be off or it would pull against the tween.
