@@ -31,14 +31,15 @@ namespace Host
 			Add<UILabel>("Shop/NewShop/MoneyLabel");
 			Add<MoneyLabel>("Shop/NewShop/MoneyLabel");
 
-			// The category list: its grid scrolls; old buttons wait on the dock while the grid is rebuilt.
+			// The category list: its grid is a column that scrolls up and down; old buttons wait on the
+			// dock while the grid is rebuilt.
 			const string scroll = "Shop/NewShop/SubPage/ScrollView";
 			var list = Add<ShopScrollViewController>(scroll);
 			Add<UIPanel>(scroll + "/Grid");
-			Add<UIDragScrollView>(scroll).scrollView = Add<UIScrollView>(scroll + "/Grid");
-			var grid = Add<UIGrid>(scroll + "/Grid");
-			grid.arrangement = UIGrid.Arrangement.Vertical;
-			grid.maxPerLine = 1;
+			var scrollView = Add<UIScrollView>(scroll + "/Grid");
+			scrollView.movement = UIScrollView.Movement.Vertical;
+			Add<UIDragScrollView>(scroll).scrollView = scrollView;
+			Add<UIGrid>(scroll + "/Grid").arrangement = UIGrid.Arrangement.Vertical;
 			Add<UIPanel>(scroll + "/TempDock");
 			list.tempDock = Add<UIGrid>(scroll + "/TempDock").transform;
 			list.newHintTweenSync = Add<UITweenSync>(scroll);

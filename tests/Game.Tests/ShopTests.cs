@@ -42,8 +42,9 @@ namespace Game.Tests
 			}
 		}
 
-		// E1: a category lists its items; buying takes the price, marks the item equipped, applies its
-		// effect and shows a hat on the creature; too little money offers the IAP page.
+		// E1: a category lists its items; a drag over a row scrolls the list and buys nothing; buying takes
+		// the price, marks the item equipped, applies its effect and shows a hat on the creature; too little
+		// money offers the IAP page.
 		[Fact]
 		public void ShopBuysAnItemAndOffersTheIAPPageWhenMoneyRunsShort()
 		{
@@ -51,6 +52,8 @@ namespace Game.Tests
 			{
 				var lines = game.Run("tap Shop/NewShop/MainPage/Costume", "wait 1", "show Shop/NewShop/SubPage");
 				Assert.Contains(Grid + "Costume_Hat_G1/Buttons/Buy/Price: 40", lines);
+				game.Run("press " + Grid + "Costume_Hat_G1", "drag " + Grid + "Costume_Hat_G1 0 120", "release " + Grid + "Costume_Hat_G1", "wait 1");
+				Assert.Equal(100, Money.totalCoin);
 				lines = game.Run("tap " + Grid + "Costume_Hat_G1", "wait 1", "show Shop/NewShop");
 				Assert.Contains("Shop/NewShop/MoneyLabel: 60", lines);
 				Assert.Contains(Grid + "Costume_Hat_G1/Buttons/Equipped: Equipped", lines);
